@@ -1,0 +1,35 @@
+using System;
+using MonoMac.Foundation;
+using MonoMac.AppKit;
+using Lib.OSX.AppCore;
+
+namespace App.ITP.OSX
+{
+	[Register("ProposalModeView")]
+	public class ProposalModeView : CAParentView
+	{
+		/// <summary>
+		/// Both constructors run Initialize, so the white background applies whether created from a
+		/// handle or a nib.
+		/// </summary>
+		public ProposalModeView (IntPtr handle) : base (handle)
+		{
+			Initialize ();
+		}
+
+		[Export ("initWithCoder:")]
+		public ProposalModeView (NSCoder coder) : base (coder)
+		{
+			Initialize ();
+		}
+
+		private void Initialize ()
+		{
+			BackgroundColor = NSColor.White;
+		}
+
+		void ReleaseDesignerOutlets ()
+		{
+		}
+	}
+}

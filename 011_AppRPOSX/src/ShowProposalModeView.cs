@@ -1,0 +1,35 @@
+using MonoMac.Foundation;
+using MonoMac.AppKit;
+using MonoMac.ObjCRuntime;
+using System;
+using Lib.OSX.AppCore;
+
+namespace App.RP.OSX
+{
+	[Register("ShowProposalModeView")]
+	public class ShowProposalModeView : CAParentView
+	{
+		public ShowProposalModeView (IntPtr handle) : base(handle)
+		{
+			Initialize ();
+		}
+
+		[Export ("initWithCoder:")]
+		public ShowProposalModeView (NSCoder coder) : base(coder)
+		{
+			Initialize ();
+		}
+
+		/// <summary>
+		/// Left empty: this view needs no setup on either construction path.
+		/// </summary>
+		void Initialize ()
+		{
+		}
+
+		void ReleaseDesignerOutlets ()
+		{
+		}
+
+	}
+}

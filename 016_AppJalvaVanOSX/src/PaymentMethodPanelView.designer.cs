@@ -1,0 +1,9 @@
+namespace App.JalvaVan.OSX
+{
+    partial class PaymentMethodPanelView
+    {
+        void ReleaseDesignerOutlets ()
+        {
+        }
+    }
+}

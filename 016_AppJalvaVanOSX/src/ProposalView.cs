@@ -1,0 +1,16 @@
+using MonoMac.Foundation;
+using MonoMac.AppKit;
+using MonoMac.ObjCRuntime;
+
+using Lib.OSX;
+using Lib.OSX.AppCore;
+using Lib.Common.AppCore;
+
+namespace App.JalvaVan.OSX
+{
+	[Register ("ProposalView")]
+	public partial class ProposalView : CAParentView
+	{
+		
+	}
+}

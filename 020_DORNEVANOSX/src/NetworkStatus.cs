@@ -1,0 +1,11 @@
+namespace DORNEVAN.OSX
+{
+    /// <summary>
+    /// Two-state network reachability value.
+    /// </summary>
+    public enum NetworkStatus
+    {
+        NotReachable,
+        Reachable
+    }
+}

@@ -1,0 +1,17 @@
+using MonoMac.Foundation;
+using MonoMac.AppKit;
+using MonoMac.CoreGraphics;
+using AF;
+
+namespace Lib.OSX.AppCore
+{
+	/// <summary>
+	/// How an image is scaled to fit its view's bounds.
+	/// </summary>
+	public enum CAImageViewScaleMode
+	{
+		Fill,
+		AspectFill,
+		AspectFit,
+	}
+}

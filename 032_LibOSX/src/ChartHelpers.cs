@@ -1,0 +1,36 @@
+using WpfSizeF = System.Drawing.SizeF;
+using WpfPointF = System.Drawing.PointF;
+using MonoMac.Foundation;
+using MonoMac.AppKit;
+using OxyPlot.XamMac;
+using WpfColor = System.Drawing.Color;
+using WpfRectangleF = System.Drawing.RectangleF;
+using Lib.Common.PDF.Chart;
+using Lib.Common.PDF;
+using System.Drawing;
+
+namespace Lib.OSX
+{
+    public static class ChartHelpers
+    {
+        public static System.Drawing.Image CreateChart(ChartData chartData, ChartShapeType shapeType)
+        {
+            var plotModel = ChartFactory.CreateChart(chartData, shapeType);
+            // Horizontal bar charts render at 700 by 500, every other shape at 570 by 475.
+            WpfSizeF imgSize = shapeType == ChartShapeType.HorizonTalBar ? new WpfSizeF(700f, 500f) : new WpfSizeF(570f, 475f);
+
+            // The factory can return null for data it cannot chart, and then no image is made.
+            if (plotModel != null)
+            {
+                PlotView plotView = new PlotView(new RectangleF(new PointF(), imgSize))
+                {
+                    Model = plotModel
+                };
+                var nsImage = plotView.GenerateImage();
+                return PlatformUtils.NSImageToBitmap(nsImage);
+            }
+
+            return null;
+        }
+    }
+}
