@@ -79,11 +79,14 @@ namespace AFCoreLib
 		#region Private methods
 
 		/// <summary>
-		/// A new client is built for every call and is never closed here. The beta flag chooses
-		/// which host receives the request.
+		/// A new client is built for every call and is never closed here. AF_SERVICE_URL, when set,
+		/// overrides the host (plain HTTP); otherwise the beta flag chooses which host receives the request.
 		/// </summary>
 		ApplicationFrameworkServiceClient CreateClient()
 		{
+			var serviceUrl = Environment.GetEnvironmentVariable("AF_SERVICE_URL");
+			if (!string.IsNullOrEmpty(serviceUrl))
+				return new ApplicationFrameworkServiceClient(ApplicationFrameworkServiceClient.EndpointConfiguration.BasicHttpBinding_IApplicationFrameworkService, serviceUrl);
 			return new ApplicationFrameworkServiceClient(
 				ApplicationFrameworkServiceClient.EndpointConfiguration.BasicHttpsBinding_IApplicationFrameworkService,
 				_betaNotRelease ? "https://beta.appservice.example:8081/services/ApplicationFrameworkService.svc" : "https://www.appservice.example:8081/services/ApplicationFrameworkService.svc");

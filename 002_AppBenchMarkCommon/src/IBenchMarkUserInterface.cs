@@ -1,4 +1,4 @@
-using DORNEVAN.Common;
+using AF.Common;
 
 namespace App.BenchMark.Common
 {

@@ -36,7 +36,7 @@ namespace App.RP.OSX
 
 		public IImage GetApplicationIcon(bool disabled)
 		{
-			var image = Lib.OSX.AppCore.ImageLoaderManger.ResourceImageLoader.Load(disabled ? Resources.Images.DARHBOARD_RP_ICON_DISABLE : Resources.Images.DARHBOARD_RP_ICON, typeof(UI).Assembly);
+			var image = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load(disabled ? Resources.Images.DARHBOARD_RP_ICON_DISABLE : Resources.Images.DARHBOARD_RP_ICON, typeof(UI).Assembly);
 			return new OSXImage(image);
 		}
 

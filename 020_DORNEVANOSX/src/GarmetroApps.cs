@@ -3,7 +3,7 @@ using System.Linq;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 using MonoMac.ObjCRuntime;
-using DORNEVAN.Common;
+using AF.Common;
 using System.Threading.Tasks;
 
 namespace DORNEVAN.OSX

@@ -544,7 +544,7 @@ namespace DORNEVAN.OSX
                 {
                     badVersion =
                         !new ApplicationFramework(false).Online(
-                            ApplicationFrameworkServicePlatformType.AppleOSX,
+                            ApplicationFrameworkServicePlatformType.OSX,
                             7);
                     online = true;
                 }

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using AF.Common;
-using AF.Common.Page;
 using Lib.OSX;
 
 namespace DORNEVAN.OSX

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using DORNEVAN.Common;
-using DORNEVAN.Common.Page;
+using AF.Common;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using MonoMac.AppKit;

@@ -19,7 +19,7 @@ namespace App.DalreVik.OSX
 		{
 			// Loads from this assembly's embedded resources; disabled selects the image shown
 			// while the service is unavailable.
-			var image = Lib.OSX.AppCore.ImageLoaderManger.ResourceImageLoader.Load(
+			var image = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load(
 				disabled ? Resources.Images.DARHBOARD_SB_ICON_DISABLE : Resources.Images.DARHBOARD_SB_ICON, 
 				typeof(UI).Assembly);
 			return new Lib.OSX.OSXImage (image);

@@ -13,7 +13,7 @@ namespace App.BookCall.OSX
 		{
 			// Reads the icon from this assembly's embedded resources; disabled picks the
 			// unavailable variant.
-			var img = Lib.OSX.AppCore.ImageLoaderManger.ResourceImageLoader.Load (
+			var img = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load (
 				disabled ? Resources.Images.DARHBOARD_SB_ICON_DISABLE : Resources.Images.DARHBOARD_SB_ICON, typeof(UI).Assembly);
 			return new Lib.OSX.OSXImage (img);
 		}

@@ -18,7 +18,7 @@ namespace App.SSTW.OSX
 		{
 			// Both names must match resources embedded in this assembly; they repeat the
 			// DARHBOARD_SB_ICON constants in Resources.Images.
-			NSImage app_icon = Lib.OSX.AppCore.ImageLoaderManger.ResourceImageLoader.Load(disabled ? Resources.Images.RESOURCE_PREFIX + "SSTW-256-Unavailable.png" : Resources.Images.RESOURCE_PREFIX + "SSTW-256.png", typeof(UI).Assembly);
+			NSImage app_icon = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load(disabled ? Resources.Images.RESOURCE_PREFIX + "SSTW-256-Unavailable.png" : Resources.Images.RESOURCE_PREFIX + "SSTW-256.png", typeof(UI).Assembly);
 			
 			return new Lib.OSX.OSXImage(app_icon);
 		}

@@ -26,7 +26,7 @@ namespace App.SoftwareDownloads.OSX
         {
             // Names are looked up among this assembly's embedded resources, so they must match its
             // manifest resource names exactly.
-            var result = ImageLoaderManger.ResourceImageLoader.Load(
+            var result = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load(
                 disabled ? Resources.Images.DARHBOARD_SB_ICON_DISABLE : Resources.Images.DARHBOARD_SB_ICON,
                 typeof(UI).Assembly
             );

@@ -2,7 +2,7 @@ using App.BenchMark.Common;
 using AF.Common;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
-using Lib.OSX.AppCore.ImageLoaderManger;
+using static Lib.OSX.ImageLoaderManger;
 using Lib.OSX;
 namespace App.BenchMark.OSX
 {

@@ -4,7 +4,6 @@ using Lib.OSX.AppCore;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
 using App.OnTrack.Common;
-using Lib.OSX.Notifications;
 
 
 namespace App.OnTrack.OSX

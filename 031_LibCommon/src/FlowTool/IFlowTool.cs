@@ -305,6 +305,14 @@ namespace Lib.Common.FlowTool
     /// Its a fixed amount addition.
     /// </summary>
     FixedSum,
+
+    /// <summary>
+    /// The value entered replaces the price.
+    /// </summary>
+    FinalFigure,
+
+    None = Normal,
+    Discount = PercentageDiscount,
   }
 
   /// <summary>

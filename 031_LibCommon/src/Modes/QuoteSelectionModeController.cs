@@ -17,7 +17,10 @@ namespace Lib.Common.Modes
         {
             LoadQuote,
             DuplicateQuote,
-            ReturnToClients
+            ReturnToClients,
+            New = LoadQuote,
+            Duplicate = DuplicateQuote,
+            Back = ReturnToClients
         }
 
         private string _title;

@@ -62,5 +62,15 @@ namespace Lib.Common.OptionsTool
         {
             Value = value;
         }
+
+        /// <summary>
+        /// Named form: isInput sets Editable and isEnabled sets Enabled; a multiline row is shown
+        /// as any other.
+        /// </summary>
+        public GenericLabelRow(string label, T value, bool isInput, bool isEnabled, bool multiline = false, object tag = null)
+            : this(label, value, isEnabled, false, isInput)
+        {
+            Tag = tag;
+        }
     }
 }

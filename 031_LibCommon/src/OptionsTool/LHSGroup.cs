@@ -17,7 +17,7 @@ namespace Lib.Common.OptionsTool
         /// <summary>
         /// Title stays null when this overload is used.
         /// </summary>
-        public LHSGroup(LHSMenuItem[] items) { this.Items = items;  }
-        public LHSGroup(string title, LHSMenuItem[] items) : this(items) { Title = title; }
+        public LHSGroup(params LHSMenuItem[] items) { this.Items = items;  }
+        public LHSGroup(string title, params LHSMenuItem[] items) : this(items) { Title = title; }
     }
 }

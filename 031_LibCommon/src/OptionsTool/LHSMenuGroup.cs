@@ -51,7 +51,7 @@ namespace Lib.Common.OptionsTool
         /// <summary>
         /// Single-title overloads wrap the title into a one-element Titles array.
         /// </summary>
-        public LHSMenuGroup(string title, LabelRow[] rows) : this(new string[] { title }, rows) { }
+        public LHSMenuGroup(string title, params LabelRow[] rows) : this(new string[] { title }, rows) { }
         public LHSMenuGroup(string title, LabelRow[] rows, bool shouldStickToTop) : this(new string[] { title }, rows, shouldStickToTop) { }
         public LHSMenuGroup(string title, LabelRow[] rows, bool shouldStickToTop, bool addEnabled, bool deleteEnabled, bool reorderEnabled, bool collapsedOrExpanded, Func<LabelRow> insertAction) :
             this(new string[] { title }, rows, shouldStickToTop, addEnabled, deleteEnabled, reorderEnabled, collapsedOrExpanded, insertAction)

@@ -13,7 +13,7 @@ namespace Lib.Common.OptionsTool
         /// Each element carries its own title, description and button action; the array is kept by
         /// reference.
         /// </summary>
-        public LHSMultipleButtonsMenuItem(string title, LHSMultipleButtonsMenuItemElement[] items) : base(title)
+        public LHSMultipleButtonsMenuItem(string title, params LHSMultipleButtonsMenuItemElement[] items) : base(title)
         {
             Items = items;
         }

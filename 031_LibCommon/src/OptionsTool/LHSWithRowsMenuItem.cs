@@ -16,7 +16,7 @@ namespace Lib.Common.OptionsTool
         /// All editing flags start false; the other constructors chain here and then overwrite
         /// them.
         /// </summary>
-        public LHSWithRowsMenuItem(string title, LHSMenuGroup[] groups) : base(title)
+        public LHSWithRowsMenuItem(string title, params LHSMenuGroup[] groups) : base(title)
         {
             Groups = groups;
             CollapseEnabled = false;
@@ -28,7 +28,7 @@ namespace Lib.Common.OptionsTool
         /// <summary>
         /// The rows become one group with null titles, so no group heading is set.
         /// </summary>
-        public LHSWithRowsMenuItem(string title, LabelRow[] rows) : this(title, new LHSMenuGroup[] { new LHSMenuGroup((string[])null, rows) }) { }
+        public LHSWithRowsMenuItem(string title, params LabelRow[] rows) : this(title, new LHSMenuGroup[] { new LHSMenuGroup((string[])null, rows) }) { }
 
         #region With StaticHeader
         public LHSWithRowsMenuItem(string title, LHSMenuGroup[] groups, string[] staticHeader) : this(title, groups) { StaticHeader = staticHeader; }

@@ -34,4 +34,12 @@ namespace Lib.Common.OptionsTool
             Selected = selected;
         }
     }
+
+    public static class SelectRowOptionExtensions
+    {
+        public static SelectRowOption FindSelected(this SelectRowOption[] options)
+        {
+            return SelectRowOption.FindSelected(options);
+        }
+    }
 }

@@ -3,7 +3,7 @@ using System.Drawing;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
 
-using DORNEVAN.Common;
+using AF.Common;
 using App.Dashboard.OSX;
 
 namespace DORNEVAN.Dashboard

@@ -2,7 +2,7 @@ using App.PelbeVel.Common;
 
 using AF.Common;
 
-using Lib.OSX.AppCore.ImageLoaderManger;
+using static Lib.OSX.ImageLoaderManger;
 using Lib.OSX;
 
 using MonoMac.AppKit;
