@@ -244,7 +244,7 @@ namespace App.ITP.Common {
                 _companySettingsPage = _aI.PageRead<CompanySettingsPage>(this, CompanySettingsPage.GetPagePath());
             }
             
-            _globalInfoPage = _aI.PageRead<ITPGlobalInfoPage>(this, ITPGlobalInfoPage.GetPagePath());
+            _globalInfoPage = _aI.PageRead<ITPGlobalInfoPage>(this, ITPGlobalInfoPage.GetPagePath()) ?? new ITPGlobalInfoPage();
             _hmrc = _aI.PageRead<HMRCPage>(this, HMRCPage.GetMasterPagePath());
             // Without the HMRC master page, division settings are not loaded at all.
             if (_hmrc == null)

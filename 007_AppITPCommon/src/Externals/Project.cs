@@ -1,7 +1,5 @@
 using App.ITP.Common.Internals;
-using Lib.Common.Converters;
 using Lib.Common.OptionsTool;
-using Lib.Common.Utils;
 using System;
 using System.Linq;
 

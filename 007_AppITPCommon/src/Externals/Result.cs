@@ -59,7 +59,7 @@ namespace App.ITP.Common.Externals
         /// Built only inside this assembly; the hint is a factory so its text can be produced when
         /// it is shown rather than when the result is built.
         /// </summary>
-        internal Result(string title, string buttonTitle, Func<Hint> hint)
+        internal Result(string title, string buttonTitle, Func<Hint> hint = null)
         {
             Title                   = title;
             ButtonTitle             = buttonTitle;

@@ -9,7 +9,6 @@ using App.ITP.Common.ProposalMode;
 using App.ITP.Common.TaxCalculations;
 using Lib.Common.Modes;
 using Lib.Common.PDF;
-using Lib.Common.Pages.Extensions;
 
 namespace App.ITP.Common.IllustrationMenuMode
 {
@@ -105,9 +104,9 @@ namespace App.ITP.Common.IllustrationMenuMode
             }
             TotalIllustrationMenuPanel totalIllustrationMenuPanel = new TotalIllustrationMenuPanel("Proposal", firstRowText, firstRowDetails, firstRowValue, secondRowText, secondRowDetails, secondRowValue);
             base.UI.Begin("Illustration for " + this._clientPage.UITitle + " - " + this._illustrationPage.UIIllustrationDate, this._countryInfoPage.SalesTaxSuffix, this._countryInfoPage.CurrencySymbol, this._allowOptions, this.CreatePanels().ToArray(), acceptedIllustrationMenuPanel, totalIllustrationMenuPanel);
-            // The page is saved only when the client page has no path yet. A new illustration page
+            // The page is saved only when the illustration page has no path yet. A new illustration page
             // gets a fresh path.
-            if (string.IsNullOrEmpty(this._clientPage.Path))
+            if (string.IsNullOrEmpty(this._illustrationPage.Path))
             {
                 base.AI.PageWrite(base.Application, string.IsNullOrEmpty(this._illustrationPage.Path) ? ITPIllustrationPage.NewPagePath() : this._illustrationPage.Path, this._illustrationPage, this._illustrationPage.GetSummary(this._clientPage));
             }

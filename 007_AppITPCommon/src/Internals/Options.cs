@@ -4,7 +4,6 @@ using App.ITP.Common.Internals;
 using Lib.Common;
 using Lib.Common.OptionsTool;
 using Lib.Common.Pages;
-using Lib.Common.Serialization;
 
 namespace App.ITP.Common.Internals
 {

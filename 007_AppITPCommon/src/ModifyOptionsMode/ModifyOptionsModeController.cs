@@ -60,7 +60,7 @@ namespace App.ITP.Common.ModifyOptionsMode
             _complete = complete;
             _pelbeVelDomain = pelbeVelDomain;
             _options = new Options(itpDivisionSettingsPage.IllustrationOptions, companySettingsPage,
-                _countryInfoPage.CurrencySymbol, openedFromDivision: true, allowedToEdit: true);
+                _countryInfoPage.CurrencySymbol, allowEditingOfBankDetails: true, inputRowsEnabled: true);
             var selectedHMRCYear = itpDivisionSettingsPage.GetSelectedHMRCYear(masterHMRCPage, globalInfoPage);
             var hmrcYears = globalInfoPage.GetAvailableYears(masterHMRCPage);
             _hmrcOptions = new HMRCOptions(
@@ -88,7 +88,7 @@ namespace App.ITP.Common.ModifyOptionsMode
             _complete = complete;
             _pelbeVelDomain = pelbeVelDomain;
             _options = new Options(_illustrationPage.Options, companySettingsPage,
-                _countryInfoPage.CurrencySymbol, openedFromDivision: false, allowedToEdit: !_illustrationPage.ReadOnly);
+                _countryInfoPage.CurrencySymbol, allowEditingOfBankDetails: false, inputRowsEnabled: !_illustrationPage.ReadOnly);
             _hmrcOptions = new HMRCOptions(
                 _hmrc,
                 new[] { _hmrc },

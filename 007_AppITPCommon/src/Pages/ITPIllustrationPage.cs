@@ -4,7 +4,6 @@ using App.ITP.Common.Externals;
 using App.ITP.Common.Internals;
 using Lib.Common.Externals;
 using Lib.Common.Pages;
-using Lib.Common.Utilities;
 using App.ITP.Common.TaxCalculations;
 using AF.Common;
 using DateField = AF.Common.DateField;

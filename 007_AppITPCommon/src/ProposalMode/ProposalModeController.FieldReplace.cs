@@ -2,13 +2,11 @@ using Lib.Common.PDF;
 using App.ITP.Common.Internals;
 using Lib.Common.Pages;
 using Lib.Common.Externals;
-using Lib.Common.FileWriters;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using App.ITP.Common.TaxCalculations;
 using App.ITP.Common.Pages;
-using Lib.Common.Words;
 
 namespace App.ITP.Common.ProposalMode
 {

@@ -7,7 +7,6 @@ using App.ITP.Common.Pages;
 using Lib.Common.Externals;
 using Lib.Common.PDF;
 using Lib.Common.Pages;
-using Lib.Common.Utility;
 using System.Linq;
 using System;
 using System.Collections.Generic;

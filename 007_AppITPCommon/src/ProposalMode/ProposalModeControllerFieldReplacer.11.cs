@@ -385,7 +385,7 @@ namespace App.ITP.Common.ProposalMode
         /// Zero prints as "-" before any formatting. Negative values print in brackets, so -1234.5
         /// becomes "(1,234.50)". A null or empty symbol leaves out the symbol and its space.
         /// </summary>
-        private static string FormatDoubleToCurrency(this double value, string currencySymbol)
+        private static string FormatDoubleToCurrency(this double value, string currencySymbol = "")
         {
             if (value == 0)
                 return "-";
@@ -400,7 +400,7 @@ namespace App.ITP.Common.ProposalMode
         /// This is the whole-number form used for every field. For example 12345 becomes "12,345",
         /// and with the symbol "£" it becomes "£ 12,345".
         /// </summary>
-        public static string FormatDoubleToCurrency(this int value, string currencySymbol)
+        public static string FormatDoubleToCurrency(this int value, string currencySymbol = "")
         {
             if (value == 0)
                 return "-";

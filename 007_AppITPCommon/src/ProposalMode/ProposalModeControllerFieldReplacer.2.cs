@@ -4,7 +4,7 @@ using System.Data;
 using System.Linq;
 using App.ITP.Common.Externals;
 using App.ITP.Common.Internals;
-using App.ITP.Common.Internals.IllustrationOptions;
+using static App.ITP.Common.Internals.IllustrationOptions;
 using App.ITP.Common.Pages;
 using App.ITP.Common.TaxCalculations;
 using AF.Common;

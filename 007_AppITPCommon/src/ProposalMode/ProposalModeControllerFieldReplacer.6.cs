@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using AF.Common;
-using Lib.Common.Forms;
 using Lib.Common.Pages;
 using Lib.Common.Externals;
-using Lib.Common.Context;
 using App.ITP.Common.Pages;
 using Lib.Common.PDF;
 using App.ITP.Common.TaxCalculations;
@@ -167,7 +165,7 @@ namespace App.ITP.Common.ProposalMode
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(TaxWOBP))));
 
             // 7- Income tax calculation 2nd half (with business profits)- Replace tags from template value - per selected partner.
-            int BP = (int)Math.Round(thisProject.NetProfit * (selectedPartner.ProfitPer / 100), MidpointRounding.AwayFromZero);
+            int BP = (int)Math.Round(thisProject.NetProfit * (selectedPartner.ProfitPer / 100f), MidpointRounding.AwayFromZero);
             // The partner's share of net profit, with ProfitPer read as a percentage and rounded
             // half away from zero. For example, NetProfit 327907 at 50 % gives 163953.5, which
             // becomes 163954.
@@ -303,7 +301,7 @@ namespace App.ITP.Common.ProposalMode
                 // The rounding must match the second part, or a partner's row here could differ
                 // from that partner's own sheet.
                 BP[i] = (int)Math.Round(
-                    thisProject.NetProfit * (thisProject.Partners[i].ProfitPer / 100), MidpointRounding.AwayFromZero);
+                    thisProject.NetProfit * (thisProject.Partners[i].ProfitPer / 100f), MidpointRounding.AwayFromZero);
                 // This must come after TaxWOBP is found, since the first half needs other income
                 // alone.
                 OI[i] = OI[i] + BP[i];

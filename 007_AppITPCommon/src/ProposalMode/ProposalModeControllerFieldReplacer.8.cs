@@ -4,15 +4,9 @@ using System;
 using Lib.Common.PDF;
 using System.Collections.Generic;
 using Lib.Common.Pages;
-using Lib.Common.Finder;
 using Lib.Common.Externals;
-using Lib.Common.ReportViewers;
 using App.ITP.Common.TaxCalculations;
 using App.ITP.Common.Pages;
-using Lib.Common.Chart;
-using App.ITP.Common.Calculations.Illustration;
-using Lib.Common.ProjectProcessor;
-using static App.ITP.Common.ITPReportDataController;
 using System.Linq;
 
 namespace App.ITP.Common.ProposalMode

@@ -69,7 +69,7 @@ namespace App.ITP.Common.ResultsMode
 
             // A negative amount left in the company under the dividend route adds the illegal
             // dividend hint.
-            var additionalHint = dividendRoute.LeftInCompany < 0 ? Application.IllegalDividendHint : null;
+            var additionalHint = dividendRoute.LeftInCompany < 0 ? Common.Application.IllegalDividendHint : null;
             UI.Begin("Results - " + _clientPage.UITitle + " - " + _illustrationPage.UIIllustrationDate, _countryInfo.CurrencySymbol, new[] { defaultRoute, salaryRoute, dividendRoute }, additionalHint);
 
         }

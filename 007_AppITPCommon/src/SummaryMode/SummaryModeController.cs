@@ -4,7 +4,6 @@ using App.ITP.Common.Externals;
 using App.ITP.Common.Internals;
 using App.ITP.Common.Pages;
 using App.ITP.Common.TaxCalculations;
-using App.ITP.Common.Thresholds;
 using AF.Common;
 using Lib.Common;
 using Lib.Common.Modes;
@@ -71,7 +70,7 @@ namespace App.ITP.Common.SummaryMode
             _summary = Update(ref _input);
             // A negative dividend left in the company adds the illegal dividend hint to the
             // screen.
-            var additionalHint = _summary.LeftInCompany.DividendValue < 0 ? Application.IllegalDividendHint : null;
+            var additionalHint = _summary.LeftInCompany.DividendValue < 0 ? Common.Application.IllegalDividendHint : null;
             UI.Begin("Summary - " + _clientPage.UITitle + " - " + _illustrationPage.UIIllustrationDate,
                 _countryInfoPage.CurrencySymbol,
                 _summary,
@@ -158,7 +157,7 @@ namespace App.ITP.Common.SummaryMode
 
         public Hint GetIllegalDividendHint()
         {
-            return Application.IllegalDividendHint;
+            return Common.Application.IllegalDividendHint;
         }
 
         public Hint GetDefaultRouteHint()
