@@ -311,7 +311,7 @@ namespace Lib.OSX.PDF
 
         private void PrepareChartSubDocument(DocumentBuilder builder, ChartReplacementFieldSection chartReplacementFieldSection)
         {
-            Lib.Common.PDF.Chart.ChartDataColumn[] chartData = chartReplacementFieldSection.ChartData;
+            Lib.Common.PDF.Chart.ChartData chartData = chartReplacementFieldSection.ChartData;
             System.Drawing.Image image = ChartHelpers.CreateChart(chartData, chartReplacementFieldSection.ChartShapeType); 
             if (image != null)
             {
