@@ -176,7 +176,9 @@ namespace App.JalvaVan.Common {
 
             if (page.PageVersion < 2) {
                 // Setup service lookup ids
-                var extraItemsWithSelectedTableItemIds = options.GetAllExtraItems().Union(options.GetAllRestrictedExtraItems()).Where(i => i.LookupTableItems != null && i.LookupTableItems.Any(l => l.Id == null) ||
+                // Every feature code named by a group is passed, so every group's items are visited.
+                var allFeatureCodes = options.ExtraGroups.SelectMany(g => g.FeatureCodeRestrictions ?? new int[0]).ToArray();
+                var extraItemsWithSelectedTableItemIds = options.GetAllExtraItems(allFeatureCodes).Union(options.GetAllRestrictedExtraItems(allFeatureCodes)).Where(i => i.LookupTableItems != null && i.LookupTableItems.Any(l => l.Id == null) ||
                     i.MonthlyPayrollTableItems != null && i.MonthlyPayrollTableItems.Any(l => l.Id == null) ||
                     i.WeeklyPayrollTableItems != null && i.WeeklyPayrollTableItems.Any(l => l.Id == null)).ToArray();
 

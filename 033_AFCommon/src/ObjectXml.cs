@@ -204,7 +204,7 @@ namespace AF.Common
         }
 
         /// <summary>
-        /// Public, non-indexed properties with a setter of any access, each name once (the most
+        /// Public, non-indexed properties with a getter and a setter of any access, each name once (the most
         /// derived wins), in declaration order.
         /// </summary>
         private static IEnumerable<PropertyInfo> Properties(Type type)
@@ -220,7 +220,7 @@ namespace AF.Common
                 var declared = property.DeclaringType == type
                     ? property
                     : property.DeclaringType.GetProperty(property.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (declared != null && declared.GetGetMethod() != null && declared.GetSetMethod(true) != null)
+                if (declared != null && declared.GetGetMethod(true) != null && declared.GetSetMethod(true) != null)
                 {
                     yield return declared;
                 }

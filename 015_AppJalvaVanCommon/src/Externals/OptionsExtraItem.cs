@@ -14,7 +14,8 @@ namespace App.JalvaVan.Common.Externals
             FixedPrice = 0,
             LookupTable = 1,
             PriceMultiple = 2,
-            PayrollTable = 3
+            PayrollTable = 3,
+            PayrollTables = PayrollTable
         }
 
         /// <summary>

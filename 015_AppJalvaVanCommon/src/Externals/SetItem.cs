@@ -8,7 +8,11 @@ namespace App.JalvaVan.Common.Externals
     /// </summary>
     public abstract class SetItem
     {
-        public enum SetItemFormat { LabelOnly, Enabled, Disabled }
+        /// <summary>
+        /// The second names are the ones the screens use: Table and SetItemFormat_Edit for Enabled,
+        /// SetItemFormat_Display for Disabled and SetItemFormat_Export for LabelOnly.
+        /// </summary>
+        public enum SetItemFormat { LabelOnly, Enabled, Disabled, Table = Enabled, SetItemFormat_Edit = Enabled, SetItemFormat_Display = Disabled, SetItemFormat_Export = LabelOnly }
 
 
         public string Id { get; private set; }

@@ -11,7 +11,7 @@ namespace App.JalvaVan.Common.Externals
         /// <summary>
         /// Mirrors FlowTool.PriceMode one to one, so the two conversions below round-trip.
         /// </summary>
-        public enum OfficeUseStates { None, FixedDiscount, Discount, FinalFigure }
+        public enum OfficeUseStates { None, FixedDiscount, Discount, FinalFigure, DiscountPercentage = Discount }
 
 
         public string Title { get; private set; }
@@ -91,31 +91,31 @@ namespace App.JalvaVan.Common.Externals
         /// <summary>
         /// Maps by name. None, and any value not listed, becomes PriceMode.None.
         /// </summary>
-        public static FlowTool.PriceMode OfficeUseStateToPriceMode(OfficeUseStates state)
+        public static Lib.Common.FlowTool.PriceMode OfficeUseStateToPriceMode(OfficeUseStates state)
         {
             switch (state)
             {
                 case OfficeUseStates.Discount:
-                    return FlowTool.PriceMode.Discount;
+                    return Lib.Common.FlowTool.PriceMode.Discount;
                 case OfficeUseStates.FinalFigure:
-                    return FlowTool.PriceMode.FinalFigure;
+                    return Lib.Common.FlowTool.PriceMode.FinalFigure;
                 case OfficeUseStates.FixedDiscount:
-                    return FlowTool.PriceMode.FixedDiscount;
+                    return Lib.Common.FlowTool.PriceMode.FixedDiscount;
             }
-            return FlowTool.PriceMode.None;
+            return Lib.Common.FlowTool.PriceMode.None;
         }
         /// <summary>
         /// Reverse of the mapping above. Unlisted modes become None.
         /// </summary>
-        public static OfficeUseStates PriceModeToOfficeUseState(FlowTool.PriceMode mode)
+        public static OfficeUseStates PriceModeToOfficeUseState(Lib.Common.FlowTool.PriceMode mode)
         {
             switch (mode)
             {
-                case FlowTool.PriceMode.FixedDiscount:
+                case Lib.Common.FlowTool.PriceMode.FixedDiscount:
                     return OfficeUseStates.FixedDiscount;
-                case FlowTool.PriceMode.FinalFigure:
+                case Lib.Common.FlowTool.PriceMode.FinalFigure:
                     return OfficeUseStates.FinalFigure;
-                case FlowTool.PriceMode.Discount:
+                case Lib.Common.FlowTool.PriceMode.Discount:
                     return OfficeUseStates.Discount;
             }
             return OfficeUseStates.None;

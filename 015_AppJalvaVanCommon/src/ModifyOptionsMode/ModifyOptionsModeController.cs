@@ -560,7 +560,8 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
                 new Rule(RuleType.VerifyPhase2, VerifyPhase2CannotDeleteSelectedTurnoverRange),
                 new Rule(RuleType.VerifyPhase2, VerifyPhase2CannotChangeExtraItemExtraItemTypeIfSelectedOrBundled),
                 new Rule(RuleType.VerifyPhase2, VerifyPhase2CannotDeleteExtraItemIfSelectedOrBundled),
-                new Rule(RuleType.VerifyPhase2, VerifyPhase2ExtraItemLookupTableItemsValueOutsideLimit)
+                new Rule(RuleType.VerifyPhase2, VerifyPhase2ExtraItemLookupTableItemsValueOutsideLimit),
+                new Rule(RuleType.VerifyPhase2, VerifyPhase2CannotChangeServiceLevelCollectionSelectedIfSelected)
             };
         }
         //

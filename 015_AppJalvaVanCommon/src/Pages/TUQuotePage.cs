@@ -629,7 +629,7 @@ namespace App.JalvaVan.Common.Pages
             // monthly payment. Otherwise it goes into the upfront total, so it is never counted
             // twice.
             var total = YourBusinessEnabled && QuoteOptions.MonthlyNotUpfrontPaymentMethod ? YourBusinessTotal : 0.0;
-            total += GetOtherProjects().Where(o => (!specialProjectsOnly || o.Type == OtherProject.ProjectType.SpecialProject) && o.MonthlyNotUpFront && o.Selected).Sum(o => o.Price(QuoteOptions));
+            total += GetOtherProjects().Where(o => (!specialProjectsOnly || (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.SpecialProject) && o.MonthlyNotUpFront && o.Selected).Sum(o => o.Price(QuoteOptions));
             // Spread over InvestmentMonths and rounded to pence. Example: 1200 over 12 months
             // gives 100.00.
             return Math.Round(total / QuoteOptions.InvestmentMonths, 2);
@@ -647,7 +647,7 @@ namespace App.JalvaVan.Common.Pages
         public double YourBusinessGetTotalUpfrontInvestment(bool specialProjectsOnly)
         {
             double total = YourBusinessEnabled && !QuoteOptions.MonthlyNotUpfrontPaymentMethod ? YourBusinessTotal : 0.0;
-            total += GetOtherProjects().Where(o => (!specialProjectsOnly || o.Type == OtherProject.ProjectType.SpecialProject) && !o.MonthlyNotUpFront && o.Selected).Sum(o => o.Price(QuoteOptions));
+            total += GetOtherProjects().Where(o => (!specialProjectsOnly || (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.SpecialProject) && !o.MonthlyNotUpFront && o.Selected).Sum(o => o.Price(QuoteOptions));
             // Upfront totals are rounded but not divided by months.
             return Math.Round(total, 2);
         }
@@ -661,17 +661,17 @@ namespace App.JalvaVan.Common.Pages
         {
             // The cast relies on every item of type SpecialProject being a SpecialProject
             // instance, which AfterDeserialise and the copy constructor both keep.
-            return GetOtherProjects().Where(o => o.Type == OtherProject.ProjectType.SpecialProject).Cast<SpecialProject>().ToList();
+            return GetOtherProjects().Where(o => (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.SpecialProject).Cast<SpecialProject>().ToList();
         }
 
         public List<MortgageReference> GetMortgageReferences()
         {
-            return GetOtherProjects().Where(o => o.Type == OtherProject.ProjectType.MortgageReference).Cast<MortgageReference>().ToList();
+            return GetOtherProjects().Where(o => (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.MortgageReference).Cast<MortgageReference>().ToList();
         }
 
         public List<YourTaxInternal> GetYourTaxes()
         {
-            return GetOtherProjects().Where(o => o.Type == OtherProject.ProjectType.Tax).Cast<YourTaxInternal>().ToList();
+            return GetOtherProjects().Where(o => (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.YourTaxInternal).Cast<YourTaxInternal>().ToList();
         }
 
         public static string[] GetPagePaths(IApplicationInterface aI, IApplication application)
@@ -727,7 +727,7 @@ namespace App.JalvaVan.Common.Pages
 
             foreach (var otherProject in original.GetOtherProjects())
             {
-                switch (otherProject.Type)
+                switch ((OtherProject.ProjectType)otherProject.Type)
                 {
                     case OtherProject.ProjectType.SpecialProject:
                         var specialProject = (SpecialProject)otherProject;
@@ -737,7 +737,7 @@ namespace App.JalvaVan.Common.Pages
                         var mortgageReference = (MortgageReference)otherProject;
                         otherProjects.Add(new MortgageReference(mortgageReference.Id, mortgageReference.Description, (OtherProject.ProjectType)mortgageReference.Type, mortgageReference.AmountBorrowed, mortgageReference.ValueOfProperty, mortgageReference.FastTrack, mortgageReference.MonthlyNotUpFront, mortgageReference.Selected, mortgageReference.Started));
                         break;
-                    case OtherProject.ProjectType.Tax:
+                    case OtherProject.ProjectType.YourTaxInternal:
                         var yourTax = (YourTaxInternal)otherProject;
                         otherProjects.Add(new YourTaxInternal(yourTax.Id, yourTax.Description, (OtherProject.ProjectType)yourTax.Type, (OptionsServiceLevel[])Application.DeepCopy(yourTax.ServiceLevels), (OptionsExtraCategory[])Application.DeepCopy(yourTax.ExtraCategories), yourTax.SelectedServiceLevelId, yourTax.MonthlyNotUpFront, yourTax.Selected, yourTax.Started));
                         break;
@@ -813,9 +813,9 @@ namespace App.JalvaVan.Common.Pages
 
                 // All three arrays are rewritten together, even when only one type changed,
                 // because Order spans every type.
-                SetObject(_specialProjectsFieldKeyPrefix, _otherProjects.Where(o => o.Type == OtherProject.ProjectType.SpecialProject).Cast<SpecialProject>().ToArray());
-                SetObject(_mortgageReferencesFieldKeyPrefix, _otherProjects.Where(o => o.Type == OtherProject.ProjectType.MortgageReference).Cast<MortgageReference>().ToArray());
-                SetObject(_yourTaxesFieldKeyPrefix, _otherProjects.Where(o => o.Type == OtherProject.ProjectType.Tax).Cast<YourTaxInternal>().ToArray());
+                SetObject(_specialProjectsFieldKeyPrefix, _otherProjects.Where(o => (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.SpecialProject).Cast<SpecialProject>().ToArray());
+                SetObject(_mortgageReferencesFieldKeyPrefix, _otherProjects.Where(o => (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.MortgageReference).Cast<MortgageReference>().ToArray());
+                SetObject(_yourTaxesFieldKeyPrefix, _otherProjects.Where(o => (OtherProject.ProjectType)o.Type == OtherProject.ProjectType.YourTaxInternal).Cast<YourTaxInternal>().ToArray());
 
                 _otherProjectsDirty = false;
             }

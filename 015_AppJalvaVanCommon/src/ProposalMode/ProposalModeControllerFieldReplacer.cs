@@ -95,6 +95,127 @@ namespace App.JalvaVan.Common.ProposalMode
             return replacementFields.ToArray();
         }
 
+        /// <summary>
+        /// Fields of the main proposal page: the trading entity FPA template, or the special
+        /// project FPA template when Your Business is not part of the proposal. The price covers
+        /// Your Business and the selected special projects; mortgage references and taxes have
+        /// pages of their own.
+        /// </summary>
+        internal static ReplacementField[] ReplaceMainAndSpecialProjectFPAFields(IApplicationInterface AI, TUQuotePage quotePage, ClientPage clientPage, CountryInfoPage countryInfoPage, CompanySettingsPage companySettingsPage, IImage signature)
+        {
+            var replacementFields = new List<ReplacementField>();
+            AddClientAndPracticeFields(replacementFields, AI, clientPage, signature);
+
+            bool yourBusiness = quotePage.YourBusinessEnabled && quotePage.YourBusinessCheckFirstSectionComplete();
+            var tradingEntity = quotePage.QuoteOptions.TradingEntities.FirstOrDefault(t => t.Name == quotePage.TradingEntity);
+            var businessType = quotePage.QuoteOptions.BusinessTypes.FirstOrDefault(b => b.Id == quotePage.YourBusinessBusinessTypeId);
+            var auditRiskType = quotePage.QuoteOptions.AuditRiskTypes.FirstOrDefault(a => a.Id == quotePage.YourBusinessAuditRiskTypeId);
+            var accountingSystem = quotePage.QuoteOptions.AccountingSystems.FirstOrDefault(s => s.AccountingDescriptions != null && s.AccountingDescriptions.Any(d => d.Id == quotePage.YourBusinessAccountingDescriptionId));
+            var turnoverRange = quotePage.QuoteOptions.TurnoverRanges.FirstOrDefault(t => t.Id == quotePage.YourBusinessTurnoverRangeId);
+            bool auditRequired = yourBusiness && quotePage.YourBusinessIsAuditRiskRequired();
+
+            replacementFields.Add(CreateTextField("<Description>", yourBusiness ? quotePage.YourBusinessDescription : string.Empty));
+            replacementFields.Add(CreateTextField("<TradingEntity>", tradingEntity != null ? tradingEntity.Name : _notApplicable));
+            replacementFields.Add(CreateTextField("<TradingEntityText>", yourBusiness && tradingEntity != null ? tradingEntity.FPAText : string.Empty));
+            replacementFields.Add(CreateTextField("<YearEndDate>", quotePage.YourBusinessYearEnd != DateTime.MinValue ? quotePage.YourBusinessYearEnd.ToString("dd MMMM") : _notApplicable));
+            replacementFields.Add(CreateTextField("<YearEndDateWithYear>", quotePage.YourBusinessYearEnd != DateTime.MinValue ? quotePage.YourBusinessYearEnd.ToString("dd MMMM yyyy") : _notApplicable));
+            replacementFields.Add(CreateTextField("<BusinessType>", yourBusiness && businessType != null ? businessType.Name : _notApplicable));
+            replacementFields.Add(CreateTextField("<BusinessTypeText>", yourBusiness && businessType != null ? businessType.FPAText : string.Empty));
+            // The audit risk is part of the agreement only when an audit is required.
+            replacementFields.Add(CreateTextField("<AuditRisk>", auditRequired && auditRiskType != null ? auditRiskType.Name : _notApplicable));
+            replacementFields.Add(CreateTextField("<AuditRiskText>", auditRequired && auditRiskType != null ? auditRiskType.FPAText : string.Empty));
+            replacementFields.Add(CreateTextField("<AccountingSystem>", yourBusiness && accountingSystem != null ? accountingSystem.Name + " - " + accountingSystem.AccountingDescriptions.First(d => d.Id == quotePage.YourBusinessAccountingDescriptionId).Name : _notApplicable));
+            replacementFields.Add(CreateTextField("<TurnoverRange>", yourBusiness && turnoverRange != null ? countryInfoPage.CurrencySymbol + turnoverRange.LowerLimit.ToString() + " - " + countryInfoPage.CurrencySymbol + turnoverRange.UpperLimit.ToString() : _notApplicable));
+            replacementFields.Add(CreateTextField("<ServiceLevel>", yourBusiness ? quotePage.YourBusinessGetServiceLevel().Name : _notApplicable));
+
+            // Chosen extras of the Your Business groups; limited-company items only count for a
+            // limited company.
+            var selectedItems = yourBusiness
+                ? GetSelectedItemFields(quotePage.QuoteOptions.ExtraGroups.Where(g => !g.RestrictCategories && g.Categories != null).SelectMany(g => g.Categories).ToArray(), !quotePage.YourBusinessGetTradingEntity(false).IsLimitedCompany)
+                : new List<ReplacementFieldSection>();
+            replacementFields.Add(new ReplacementField("<SelectedItems>", false, selectedItems.Any() ? selectedItems.ToArray() : new ReplacementFieldSection[] { new ParaReplacementFieldSection(null, _notApplicable) }));
+
+            // The office-use discount is printed only when it is to be shown on the proposal.
+            string discount = string.Empty;
+            if (yourBusiness && quotePage.YourBusinessOfficeUseDiscountShownProposal)
+            {
+                if (quotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.FixedDiscount)
+                    discount = "Discount: " + countryInfoPage.CurrencySymbol + quotePage.YourBusinessOfficeUseValue.ToString("0.00");
+                else if (quotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.Discount)
+                    discount = "Discount: " + quotePage.YourBusinessOfficeUseValue.ToString("0.##") + "%";
+            }
+            replacementFields.Add(CreateTextField("<Discount>", discount));
+
+            var specialProjects = quotePage.GetSpecialProjects().Where(s => s.Selected).ToList();
+            replacementFields.Add(new ReplacementField("<SpecialProjects>", false, specialProjects.Any()
+                ? specialProjects.Select(s => (ReplacementFieldSection)new ParaReplacementFieldSection(s.Description, GetPaymentMethodAmount(countryInfoPage, companySettingsPage.SalesTaxRegistered,
+                    s.MonthlyNotUpFront ? Math.Round(s.Price(quotePage.QuoteOptions) / quotePage.QuoteOptions.InvestmentMonths, 2) : 0, s.MonthlyNotUpFront ? 0 : s.Price(quotePage.QuoteOptions)) + "\r\n")).ToArray()
+                : new ReplacementFieldSection[] { new ParaReplacementFieldSection(null, _notApplicable) }));
+
+            double totalMonthlyInvestment = quotePage.YourBusinessGetTotalMonthlyInvestment(true);
+            double totalUpfrontInvestment = quotePage.YourBusinessGetTotalUpfrontInvestment(true);
+            replacementFields.Add(CreateTextField("<Price>", GetPaymentMethodAmount(countryInfoPage, companySettingsPage.SalesTaxRegistered, totalMonthlyInvestment, totalUpfrontInvestment)));
+            replacementFields.Add(CreateTextField("<MonthlyTotal>", countryInfoPage.CurrencySymbol + totalMonthlyInvestment.ToString("0.00")));
+            replacementFields.Add(CreateTextField("<UpfrontTotal>", countryInfoPage.CurrencySymbol + totalUpfrontInvestment.ToString("0.00")));
+            replacementFields.Add(CreateTextField("<PayMonths>", quotePage.QuoteOptions.InvestmentMonths.ToString()));
+
+            return replacementFields.ToArray();
+        }
+
+        /// <summary>
+        /// Fields of one Your Tax page: the service level, the chosen items, the price, and the
+        /// discount for bringing the records in by the set date with part of the fee paid upfront.
+        /// </summary>
+        internal static ReplacementField[] ReplaceYourTaxFPAFields(IApplicationInterface AI, TUQuotePage quotePage, YourTaxInternal yourTax, ClientPage clientPage, CompanySettingsPage companySettingsPage, CountryInfoPage countryInfoPage, IImage signature)
+        {
+            var replacementFields = new List<ReplacementField>();
+            AddClientAndPracticeFields(replacementFields, AI, clientPage, signature);
+
+            var serviceLevel = string.IsNullOrEmpty(yourTax.SelectedServiceLevelId) || yourTax.ServiceLevels == null ? null : yourTax.ServiceLevels.FirstOrDefault(l => l.Id == yourTax.SelectedServiceLevelId);
+            replacementFields.Add(CreateTextField("<Description>", yourTax.Description ?? string.Empty));
+            replacementFields.Add(CreateTextField("<ServiceLevel>", serviceLevel != null ? serviceLevel.Name : _notApplicable));
+
+            var selectedItems = GetSelectedItemFields(yourTax.ExtraCategories ?? new OptionsExtraCategory[0], !quotePage.YourBusinessGetTradingEntity(false).IsLimitedCompany);
+            replacementFields.Add(new ReplacementField("<SelectedItems>", false, selectedItems.Any() ? selectedItems.ToArray() : new ReplacementFieldSection[] { new ParaReplacementFieldSection(null, _notApplicable) }));
+
+            // Without a service level only the items outside the bundles are priced.
+            double price = serviceLevel != null || string.IsNullOrEmpty(yourTax.SelectedServiceLevelId) ? yourTax.Price(quotePage.QuoteOptions) : 0;
+            double monthlyPrice = yourTax.MonthlyNotUpFront ? Math.Round(price / quotePage.QuoteOptions.InvestmentMonths, 2) : 0;
+            double upfrontPrice = yourTax.MonthlyNotUpFront ? 0 : price;
+            replacementFields.Add(CreateTextField("<Price>", GetPaymentMethodAmount(countryInfoPage, companySettingsPage.SalesTaxRegistered, monthlyPrice, upfrontPrice)));
+            replacementFields.Add(CreateTextField("<PayMonths>", quotePage.QuoteOptions.InvestmentMonths.ToString()));
+
+            replacementFields.Add(CreateTextField("<DiscountPercentage>", quotePage.QuoteOptions.YourTaxDiscountPercentage.ToString() + "%"));
+            replacementFields.Add(CreateTextField("<DiscountBringInDate>", quotePage.QuoteOptions.YourTaxDiscountBringInDate == DateTime.MinValue ? _notApplicable : quotePage.QuoteOptions.YourTaxDiscountBringInDate.ToLongDateString()));
+            replacementFields.Add(CreateTextField("<DiscountedAmount>", countryInfoPage.CurrencySymbol + yourTax.DiscountedAmount(quotePage.QuoteOptions).ToString("0.00")));
+            replacementFields.Add(CreateTextField("<UpfrontPercentage>", quotePage.QuoteOptions.YourTaxDiscountPercentageOfFeePaidUpfront.ToString() + "%"));
+            replacementFields.Add(CreateTextField("<UpfrontPayment>", countryInfoPage.CurrencySymbol + yourTax.UpfrontPayment(quotePage.QuoteOptions).ToString("0.00")));
+
+            return replacementFields.ToArray();
+        }
+
+        private static void AddClientAndPracticeFields(List<ReplacementField> replacementFields, IApplicationInterface AI, ClientPage clientPage, IImage signature)
+        {
+            replacementFields.Add(CreateTextField("<Date>", DateTime.Now.ToLongDateString()));
+            replacementFields.Add(CreateTextField("<BusinessName>", clientPage.FPATitle));
+            replacementFields.Add(CreateTextField("<FirstName>", GetClientNamePart(clientPage.Name, true)));
+            replacementFields.Add(CreateTextField("<LastName>", GetClientNamePart(clientPage.Name, false)));
+            // Empty address lines are left out, so the address prints without gaps.
+            replacementFields.Add(CreateTextField("<ClientAddress>", string.Join("\r\n", new[] { clientPage.Address1, clientPage.Address2, clientPage.Address3, clientPage.Town, clientPage.County, clientPage.Postcode }.Where(l => !string.IsNullOrWhiteSpace(l)))));
+            replacementFields.Add(CreateTextField("<ContactName>", AI.UserName));
+            replacementFields.Add(CreateTextField("<DivisionName>", AI.UserDivisionName));
+            replacementFields.Add(CreateTextField("<DivisionAddress>", AI.UserDivisionAddress));
+            if (signature != null)
+                replacementFields.Add(new ReplacementField("<Signature>", false, new ReplacementFieldSection[] { new ImageReplacementFieldSection(signature) }));
+            else
+                replacementFields.Add(CreateTextField("<Signature>", string.Empty));
+        }
+
+        private static ReplacementField CreateTextField(string tag, string text)
+        {
+            return new ReplacementField(tag, false, new ReplacementFieldSection[] { new ParaReplacementFieldSection(null, text ?? string.Empty) });
+        }
+
         internal static ReplacementField[] ReplacePrintWorkingsFields(IApplicationInterface AI, TUQuotePage tuQuotePage, ClientPage clientPage, string currencySymbol)
         {
             var replacementFields = new List<ReplacementField>();
@@ -695,7 +816,7 @@ namespace App.JalvaVan.Common.ProposalMode
                                     sb.AppendLine("Supporting System Builder Document: " + pelbeVelDomain + extraItem.RelatedDocumentId.ToString());
 
                                 if (extraItem.ShownInExtraCategories != null && extraItem.ShownInExtraCategories.Any())
-                                    sb.AppendLine("Other Categories Shown In: " + quoteOptions.ExtraGroups.Where(g => g.Categories != null).SelectMany(g => g.Categories).Where(c => extraItem.ShownInExtraCategories.Any(f => f.ExtraCategoryId == c.Id)).Select(c => c.Title).OrderBy(t => t).Aggregate((i, j) => i + ", " + j));
+                                    sb.AppendLine("Other Categories Shown In: " + quoteOptions.ExtraGroups.Where(g => g.Categories != null).SelectMany(g => g.Categories).Where(c => extraItem.ShownInExtraCategories.Any(f => f.ExtraCategoryId == c.Id)).Select(c => c.Title).OrderBy(t => t).Aggregate((a, b) => a + ", " + b));
                                 if (extraItem.BundledInServiceLevelIds != null && extraItem.BundledInServiceLevelIds.Any())
                                 {
                                     var serviceLevels = quoteOptions.ServiceLevelCollections.Where(c => c.ServiceLevels != null).SelectMany(c => c.ServiceLevels).Where(l => extraItem.BundledInServiceLevelIds.Contains(l.Id)).Select(l => l.Name).ToArray();

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using AF.Common;
 
-using Lib.Common.CrossCalc;
 using Lib.Common.Pages;
 using Lib.Common.PDF;
 

@@ -13,7 +13,7 @@ namespace App.JalvaVan.Common.QuoteMenuMode
         /// <summary>
         /// Returns the updated panel and says through enabled whether acceptance is allowed.
         /// </summary>
-        AcceptedQuoteMenuPanel AcceptedQuotePanelChanged(AcceptedQuoteMenuPanel panel, out bool enabled);
+        AcceptedQuoteMenuPanel AcceptedQuotePanelChanged(AcceptedQuoteMenuPanel panel, ref bool enabled);
         void PriceOptionQuotePanelSelected(PriceOptionQuoteMenuPanel panel);
         void TotalQuotePanelSelected();
         void ShowQuotes();

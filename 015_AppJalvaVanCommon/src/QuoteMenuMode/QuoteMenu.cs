@@ -133,8 +133,8 @@ namespace App.JalvaVan.Common.QuoteMenuMode
             _relevantQuotePageFeatureCodes = relevantQuotePageFeatureCodes;
             _showDashboard = showDashboard;
             _complete = complete;
-            _totalMonthlyText = Application.GetInvestmentLine(salesTaxRegistered, true);
-            _totalUpfrontText = Application.GetInvestmentLine(salesTaxRegistered, false);
+            _totalMonthlyText = App.JalvaVan.Common.Application.GetInvestmentLine(salesTaxRegistered, true);
+            _totalUpfrontText = App.JalvaVan.Common.Application.GetInvestmentLine(salesTaxRegistered, false);
         }
 
         public override void Execute()
@@ -252,7 +252,7 @@ namespace App.JalvaVan.Common.QuoteMenuMode
             return totalPanel;
         }
 
-        public AcceptedQuoteMenuPanel AcceptedQuotePanelChanged(AcceptedQuoteMenuPanel panel, out bool enabled)
+        public AcceptedQuoteMenuPanel AcceptedQuotePanelChanged(AcceptedQuoteMenuPanel panel, ref bool enabled)
         {
             // A selected panel must carry a date. Deselecting stores DateTime.MinValue, which the
             // accepted panel reads as not accepted.
