@@ -135,7 +135,7 @@ namespace App.RP.Common.ShowProposalMode
             if(RPQuotePage.QuoteOptions.OptionsExtraCategories != null)
                 return RPQuotePage.QuoteOptions.OptionsExtraCategories.OrderBy(category => category.Order).Select(category =>
 			         new LHSMenuGroup(category.Title, category.Items.OrderBy(item => item.Order).Select(item =>
-				         new GenericLabelRow<bool>(string.Format("{0} ({1} {2:#,0})", item.Title, _countryInfoPage.CurrencySymbol, item.Price), item.Selected, RPQuotePage.QuoteNotAccepted)).ToArray())).ToArray();
+				         new GenericLabelRow<bool>(string.Format("{0} ({1} {2:#,0})", item.Title, _countryInfoPage.CurrencySymbol, item.Price), value: item.Selected, enabled: RPQuotePage.QuoteNotAccepted, bold: false)).ToArray())).ToArray();
             else return new LHSMenuGroup[0];
         }
 

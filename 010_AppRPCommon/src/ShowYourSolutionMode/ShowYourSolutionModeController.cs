@@ -90,7 +90,9 @@ namespace App.RP.Common.ShowYourSolutionMode
 
 		public override void Execute () 
 		{
-			var results = Calculator.YourSolutionsFormulas (RPQuotePage);
+			// A copy is taken: the engine keeps the list it returns as its shared cache, which pricing
+			// and the reports read by position, so removals below must not reach it.
+			var results = new System.Collections.Generic.List<Externals.Solution> (Calculator.YourSolutionsFormulas (RPQuotePage));
 			// The hedge fund check reads the third-party fees and trade amount from the solution
 			// at index 4. That solution must be read here, before any removal changes the list.
 			var thirdPartySolution = results [4];

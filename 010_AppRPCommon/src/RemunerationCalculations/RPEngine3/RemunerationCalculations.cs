@@ -3,7 +3,6 @@ using App.RP.Common.Externals;
 using App.RP.Common.Pages;
 using App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions;
 using App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal;
-using App.RP.Common.RemunerationCalculations.RPEngine3.Interest;
 
 namespace App.RP.Common.RemunerationCalculations.RPEngine3
 {

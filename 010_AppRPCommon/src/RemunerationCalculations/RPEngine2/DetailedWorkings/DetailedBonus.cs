@@ -225,7 +225,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
             summary[0, 3] = new TableReplacementFieldSectionCell("Net amount personally receive", true, TableReplacementFieldSectionCell.CellAlignment.Centre);
 
             // Color for total cells
-            PDF.Color c = new PDF.Color(80, 129, 63, 1);
+            Color c = new Color(80, 129, 63, 1);
             double totalTax = 0;
             double totalNICs = 0;
             double totalNeats = 0;

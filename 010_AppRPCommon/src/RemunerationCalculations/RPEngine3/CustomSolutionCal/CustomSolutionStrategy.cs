@@ -115,8 +115,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
             // The plain bonus-only solution from the same page is the baseline; the saving is the
             // baseline's tax and NIC minus this solution's, so a positive value means the custom
             // mix costs less.
-            SolutionBonusFomulas bonus = new SolutionBonusFomulas(page);
-            Solution bonusSolution = bonus.CalculateSolution();
+            Solution bonusSolution = BonusSolution(page);
             // The original corporation tax appears negated here and added in valB, so the two
             // cancel and have no effect on the saving.
             double valA = -sol.LessEmployersNIC - sol.LessThirdPartyFees - sol.LessCorporationTax - sol.ThirdPartyPersonalFees - sol.AdditionalEmployeesNIC - sol.AdditionalPersonalTax - _bonusFormulas.OriginalCorporationTax();
@@ -129,6 +128,14 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
         public double[] CachedNetAmounts
         {
             get { return _cachedNetAmounts; }
+        }
+
+        /// <summary>
+        /// The bonus-only solution of this strategy's engine, the baseline of the saving.
+        /// </summary>
+        protected virtual Solution BonusSolution(IllustrationPage page)
+        {
+            return new SolutionBonusFomulas(page).CalculateSolution();
         }
 
         #region Private Methods

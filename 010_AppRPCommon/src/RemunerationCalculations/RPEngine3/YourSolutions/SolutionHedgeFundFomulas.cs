@@ -141,7 +141,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions {
 			if( AFD6() > 0 ) {
 				double J8_Multi = 0.0;
 
-				List<Director> directors = this.Page.DataEntry.Directors;
+				IList<Director> directors = this.Page.DataEntry.Directors;
 				for( int j = 0; j < directors.Count; j++ ) {
 					Director director = directors[j];
 					// Per-director fee on the director's share, with a floor of MinAlchemyCon
