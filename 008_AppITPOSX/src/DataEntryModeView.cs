@@ -5,7 +5,6 @@ using MonoMac.CoreGraphics;
 using MonoMac.Foundation;
 using MonoMac.ObjCRuntime;
 
-using  Lib.Common.CommonExtensions;
 using  Lib.Common;
 
 using App.ITP.Common;
@@ -13,9 +12,7 @@ using App.ITP.Common.DataEntryMode;
 using App.ITP.Common.Externals;
 using System.Linq;
 
-using Lib.OSX.DataEntryMode;
 using Lib.OSX.AppCore;
-using Lib.OSX.Animation;
 
 namespace App.ITP.OSX
 {

@@ -8,7 +8,7 @@ using App.ITP.Common.Externals;
 using Lib.Common.Modes;
 using Lib.OSX.AppCore;
 using Lib.OSX;
-using App.ITP.OSX.Resources;
+using static App.ITP.OSX.Resources;
 
 namespace App.ITP.OSX {
     /// <summary>
@@ -118,6 +118,9 @@ namespace App.ITP.OSX {
             this.LbValInfoEstimatedRunningCosts.OnChange += (sender, e) => PersistChanges();
             this.LbValInfoEstimatedBusiness.OnChange += (sender, e) => PersistChanges();
             this.SwCarOwnedCompany.OnChanged += (sender, e) => PersistChanges();
+            this.TfUsefullEconomic.Changed += (sender, e) => PersistChanges();
+            this.SwEntrpreneur.OnChanged += (sender, e) => PersistChanges();
+            this.SwCommenef.OnChanged += (sender, e) => PersistChanges();
 
             _partnersTableSource = new PartnersTableViewSource (this);
             TablePartners.Source = _partnersTableSource;
@@ -129,6 +132,8 @@ namespace App.ITP.OSX {
             this.LbPartnerInfoTitle.TextColor = Colors.APP_TINT;
             this.SwSharedToSpouse.TintColor = Colors.APP_TINT;
             this.SwCarOwnedCompany.TintColor = Colors.APP_TINT;
+            this.SwEntrpreneur.TintColor = Colors.APP_TINT;
+            this.SwCommenef.TintColor = Colors.APP_TINT;
             this.LbNetprofit.TextColor = Colors.APP_TINT;
             this.TfNetProfit.TextColor = Colors.APP_TINT;
         }
@@ -240,6 +245,16 @@ namespace App.ITP.OSX {
 
             this.dpEstimateDate.Value = _project.EstimatedDateOfIncorporation.Value;
             this.dpEstimateDate.Enabled = _project.EstimatedDateOfIncorporation.Enabled;
+
+            LbUsefullEconomic.StringValue = _project.UsefulEconomicLife.Label;
+            TfUsefullEconomic.StringValue = _project.UsefulEconomicLife.Value.ToString ();
+            TfUsefullEconomic.Enabled = _project.UsefulEconomicLife.Enabled;
+            LbEntrepreneur.StringValue = _project.EnterpreneurReliefAvailable.Label;
+            SwEntrpreneur.On = _project.EnterpreneurReliefAvailable.Value;
+            SwEntrpreneur.IsEnabled = _project.EnterpreneurReliefAvailable.Enabled;
+            LbCommenef.StringValue = _project.CommencedAfterApril.Label;
+            SwCommenef.On = _project.CommencedAfterApril.Value;
+            SwCommenef.IsEnabled = _project.CommencedAfterApril.Enabled;
 
             _partnersTableSource.Partners = _project.Partners;
 
@@ -402,6 +417,9 @@ namespace App.ITP.OSX {
             _project.EstimateOfGoodwill.Value = DisplayUtils.ParseInt (TfEstimateOfGoodWill.Value, 0);
             _project.EstimatedDateOfIncorporation.Value = this.dpEstimateDate.Value;
             _project.Description.Value = this.tfDescription.StringValue;
+            _project.UsefulEconomicLife.Value = DisplayUtils.ParseInt (TfUsefullEconomic.StringValue, 0);
+            _project.EnterpreneurReliefAvailable.Value = SwEntrpreneur.On;
+            _project.CommencedAfterApril.Value = SwCommenef.On;
 
             // Partner values are written only when the selected index is in range. With no
             // partners, only the business figures are saved.
@@ -431,36 +449,36 @@ namespace App.ITP.OSX {
         }
 
         /// <summary>
-        /// The four navigation handlers share one pattern. The controller may set errorString and
-        /// responseAction through ref. CheckResponse shows nothing when errorString is empty, a
+        /// The four navigation handlers share one pattern. The controller sets errorString and
+        /// responseAction through out. CheckResponse shows nothing when errorString is empty, a
         /// plain message when there is no callback, and otherwise a confirm dialog that reports the
         /// user's choice to the callback.
         /// </summary>
         private void ShowDardboard () {
             string errorString = string.Empty;
             Action<bool> responseAction = null;
-            _controller.ShowDashboard (ref errorString, ref responseAction);
+            _controller.ShowDashboard (out errorString, out responseAction);
             CheckResponse (errorString, responseAction);
         }
 
         void GoBack () {
             string errorString = string.Empty;
             Action<bool> responseAction = null;
-            _controller.ShowMenu (ref errorString, ref responseAction);
+            _controller.ShowMenu (out errorString, out responseAction);
             CheckResponse (errorString, responseAction);
         }
 
         void ShowResultMenu () {
             string errorString = string.Empty;
             Action<bool> responseAction = null;
-            _controller.ShowResults (ref errorString, ref responseAction);
+            _controller.ShowResults (out errorString, out responseAction);
             CheckResponse (errorString, responseAction);
         }
 
         void ShowSummaryMenu () {
             string errorString = string.Empty;
             Action<bool> responseAction = null;
-            _controller.ShowSummary (ref errorString, ref responseAction);
+            _controller.ShowSummary (out errorString, out responseAction);
             CheckResponse (errorString, responseAction);
         }
 

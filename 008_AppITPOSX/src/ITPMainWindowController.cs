@@ -6,12 +6,9 @@ using MonoMac.Foundation;
 using MonoMac.AppKit;
 
 using Lib.OSX;
-using Lib.OSX.Animation;
 using Lib.OSX.AppCore;
 
 using Lib.Common;
-using Lib.Common.CommonExtensions;
-using AF.UI;
 
 namespace App.ITP.OSX
 {

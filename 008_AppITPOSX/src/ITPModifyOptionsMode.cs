@@ -93,9 +93,8 @@ namespace App.ITP.OSX
 
             string message = null;
 
-            // The message is passed by ref and starts null, so a null or empty result means the
-            // save passed.
-            LHSGroups = _controller.UpdateProvider(LHSGroups, ref message);
+            // A null or empty message means the save passed.
+            LHSGroups = _controller.UpdateProvider(LHSGroups, out message);
             if (!string.IsNullOrEmpty(message))
             {
                 Lib.OSX.AlertHelper.ShowMessage(message, View.Window);

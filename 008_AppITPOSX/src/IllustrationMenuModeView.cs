@@ -4,8 +4,6 @@ using MonoMac.AppKit;
 using App.ITP.Common.IllustrationMenuMode;
 using Lib.OSX.AppCore;
 using Lib.OSX.PDF;
-using App.ITP.Shared;
-using Lib.Common.MVC;
 using Lib.OSX;
 using Lib.Common.PDF;
 

@@ -5,8 +5,8 @@ using Lib.OSX.AppCore;
 using App.ITP.Common.PricingMode;
 using System.Linq;
 using App.ITP.Common.Externals;
-using Resources;
-using App.ITP.Common.Internals.IllustrationOptions;
+using static App.ITP.OSX.Resources;
+using static App.ITP.Common.Internals.IllustrationOptions;
 using Lib.Common.PDF;
 using Lib.OSX;
 using App.ITP.Common;
@@ -247,13 +247,13 @@ namespace App.ITP.OSX
 		{
 			string first,second,third;
 
-			// Three wordings by planning option; any option other than Both or ReducingTaxLater
-			// gets the last one.
-			if (_selectedPlanningOption == PlanningOptionsOnGoodwill.Both) {
+			// Three wordings by planning option; any option other than AdvancedPlanning or
+			// DeferGainToRealiseInAFutureSale gets the last one.
+			if (_selectedPlanningOption == PlanningOptionsOnGoodwill.AdvancedPlanning) {
 				first = string.Format ("In addition, based upon an estimated value for goodwill of {0} you may be able to save up to a further {1} in tax.", ((double)_goodwill).FormatPriceNoZeorSpace(_currencySymbol), _goodwillSaving.FormatPriceNoZeorSpace(_currencySymbol));
 				second = "In addition to setting up your limited company we can help you reduce your tax bill significantly and get the best treatment for you.";
 				third = string.Format("We can do everything required to reduce your tax bill by up to {0} for an additional investment of {1}. Your payment terms and instructions to proceed…",_goodwillSaving.FormatPriceNoZeorSpace(_currencySymbol), (_goodwillAdditionalInvestment).FormatPriceNoZeorSpace(_currencySymbol));
-			} else if (_selectedPlanningOption == PlanningOptionsOnGoodwill.ReducingTaxLater) {
+			} else if (_selectedPlanningOption == PlanningOptionsOnGoodwill.DeferGainToRealiseInAFutureSale) {
 				first = string.Format("In addition, based upon an estimated value for goodwill of {0} we can delay payment of {1} in tax, until you eventually make a sale or disposal.", ((double)_goodwill).FormatPriceNoZeorSpace(_currencySymbol),_goodwillSaving.FormatPriceNoZeorSpace(_currencySymbol));
 				second = "In addition to setting up your limited company we can help you reduce your tax bill significantly now and get the best treatment for you";
 				third = string.Format("We can do everything required to reduce your tax bill now by {0} for an additional investment of {1}. Your payment terms and instructions to proceed…",(_goodwillSaving).FormatPriceNoZeorSpace(_currencySymbol), (_goodwillAdditionalInvestment).FormatPriceNoZeorSpace(_currencySymbol));

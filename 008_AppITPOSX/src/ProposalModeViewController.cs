@@ -119,7 +119,7 @@ namespace App.ITP.OSX
 
 		private Tuple<string,string> GetDocumentInfo(DocumentProposalSignViewModel signViewModel)
 		{
-			// Starts null and may be set by the controller through ref; path and error are
+			// Set by the controller through out; path and error are
 			// returned together.
 			string error = null;
 			var path = _controller.GenerateDocument (signViewModel.BankName, 
@@ -128,7 +128,7 @@ namespace App.ITP.OSX
 				signViewModel.BankAccountSortCode,
 				signViewModel.BankAccountNumber,
 				signViewModel.ImageSignature,
-				ref error);
+				out error);
 
 			return new Tuple<string, string> (path, error);
 		}

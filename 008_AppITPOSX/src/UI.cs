@@ -5,7 +5,6 @@ using AF.Common;
 
 using App.ITP.Common;
 using App.ITP.Common.Externals;
-using App.ITP.Common.ITPMobileServices;
 using App.ITP.Common.PricingMode;
 using App.ITP.Common.DataEntryMode;
 using App.ITP.Common.ModifyOptionsMode;
@@ -13,7 +12,6 @@ using App.ITP.Common.ResultsMode;
 using App.ITP.Common.SummaryMode;
 using App.ITP.Common.ProposalMode;
 using App.ITP.Common.IllustrationMenuMode;
-using App.ITP.Common.Exceptions;
 
 using Lib.Common;
 using Lib.Common.Modes;

@@ -5,8 +5,7 @@ using System;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using App.RP.Common.Externals;
-using Lib.OSX.Xib;
-using App.RP.OSX.Resources;
+using static App.RP.OSX.Resources;
 
 namespace App.RP.OSX
 {

@@ -4,6 +4,7 @@ namespace App.RP.OSX
     using Common;
     using Common.Externals;
     using Lib.OSX;
+    using WeakSubscription = Lib.OSX.WeakSubscription;
     using MonoMac.AppKit;
     using MonoMac.Foundation;
     using System;

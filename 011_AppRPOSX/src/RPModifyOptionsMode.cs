@@ -41,8 +41,11 @@ namespace App.RP.OSX
             // The view may only be touched on the main thread, so the setup is marshalled there
             // whichever thread Begin is called from.
             Lib.OSX.ThreadHelper.EnsureInvokeOnMainThread(() => {
-
-                this.BeginView(title, currencySymbol, wordPickerURL, groups);
+                HeaderButtonsView.LeftHeaderButtonViewModels = new HeaderButtonViewModel[] {
+                    new HeaderButtonViewModel(ButtonTypeEnum.Dashboard, _controller.ShowDashboard, true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Back, _controller.ShowPrevious, true)
+                };
+                this.BeginUI(title, currencySymbol, wordPickerURL, groups);
             });
         }
 

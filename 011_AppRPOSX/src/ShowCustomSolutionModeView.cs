@@ -3,7 +3,6 @@ using System;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 using Lib.OSX;
-using Resources;
 using Lib.OSX.AppCore;
 
 namespace App.RP.OSX

@@ -45,7 +45,7 @@ namespace App.RP.OSX
 		{
 			base.AwakeFromNib();
 			HeaderView.LeftHeaderButtonViewModels = new HeaderButtonViewModel[]{
-				new HeaderButtonViewModel(ButtonTypeEnum.Illustration, ShowDashboard),
+				new HeaderButtonViewModel(ButtonTypeEnum.Illustration, () => _controller.ShowIllustration()),
 				new HeaderButtonViewModel(ButtonTypeEnum.Back, GoBack)
 			};
 			HeaderView.RightHeaderButtonViewModels = new HeaderButtonViewModel[]{ new HeaderButtonViewModel(ButtonTypeEnum.Pricing, ShowPricing) };

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 using Lib.OSX;
-using Resources;
+using static App.RP.OSX.Resources;
 using Lib.OSX.AppCore;
 using App.RP.Common.ShowIllustrationMode;
 

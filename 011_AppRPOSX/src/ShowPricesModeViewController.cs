@@ -8,13 +8,9 @@ using App.RP.Common.ShowPricesMode;
 using App.RP.Common.Externals;
 using System.Collections.Generic;
 using Lib.Common.PDF;
-using App.RP.Common.PDF.Contents.ShowPrices;
-using App.RP.OSX.Resources;
-using Lib.OSX.Resources;
+using static App.RP.OSX.Resources;
 using Lib.OSX.PDF;
 using Lib.OSX;
-using App.RP.Common.PDF;
-using Lib.OSX.Xib;
 
 namespace App.RP.OSX
 {

@@ -7,9 +7,8 @@ using Lib.OSX.AppCore;
 using App.RP.Common.ShowProposalMode;
 using Lib.Common.Modes;
 using Lib.Common.PDF;
-using App.RP.Common.PDF;
 using Lib.OSX;
-using App.RP.OSX.Resources;
+using static App.RP.OSX.Resources;
 using Lib.OSX.PDF;
 using Lib.Common.OptionsTool;
 

@@ -1,4 +1,3 @@
-using App.JalvaVan.Common.Area.Common.PricePanel.PanelStdQuoteOptions.CategoryItems;
 using System.Collections.Generic;
 
 namespace App.JalvaVan.OSX

@@ -245,7 +245,7 @@ namespace App.JalvaVan.OSX
 		/// Puts a view in the bottom-left host, sized to fill it. A view already hosted there is
 		/// not re-added; only its siblings are removed when asked.
 		/// </summary>
-		public void ShowViewInBottomLeft(NSView view, bool removeOtherViews){
+		public void ShowViewInBottomLeft(NSView view, bool removeOtherViews = true){
 			if (view.Superview == ViewHostContentLeftBottom) {
 				if (removeOtherViews)
 					RemoveAllBottomLeftViews(new NSView[] { view });
@@ -264,7 +264,7 @@ namespace App.JalvaVan.OSX
 			return;
 		}
 		
-		public void ShowViewInBottomRight(NSView view, bool removeOtherViews){
+		public void ShowViewInBottomRight(NSView view, bool removeOtherViews = true){
 			if (view.Superview == ViewHostContentRightBottom) {
 				if (removeOtherViews)
 					RemoveAllBottomRightViews(new NSView[] { view });
@@ -342,7 +342,7 @@ namespace App.JalvaVan.OSX
 		/// When removeAllViewIfHidden is set, hiding also empties the panel; showing it never
 		/// restores any views.
 		/// </summary>
-		public void SetHiddenBottomLeftPanel(bool hidden, bool removeAllViewIfHidden){
+		public void SetHiddenBottomLeftPanel(bool hidden, bool removeAllViewIfHidden = true){
 			HiddenBottomLeftPanel = hidden;
 			if (hidden && removeAllViewIfHidden)
 				RemoveAllBottomLeftViews(null);

@@ -1,5 +1,4 @@
 using Lib.OSX.AppCore;
-using Lib.OSX.AppCore.Delegates;
 using MonoMac.Foundation;
 using System;
 

@@ -2,7 +2,6 @@ using App.JalvaVan.Common.Externals;
 using App.JalvaVan.Common.ShowExtrasMode;
 using Lib.OSX;
 using Lib.OSX.AppCore;
-using Lib.OSX.AppCore.Delegates;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
 using System;
@@ -100,12 +99,12 @@ namespace App.JalvaVan.OSX {
                 // The header callbacks are wrapped weakly so the header buttons do not keep this
                 // controller alive.
                 HeaderView.LeftHeaderButtonViewModels = new[]{
-                    new HeaderButtonViewModel(ButtonTypeEnum.Dasboard, WeakSubscription.Weak.WeakAction(ShowDardboard), true),
-                    new HeaderButtonViewModel(ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction(GoBack), true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Dasboard, Lib.OSX.WeakSubscription.Weak.WeakAction(ShowDardboard), true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction(GoBack), true),
                 };
             } else {
                 HeaderView.LeftHeaderButtonViewModels = new[]{
-                    new HeaderButtonViewModel(ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction(GoBack), true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction(GoBack), true),
                 };
             }
             // The table is rebuilt from the new choices and the field subscriptions are swapped

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Lib.OSX;
 using App.JalvaVan.Common.Externals;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
@@ -109,7 +110,7 @@ namespace App.JalvaVan.OSX
 			return null;
 		}
 
-		public static Task ShowEditorPopup(NSWindow window, SetItem item, bool canCancel)
+		public static Task ShowEditorPopup(NSWindow window, SetItem item, bool canCancel = true)
 		{
 			var tcs = new TaskCompletionSource<object>();
 			// With no window there is nothing to attach a popup to, so the task completes at once.
@@ -440,16 +441,16 @@ namespace App.JalvaVan.OSX
 			switch (format)
 			{
 				case SetItem.SetItemFormat.SetItemFormat_Edit:
-					return ViewModelField.FieldFormat.FieldFormat_Edit;
+					return ViewModelField.FieldFormat.Enabled;
 				case SetItem.SetItemFormat.SetItemFormat_Display:
-					return ViewModelField.FieldFormat.FieldFormat_Display;
+					return ViewModelField.FieldFormat.Disabled;
 				case SetItem.SetItemFormat.SetItemFormat_Export:
-					return ViewModelField.FieldFormat.FieldFormat_Export;
+					return ViewModelField.FieldFormat.LabelOnly;
 				// Unknown formats fall back to Edit.
 				default:
 					break;
 			}
-			return ViewModelField.FieldFormat.FieldFormat_Edit;
+			return ViewModelField.FieldFormat.Enabled;
 		}
 
 		#endregion

@@ -2,7 +2,6 @@ using System;
 
 using MonoMac.Foundation;
 using MonoMac.AppKit;
-using AF;
 
 namespace App.JalvaVan.OSX
 {

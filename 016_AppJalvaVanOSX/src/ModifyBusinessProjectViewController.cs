@@ -245,6 +245,19 @@ namespace App.JalvaVan.OSX
 			return setItem;
 		}
 
+		/// <summary>
+		/// Shows the value popup of a chosen set item in the window of the anchor; done runs when
+		/// it closes, however it closes, so the waiting caller is always released.
+		/// </summary>
+		private async System.Threading.Tasks.Task ConfirmDeleteJobAsync (CAPageControl anchor, SetItem item, Action done)
+		{
+			try {
+				await FieldsItemSetHelper.ShowEditorPopup (anchor.Window, item);
+			} finally {
+				done ();
+			}
+		}
+
 		void BeginImpl (string salesTaxSuffix, string currencySymbol, bool showDashboard, YourBusinessProject project, bool panelEditable, Func<YourBusinessProject, YourBusinessProject> updateProvider)
 		{
 			this._salesTaxSuffix = salesTaxSuffix;
@@ -605,7 +618,7 @@ namespace App.JalvaVan.OSX
 					this.RemoveAllBottomRightPanel ();
 					this.ShowPricePanel ();
 				} else {
-					this._paymentMethodViewController.Populate (this._project.MonthlyNotUpfrontPaymentMethod ? PaymentMethodPanelViewController.PaymentMethod.Monthly : PaymentMethodPanelViewController.PaymentMethod.Upfront, this._panelEditable);
+					this._paymentMethodViewController.Populate (this._project.MonthlyNotUpfrontPaymentMethod ? PaymentMethodPanelViewController.PaymentMethod.Monthly : PaymentMethodPanelViewController.PaymentMethod.UpFront, this._panelEditable);
 				}
 			}
 		}

@@ -6,11 +6,9 @@ using MonoMac.AppKit;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using Lib.Common.Modes;
-using Lib.Common.AppCore;
 
 using App.JalvaVan.Common.ModifyMortgageReferenceMode;
 using App.JalvaVan.Common.Externals;
-using App.JalvaVan.Common.DefaultCustomization;
 
 namespace App.JalvaVan.OSX
 {
@@ -173,13 +171,13 @@ namespace App.JalvaVan.OSX
 			if (showDashboard) {
 
 				HeaderView.LeftHeaderButtonViewModels = new[] {
-					new HeaderButtonViewModel (ButtonTypeEnum.Menu, WeakSubscription.Weak.WeakAction (GoToDashboard)),
-					new HeaderButtonViewModel (ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction (GoBack)),
+					new HeaderButtonViewModel (ButtonTypeEnum.Menu, Lib.OSX.WeakSubscription.Weak.WeakAction (GoToDashboard)),
+					new HeaderButtonViewModel (ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction (GoBack)),
 				};
 
 			} else {
 				HeaderView.LeftHeaderButtonViewModels = new[] {
-					new HeaderButtonViewModel (ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction (GoBack)),
+					new HeaderButtonViewModel (ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction (GoBack)),
 				};
 			}
 

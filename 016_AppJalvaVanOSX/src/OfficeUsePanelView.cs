@@ -2,11 +2,9 @@ using System;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 
-using App.JalvaVan.Common.Model;
 using Lib.Common;
 using Lib.OSX;
 using Lib.OSX.AppCore;
-using Lib.OSX.DBB;
 
 namespace App.JalvaVan.OSX
 {

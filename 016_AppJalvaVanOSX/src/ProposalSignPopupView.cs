@@ -44,14 +44,14 @@ namespace App.JalvaVan.OSX
                 {
                     new HeaderButtonViewModel(
                         ButtonTypeEnum.Cancel,
-                        WeakSubscription.Weak.WeakAction(Close),
+                        Lib.OSX.WeakSubscription.Weak.WeakAction(Close),
                         isEnabled: true)
                 };
             HeaderView.RightHeaderButtonViewModels = new HeaderButtonViewModel[]
                 {
                     new HeaderButtonViewModel(
                         ButtonTypeEnum.Done,
-                        WeakSubscription.Weak.WeakAction(Commit),
+                        Lib.OSX.WeakSubscription.Weak.WeakAction(Commit),
                         isEnabled: true)
                 };
             HeaderView.LabelTitle.StringValue = "Proposal Details";

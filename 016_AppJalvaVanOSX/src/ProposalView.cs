@@ -4,7 +4,6 @@ using MonoMac.ObjCRuntime;
 
 using Lib.OSX;
 using Lib.OSX.AppCore;
-using Lib.Common.AppCore;
 
 namespace App.JalvaVan.OSX
 {

@@ -1,7 +1,6 @@
 using MonoMac.AppKit;
 using MonoMac.Foundation;
 using MonoMac.PdfKit;
-using Lib.Common.AppCore;
 using Lib.Common.Modes;
 using Lib.OSX;
 using Lib.OSX.AppCore;
@@ -116,21 +115,21 @@ namespace App.JalvaVan.OSX
 
 			if (showDashboard) {
 				HeaderView.LeftHeaderButtonViewModels = new[] {
-				new HeaderButtonViewModel (ButtonTypeEnum.Menu, WeakSubscription.Weak.WeakAction (ShowDashboard)),
-				new HeaderButtonViewModel (ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction (ShowQuoteMenu)),
+				new HeaderButtonViewModel (ButtonTypeEnum.Menu, Lib.OSX.WeakSubscription.Weak.WeakAction (ShowDashboard)),
+				new HeaderButtonViewModel (ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction (ShowQuoteMenu)),
 				};
 
 			} else {
 				HeaderView.LeftHeaderButtonViewModels = new[] {
-					new HeaderButtonViewModel (ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction (ShowQuoteMenu)),
+					new HeaderButtonViewModel (ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction (ShowQuoteMenu)),
 				};
 			}
 
 			HeaderView.RightHeaderButtonViewModels = new[] {
-				new HeaderButtonViewModel (ButtonTypeEnum.EditSign, WeakSubscription.Weak.WeakAction (Sign), _enabled),
-				new HeaderButtonViewModel (ButtonTypeEnum.Email, WeakSubscription.Weak.WeakAction (SendEmail)),
-				new HeaderButtonViewModel (ButtonTypeEnum.WordEmail, WeakSubscription.Weak.WeakAction (WordEmail)),
-				new HeaderButtonViewModel (ButtonTypeEnum.Print, WeakSubscription.Weak.WeakAction (Print))
+				new HeaderButtonViewModel (ButtonTypeEnum.EditSign, Lib.OSX.WeakSubscription.Weak.WeakAction (Sign), _enabled),
+				new HeaderButtonViewModel (ButtonTypeEnum.Email, Lib.OSX.WeakSubscription.Weak.WeakAction (SendEmail)),
+				new HeaderButtonViewModel (ButtonTypeEnum.WordEmail, Lib.OSX.WeakSubscription.Weak.WeakAction (WordEmail)),
+				new HeaderButtonViewModel (ButtonTypeEnum.Print, Lib.OSX.WeakSubscription.Weak.WeakAction (Print))
 
 			};
 

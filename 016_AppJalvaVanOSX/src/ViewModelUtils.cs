@@ -9,7 +9,7 @@ namespace App.JalvaVan.OSX
         /// <summary>
         /// Returns a new array one longer with the item at the end; null input gives null back.
         /// </summary>
-        public static T[] AddNew<T>(T[] items, T item)
+        public static T[] AddNew<T>(this T[] items, T item)
         {
             if (items == null)
             {
@@ -25,7 +25,7 @@ namespace App.JalvaVan.OSX
         /// Swaps the first match with its predecessor; false when missing, already first or the
         /// target is under minIndex, e.g. minIndex 1 keeps item 0 fixed.
         /// </summary>
-        public static bool MoveUp<T>(T[] items, T item, int minIndex = int.MinValue)
+        public static bool MoveUp<T>(this T[] items, T item, int minIndex = int.MinValue)
         {
             if (items == null || items.Length == 0)
             {
@@ -52,7 +52,7 @@ namespace App.JalvaVan.OSX
         /// Swaps the first match with its successor; false when missing, last, or the target is
         /// over maxIndex.
         /// </summary>
-        public static bool MoveDown<T>(T[] items, T item, int maxIndex = int.MaxValue)
+        public static bool MoveDown<T>(this T[] items, T item, int maxIndex = int.MaxValue)
         {
             if (items == null || items.Length == 0)
             {
@@ -87,7 +87,7 @@ namespace App.JalvaVan.OSX
         /// <summary>
         /// Same as the array version, using the list's own IndexOf.
         /// </summary>
-        public static bool MoveUp<T>(IList<T> items, T item, int minIndex = int.MinValue)
+        public static bool MoveUp<T>(this IList<T> items, T item, int minIndex = int.MinValue)
         {
             if (items == null || items.Count == 0)
             {
@@ -110,7 +110,7 @@ namespace App.JalvaVan.OSX
             Wrap(items, index, dstIndex);
             return true;
         }
-        public static bool MoveDown<T>(IList<T> items, T item, int maxIndex = int.MaxValue)
+        public static bool MoveDown<T>(this IList<T> items, T item, int maxIndex = int.MaxValue)
         {
             if (items == null || items.Count == 0)
             {
@@ -145,7 +145,7 @@ namespace App.JalvaVan.OSX
         /// <summary>
         /// Removes every equal item, not just the first; elements must not be null.
         /// </summary>
-        public static T[] Remove<T>(T[] items, T item)
+        public static T[] Remove<T>(this T[] items, T item)
         {
             return items.Where(x => !x.Equals(item)).ToArray();
         }
@@ -153,7 +153,7 @@ namespace App.JalvaVan.OSX
         /// <summary>
         /// Returns a new array; an index outside 0 to Length throws.
         /// </summary>
-        public static T[] Insert<T>(T[] items, T item, int index)
+        public static T[] Insert<T>(this T[] items, T item, int index)
         {
             if (items == null)
             {

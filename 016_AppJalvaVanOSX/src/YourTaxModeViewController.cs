@@ -1,9 +1,7 @@
 using Lib.Common.Modes;
 using Lib.OSX;
-using App.JalvaVan.Common.YourTaxMode;
 using App.JalvaVan.Common.Externals;
 using Lib.OSX.AppCore;
-using Lib.OSX.AppCore.Delegates;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
 using System;
@@ -58,9 +56,9 @@ namespace App.JalvaVan.OSX {
             base.Intialize();
             // Panel callbacks are held weakly so the panels do not keep this controller alive. Any
             // edit in the description or discount panel saves and reapplies the whole project.
-            _descriptionPanelController = new DescriptionPanelViewController(WeakSubscription.Weak.WeakAction(PersistChanges));
-            _discountPanelController = new DiscountPanelViewController(WeakSubscription.Weak.WeakAction(PersistChanges));
-            _paymentPanelController = new PaymentMethodPanelViewController(WeakSubscription.Weak.WeakAction<PaymentMethodPanelViewController.PaymentMethod>(HandlePaymentPanelSelectionChanged));
+            _descriptionPanelController = new DescriptionPanelViewController(Lib.OSX.WeakSubscription.Weak.WeakAction(PersistChanges));
+            _discountPanelController = new DiscountPanelViewController(Lib.OSX.WeakSubscription.Weak.WeakAction(PersistChanges));
+            _paymentPanelController = new PaymentMethodPanelViewController(Lib.OSX.WeakSubscription.Weak.WeakAction<PaymentMethodPanelViewController.PaymentMethod>(HandlePaymentPanelSelectionChanged));
             _pricePanelController = new PricePanelViewController();
         }
 
@@ -136,13 +134,13 @@ namespace App.JalvaVan.OSX {
             _panelEditable = panelEditable;
             if (showDashboard) {
                 HeaderView.LeftHeaderButtonViewModels = new[]{
-                    new HeaderButtonViewModel(ButtonTypeEnum.Dasboard, WeakSubscription.Weak.WeakAction(ShowDashboard), true),
-                    new HeaderButtonViewModel(ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction(GoBack), true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Dasboard, Lib.OSX.WeakSubscription.Weak.WeakAction(ShowDashboard), true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction(GoBack), true),
                 };
             }
             else {
                 HeaderView.LeftHeaderButtonViewModels = new[]{
-                    new HeaderButtonViewModel(ButtonTypeEnum.Back, WeakSubscription.Weak.WeakAction(GoBack), true),
+                    new HeaderButtonViewModel(ButtonTypeEnum.Back, Lib.OSX.WeakSubscription.Weak.WeakAction(GoBack), true),
                 };
             }
             ApplyProject(project);

@@ -10,7 +10,7 @@ namespace Lib.OSX
         /// <summary>
         /// A null array comes back as null, and the item is not added.
         /// </summary>
-        public static T[] AddItem<T>(T[] source, T item) {
+        public static T[] AddItem<T>(this T[] source, T item) {
             if (source != null) {
                 var list = source.ToList();
                 list.Add(item);
@@ -23,7 +23,7 @@ namespace Lib.OSX
         /// Moves an element in place, shifting the ones between. Moving index 1 to 3 in [a,b,c,d]
         /// gives [a,c,d,b]. A newIndex outside the array does nothing, but oldIndex is not checked.
         /// </summary>
-        public static void Move<T>(T[] source, int oldIndex, int newIndex) {
+        public static void Move<T>(this T[] source, int oldIndex, int newIndex) {
             if (oldIndex == newIndex || newIndex < 0 || newIndex >= source.Length) {
                 return;
             }
@@ -39,7 +39,7 @@ namespace Lib.OSX
         /// <summary>
         /// Only the first equal element is removed. A null array comes back as null.
         /// </summary>
-        public static T[] Remove<T>(T[] source, T item) {
+        public static T[] Remove<T>(this T[] source, T item) {
             if (source != null) {
                 var list = source.ToList();
                 list.Remove(item);

@@ -87,7 +87,7 @@ namespace Lib.OSX
 				return;
 			_lastKey = key;
 
-			var img = await AppCore.ImageLoaderManger.ResourceImageLoader.LoadAsync(key, state);
+			var img = await ImageLoaderManger.ResourceImageLoader.LoadAsync(key, state);
 			if (key ==_lastKey)
 			{
 				Image = img;

@@ -76,7 +76,7 @@ namespace Lib.OSX
 			var field = (BooleanField)Field;
 			// Applies the switch state without firing OnChanged, so binding does not write back to
 			// the field.
-			SwitchView.SetOn (field.On, false, true);
+			SwitchView.SetOn (field.On, false, false);
 			SetSwitchViewHidden (field.BooleanHidden);
 			SetSwitchViewEnable (field.BooleanEnable);
 			if (field.TintColor != null) {

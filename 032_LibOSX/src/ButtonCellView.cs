@@ -21,7 +21,7 @@ namespace Lib.OSX
         {
             _btnAdd.Clear();
 
-            if (TypedField.ButtonCellType == ButtonCellField.ButtonType.Title)
+            if (TypedField.ButtonCellType == ButtonCellType.Label)
             {
                 _btnAdd.UpdateRoundBorder(TypedField.Title, TypedField.TintColor, 5f);
 

@@ -44,7 +44,7 @@ namespace Lib.OSX
             }
         }
 
-        public static CACommand<T> Create(Action<T> action, bool isWeak)
+        public static CACommand<T> Create(Action<T> action, bool isWeak = false)
         {
             return isWeak ? new CACommand<T>(Weak.WeakAction<T>(action)) : new CACommand<T>(action);
         }

@@ -243,11 +243,11 @@ namespace Lib.OSX
             {
                 TextFieldFilterText.Changed += OnTextFieldFilterTextChanged;
                 TableView.ExtendsDelegate = this;
-                SubcribeViewModelsValueChanged(false);
+                SubcribeViewModelsValueChanged(true);
             }
             else
             {
-                SubcribeViewModelsValueChanged(true);
+                SubcribeViewModelsValueChanged(false);
             }
         }
 

@@ -10,7 +10,7 @@ namespace Lib.OSX
         /// <summary>
         /// can convert to double
         /// </summary>
-        public static bool CanConvertToDouble(System.Object obj)
+        public static bool CanConvertToDouble(this System.Object obj)
         {
             if (obj == null)
             {

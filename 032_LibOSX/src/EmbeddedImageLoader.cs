@@ -121,10 +121,11 @@ namespace Lib.OSX
         }
 
         /// <summary>
-        /// Errors are currently discarded here.
+        /// Errors go to the debug output only; the caller gets no image.
         /// </summary>
         private static void OnError(string resource, Assembly assembly, string msg)
         {
+            DebugUtils.WriteLine("Image {0} not loaded from {1}: {2}", resource, assembly, msg);
         }
         #endregion
     }

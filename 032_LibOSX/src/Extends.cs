@@ -1,6 +1,5 @@
 using MonoMac.AppKit;
 using MonoMac.CoreGraphics;
-using AF;
 
 namespace Lib.OSX
 {
@@ -11,6 +10,8 @@ namespace Lib.OSX
 	{
 		Label,
 		Image,
+		Image1,
+		ImageVerticalCenter,
 	}
 	/// <summary>
 	/// Kinds of command button, each standing for one business-form action.
@@ -35,5 +36,36 @@ namespace Lib.OSX
 		Upload,
 		Download,
 		Word,
+		GoBack,
+		GoHome,
+		Menu,
+		Dasboard,
+		DetailFlag,
+		BackUp,
+		DashboardUp,
+		OptionUp,
+		GO_BACK,
+		MODE_DATA_ENTRY,
+		MODE_HOME_BUTTON,
+		HomePage,
+		Forward,
+		BackButton,
+		Calculator,
+		CustomPlan,
+		Illustration,
+		back,
+		home,
+		options,
+		Cancel,
+		Done,
+		Clients,
+		Pie,
+		Save,
+		Settings,
+		Close,
+		EditSign,
+		WordEmail,
+		New,
+		ShowMenu,
 	}
 }

@@ -3,7 +3,6 @@ using MonoMac.AppKit;
 using MonoMac.Foundation;
 using System.Drawing;
 using Lib.OSX.AppCore;
-using CommonResources = Lib.Common.Settings.CommonResources;
 
 namespace Lib.OSX
 {
@@ -13,7 +12,7 @@ namespace Lib.OSX
         private bool _enabled;
         private string _tooltip = string.Empty;
 
-        public HeaderButtonViewModel(ButtonTypeEnum buttonType, Action action, bool enabled = true)
+        public HeaderButtonViewModel(ButtonTypeEnum buttonType, Action action, bool isEnabled = true)
         {
             ButtonType = buttonType;
             if (action != null)
@@ -22,7 +21,7 @@ namespace Lib.OSX
                 // CommandAction null, which makes PerformAction do nothing.
                 CommandAction = state => action();
             }
-            _enabled = enabled;
+            _enabled = isEnabled;
         }
 
         public HeaderButtonViewModel(ButtonTypeEnum buttonType, Action action, string tooltip, bool enabled = true)
@@ -175,6 +174,130 @@ namespace Lib.OSX
                     case ButtonTypeEnum.Word:
                         ResourceKey = "Lib.OSX.Resources.Word.png";
                         _tooltip = "Email Word";
+                        break;
+                    case ButtonTypeEnum.GoBack:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Back";
+                        break;
+                    case ButtonTypeEnum.BackUp:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Back";
+                        break;
+                    case ButtonTypeEnum.GO_BACK:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Back";
+                        break;
+                    case ButtonTypeEnum.BackButton:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Back";
+                        break;
+                    case ButtonTypeEnum.back:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Back";
+                        break;
+                    case ButtonTypeEnum.Clients:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Clients";
+                        break;
+                    case ButtonTypeEnum.Cancel:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Cancel";
+                        break;
+                    case ButtonTypeEnum.Close:
+                        ResourceKey = "Lib.OSX.Resources.Back.png";
+                        _tooltip = "Close";
+                        break;
+                    case ButtonTypeEnum.GoHome:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Home";
+                        break;
+                    case ButtonTypeEnum.Menu:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Menu";
+                        break;
+                    case ButtonTypeEnum.Dasboard:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Dashboard";
+                        break;
+                    case ButtonTypeEnum.DetailFlag:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Dashboard";
+                        break;
+                    case ButtonTypeEnum.DashboardUp:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Dashboard";
+                        break;
+                    case ButtonTypeEnum.MODE_HOME_BUTTON:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Dashboard";
+                        break;
+                    case ButtonTypeEnum.HomePage:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Home";
+                        break;
+                    case ButtonTypeEnum.home:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Dashboard";
+                        break;
+                    case ButtonTypeEnum.Pie:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Dashboard";
+                        break;
+                    case ButtonTypeEnum.ShowMenu:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Menu";
+                        break;
+                    case ButtonTypeEnum.Illustration:
+                        ResourceKey = "Lib.OSX.Resources.Dashboard.png";
+                        _tooltip = "Illustration";
+                        break;
+                    case ButtonTypeEnum.OptionUp:
+                        ResourceKey = "Lib.OSX.Resources.Options.png";
+                        _tooltip = "Options";
+                        break;
+                    case ButtonTypeEnum.options:
+                        ResourceKey = "Lib.OSX.Resources.Options.png";
+                        _tooltip = "Options";
+                        break;
+                    case ButtonTypeEnum.Settings:
+                        ResourceKey = "Lib.OSX.Resources.Options.png";
+                        _tooltip = "Settings";
+                        break;
+                    case ButtonTypeEnum.MODE_DATA_ENTRY:
+                        ResourceKey = "Lib.OSX.Resources.Edit.png";
+                        _tooltip = "Data Entry";
+                        break;
+                    case ButtonTypeEnum.Forward:
+                        ResourceKey = "Lib.OSX.Resources.Right-arrow-black.png";
+                        _tooltip = "Forward";
+                        break;
+                    case ButtonTypeEnum.Calculator:
+                        ResourceKey = "Lib.OSX.Resources.ic_quotes.png";
+                        _tooltip = "Pricing";
+                        break;
+                    case ButtonTypeEnum.CustomPlan:
+                        ResourceKey = "Lib.OSX.Resources.ic_custom_solutions.png";
+                        _tooltip = "Custom Solution";
+                        break;
+                    case ButtonTypeEnum.Done:
+                        ResourceKey = "Lib.OSX.Resources.Done.png";
+                        _tooltip = "Done";
+                        break;
+                    case ButtonTypeEnum.Save:
+                        ResourceKey = "Lib.OSX.Resources.Done.png";
+                        _tooltip = "Save";
+                        break;
+                    case ButtonTypeEnum.EditSign:
+                        ResourceKey = "Lib.OSX.Resources.Sign.png";
+                        _tooltip = "Sign";
+                        break;
+                    case ButtonTypeEnum.WordEmail:
+                        ResourceKey = "Lib.OSX.Resources.Word.png";
+                        _tooltip = "Email Word";
+                        break;
+                    case ButtonTypeEnum.New:
+                        ResourceKey = "Lib.OSX.Resources.Add.png";
+                        _tooltip = "New";
                         break;
                 }
             }

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using MonoMac.AppKit;
+using MonoMac.Foundation;
 using Lib.Common;
 
 namespace Lib.OSX
@@ -23,7 +25,10 @@ namespace Lib.OSX
 		}
 
 		public void ShowModal(NSWindow window, NSColor headColor, string title, string text, string videoUrl){
-			// The video URL is accepted but not passed on to the popup.
+			// A video address is shown under the text.
+			if (!string.IsNullOrWhiteSpace (videoUrl)) {
+				text = string.Format ("{0}\n\n{1}", text, videoUrl);
+			}
 			_popupController.ShowAsync (window, headColor, title, text, false, false);
 		}
 
@@ -36,7 +41,24 @@ namespace Lib.OSX
 			ShowModal (window, headColor, hints [0]);
 		}
 
+		/// <summary>
+		/// A web address opens in the browser; a file path, absolute or relative to the
+		/// application's resources, opens in its application.
+		/// </summary>
 		public void ShowDocument(String relativedDocumentPath){
+			if (string.IsNullOrWhiteSpace (relativedDocumentPath))
+				return;
+			Uri uri;
+			if (Uri.TryCreate (relativedDocumentPath, UriKind.Absolute, out uri) && !uri.IsFile) {
+				NSWorkspace.SharedWorkspace.OpenUrl (new NSUrl (relativedDocumentPath));
+				return;
+			}
+			var path = Path.IsPathRooted (relativedDocumentPath)
+				? relativedDocumentPath
+				: NSBundle.MainBundle.PathForResource (relativedDocumentPath, null);
+			if (path != null) {
+				PlatformUtils.Open (path);
+			}
 		}
 	}
 }

@@ -1,3 +1,5 @@
+using Lib.OSX.AppCore;
+
 namespace Lib.OSX
 {
     public static class ImageLoaderManger

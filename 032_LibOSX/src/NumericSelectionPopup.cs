@@ -5,7 +5,6 @@ using MonoMac.AppKit;
 using MonoMac.CoreAnimation;
 using MonoMac.Foundation;
 using Lib.Common;
-using Lib.OSX.NSExtension;
 using MonoMac.CoreGraphics;
 
 namespace Lib.OSX

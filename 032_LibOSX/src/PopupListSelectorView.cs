@@ -6,7 +6,6 @@ using MonoMac.CoreAnimation;
 using MonoMac.Foundation;
 using System.Linq;
 using Lib.Common;
-using Lib.OSX.NSExtension;
 using MonoMac.CoreGraphics;
 
 namespace Lib.OSX

@@ -7,7 +7,6 @@ using MonoMac.Foundation;
 using Lib.Common;
 using System.Drawing;
 using System.Threading.Tasks;
-using Lib.OSX.NSExtension;
 using Lib.OSX.WeakSubscription;
 using MonoMac.CoreGraphics;
 

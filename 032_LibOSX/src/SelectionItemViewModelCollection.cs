@@ -29,7 +29,7 @@ namespace Lib.OSX
 			Reset (items, true);
 		}
 
-		public void Reset (IEnumerable<SelectionItem<TClass>> items, bool resetFilter)
+		public void Reset (IEnumerable<SelectionItem<TClass>> items, bool resetFilter = true)
 		{
 			_viewModels = null;
 			_filteredViewModels = null;

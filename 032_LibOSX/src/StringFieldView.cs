@@ -34,8 +34,15 @@ namespace Lib.OSX
 			}
 		}
 
+		/// <summary>
+		/// Text typed into the value box, where the nib allows it, is handed back to the field.
+		/// </summary>
 		private void OnTextFieldValueChanged (object sender, EventArgs e)
 		{
+			var field = Field as StringField;
+			if (field != null) {
+				field.Value = TextFieldValue.StringValue;
+			}
 		}
 
 		protected override void OnBindField ()
@@ -47,9 +54,8 @@ namespace Lib.OSX
 		protected override void OnFieldPropertyChanged (object sender, PropertyChangedEventArgs e)
 		{
 			base.OnFieldPropertyChanged (sender, e);
-			// The match is case-sensitive on "value"; a null PropertyName, meaning all properties,
-			// also refreshes the text.
-			if (e.PropertyName == null || e.PropertyName == "value")
+			// A null PropertyName, meaning all properties, also refreshes the text.
+			if (e.PropertyName == null || e.PropertyName == "Value")
 				this.TextFieldValue.StringValue = ((StringField)Field).Value ?? string.Empty;
 		}
 	}

@@ -1,7 +1,6 @@
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 using MonoMac.CoreGraphics;
-using AF;
 
 namespace Lib.OSX.AppCore
 {
@@ -13,5 +12,6 @@ namespace Lib.OSX.AppCore
 		Fill,
 		AspectFill,
 		AspectFit,
+		Center,
 	}
 }

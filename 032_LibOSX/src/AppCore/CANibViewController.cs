@@ -14,7 +14,7 @@ namespace Lib.OSX.AppCore
         /// The nibNameOrNull argument is not used; the nib is always loaded by the view type's name
         /// from that type's assembly.
         /// </summary>
-        public CANibViewController(Type viewType, String nibNameOrNull)
+        public CANibViewController(Type viewType, String nibNameOrNull = null)
         {
             // Intialize runs before the nib loads, so outlets are not yet connected.
             Intialize();

@@ -175,7 +175,7 @@ namespace Lib.OSX.AppCore
 		/// Negatives are shown in parentheses with no fraction digits: -1234.5 with "$" gives
 		/// "($1,234)" under a culture that rounds half away.
 		/// </summary>
-		public static string FormatPriceNoZeorSpace(double value, string currency)
+		public static string FormatPriceNoZeorSpace(this double value, string currency)
 		{
 			string str;
 			if (value < 0)

@@ -549,8 +549,8 @@ namespace MonoMac.AppKit
 
 		public virtual NSAttributedString AttributedTitle
 		{
-			get { return new NSAttributedString(Title ?? string.Empty); }
-			set { Title = value == null ? null : value.Value; }
+			get { return new NSAttributedString(Cell.Title ?? string.Empty); }
+			set { Cell.Title = value == null ? null : value.Value; }
 		}
 
 		public virtual NSCellStateValue State

@@ -32,7 +32,7 @@ namespace App.JalvaVan.OSX.Area.Options
 
         protected override async void OnButtonImageClicked()
         {
-            var window = View.Window;
+            var window = Window;
             var viewModel = ViewModel;
             if (window == null || viewModel == null)
             {

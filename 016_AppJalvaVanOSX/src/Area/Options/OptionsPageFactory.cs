@@ -5,7 +5,6 @@ using System.Linq;
 using App.JalvaVan.Common.ModifyOptionsMode;
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
 using Lib.OSX;
-using Lib.OSX.Resolution;
 using App.JalvaVan.Common.Externals;
 using App.JalvaVan.OSX.Area.Options.FieldViews;
 using MonoMac.AppKit;
@@ -530,7 +529,7 @@ namespace App.JalvaVan.OSX.Area.Options
 			} catch (Exception) {
 				// Any failure in generation leaves pdfPath null and shows the error title instead
 				// of the report title.
-				reportTitle = Common.Resources.Strings.TITLE_PDF_GENERATE_ERROR;
+				reportTitle = Resources.Strings.TITLE_PDF_GENERATE_ERROR;
 			}
 			// The popup may have been closed while generating; only a popup still showing is
 			// filled in.

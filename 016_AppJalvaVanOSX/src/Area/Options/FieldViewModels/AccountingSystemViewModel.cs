@@ -21,8 +21,8 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 		public AccountingSystemViewModel (OptionsAccountingSystem model)
 		{
 			Model = model;
-			_onAccountingDescriptionsCollectionChangedHandler = WeakSubscription.Weak.WeakHandlerForCollectionChanged (OnAccountingDescriptionsCollectionChanged);
-			_onAccountingDescriptionItemPropertyChangedHandler = WeakSubscription.Weak.WeakHandlerForPropertyChanged (OnAccountingDescriptionItemPropertyChanged);
+			_onAccountingDescriptionsCollectionChangedHandler = Lib.OSX.WeakSubscription.Weak.WeakHandlerForCollectionChanged (OnAccountingDescriptionsCollectionChanged);
+			_onAccountingDescriptionItemPropertyChangedHandler = Lib.OSX.WeakSubscription.Weak.WeakHandlerForPropertyChanged (OnAccountingDescriptionItemPropertyChanged);
 			// With no model there are no header buttons and no collection, and Name, DeleteItem
 			// and AddNew would fail.
 			if (Model == null)

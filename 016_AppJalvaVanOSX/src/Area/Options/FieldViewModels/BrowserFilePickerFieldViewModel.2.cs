@@ -3,7 +3,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
     /// <summary>
     /// Field that opens the web browser popup at StartURI to pick a linked document.
     /// </summary>
-    public class BrowserFilePickerFieldViewModel : OptFieldViewModel
+    public partial class BrowserFilePickerFieldViewModel : OptFieldViewModel
     {
         public BrowserFilePickerFieldViewModel(object value)
             : this(string.Empty, value)
@@ -12,12 +12,6 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 
         public BrowserFilePickerFieldViewModel(string label, object value) : base(label, value, null, null, false, true)
         {
-        }
-
-        public string StartURI
-        {
-            get;
-            set;
         }
     }
 }

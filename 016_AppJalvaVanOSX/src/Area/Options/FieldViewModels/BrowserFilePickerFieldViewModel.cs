@@ -1,11 +1,9 @@
-using App.JalvaVan.Common.PresentationModels;
-
 namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 {
 	/// <summary>
 	/// Browser file picker field view model.
 	/// </summary>
-	public class BrowserFilePickerFieldViewModel : OptFieldViewModel
+	public partial class BrowserFilePickerFieldViewModel : OptFieldViewModel
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="BrowserFilePickerFieldViewModel"/> class.

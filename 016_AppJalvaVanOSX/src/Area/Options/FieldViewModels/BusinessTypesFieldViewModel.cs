@@ -38,7 +38,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
                 })
                 .ToArray();
             // Weak handler so child rows do not keep this view model alive.
-            var eh = WeakSubscription.Weak.WeakHandlerForPropertyChanged(OnChildItemPropertyChanged);
+            var eh = Lib.OSX.WeakSubscription.Weak.WeakHandlerForPropertyChanged(OnChildItemPropertyChanged);
             foreach (var item in Items)
                 item.PropertyChanged += eh;
         }

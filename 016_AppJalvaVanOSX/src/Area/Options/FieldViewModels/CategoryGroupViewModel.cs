@@ -1,4 +1,3 @@
-using AF;
 using App.JalvaVan.Common;
 using App.JalvaVan.Common.Externals;
 using App.JalvaVan.Common.ModifyOptionsMode;

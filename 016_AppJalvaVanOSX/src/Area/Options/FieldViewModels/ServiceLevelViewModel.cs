@@ -327,7 +327,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
                 _items = value;
                 SubscribeItemsPropertyChanged(true);
                 RaisePropertyChanged(ItemsProperty);
-                RaisePropertyChanged(field => field.RowHeight);
+                RaisePropertyChanged((IKnowRowHeightField field) => field.RowHeight);
             }
         }
 

@@ -1,4 +1,3 @@
-using Common;
 using Lib.OSX;
 using System;
 

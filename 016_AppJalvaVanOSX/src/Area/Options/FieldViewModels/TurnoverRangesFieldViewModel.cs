@@ -28,7 +28,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 
 			// One weak handler is shared by all rows, so the rows do not keep this view model
 			// alive.
-			var onChildItemPropertyChangedHandler = WeakSubscription.Weak.WeakHandlerForPropertyChanged (OnChildItemPropertyChanged);
+			var onChildItemPropertyChangedHandler = Lib.OSX.WeakSubscription.Weak.WeakHandlerForPropertyChanged (OnChildItemPropertyChanged);
 			if (Items != null) {
 				foreach (var item in Items) {
 					item.PropertyChanged += onChildItemPropertyChangedHandler;

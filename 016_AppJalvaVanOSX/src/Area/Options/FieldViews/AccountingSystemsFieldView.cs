@@ -182,7 +182,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                         }
                         cell.ViewModel = new OptFieldCellViewModel()
                         {
-                            DoCommand = new Lib.OSX.CACommand(delegate { descriptionsViewModel.EditItem(itemModel); }),
+                            DoCommand = new Lib.OSX.CACommand(delegate () { descriptionsViewModel.EditItem(itemModel); }),
                             IsEnabled = itemModel.IsEnabled,
                         };
                         return cell;
@@ -197,9 +197,9 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                         }
                         cell.ViewModel = new OptFieldCellViewModel()
                         {
-                            MoveUpCommand = new Lib.OSX.CACommand(delegate { actionsViewModel.MoveItemUp(itemModel); }),
-                            MoveDownCommand = new Lib.OSX.CACommand(delegate { actionsViewModel.MoveItemDown(itemModel); }),
-                            DeleteCommand = new Lib.OSX.CACommand(delegate { actionsViewModel.DeleteItem(itemModel); }),
+                            MoveUpCommand = new Lib.OSX.CACommand(delegate () { actionsViewModel.MoveItemUp(itemModel); }),
+                            MoveDownCommand = new Lib.OSX.CACommand(delegate () { actionsViewModel.MoveItemDown(itemModel); }),
+                            DeleteCommand = new Lib.OSX.CACommand(delegate () { actionsViewModel.DeleteItem(itemModel); }),
                             IsEnabled = itemModel.IsEnabled,
                         };
                         return cell;

@@ -192,9 +192,9 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                         }
                         cell.ViewModel = new OptFieldCellViewModel()
                         {
-                            MoveUpCommand = new Lib.OSX.CACommand(delegate { sourceViewModel.MoveItemUp(itemModel); }),
-                            MoveDownCommand = new Lib.OSX.CACommand(delegate { sourceViewModel.MoveItemDown(itemModel); }),
-                            DeleteCommand = new Lib.OSX.CACommand(delegate { sourceViewModel.DeleteItem(itemModel); }),
+                            MoveUpCommand = new Lib.OSX.CACommand(delegate () { sourceViewModel.MoveItemUp(itemModel); }),
+                            MoveDownCommand = new Lib.OSX.CACommand(delegate () { sourceViewModel.MoveItemDown(itemModel); }),
+                            DeleteCommand = new Lib.OSX.CACommand(delegate () { sourceViewModel.DeleteItem(itemModel); }),
                             IsEnabled = itemModel.IsEnabled,
                         };
                         return cell;

@@ -106,8 +106,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                                 itemModel.Name = stringValue;
                                 return stringValue;
                             },
-                            isReadOnly: itemModel.IsReadOnly,
-                            isValueMultiline: true);
+                            readOnly: itemModel.IsReadOnly);
                         return cellView;
 
                     case BaseFigureCol:
@@ -119,9 +118,8 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                                 itemModel.BaseFigure = doubleValue;
                                 return doubleValue;
                             },
-                            conversionIsValid: ConvertUtils.CanConvertToDouble,
-                            isReadOnly: itemModel.IsReadOnly,
-                            isValueMultiline: true);
+                            validateFunc: ConvertUtils.CanConvertToDouble,
+                            readOnly: itemModel.IsReadOnly);
                         return cellView;
 
                     case AuditCol:
@@ -146,9 +144,8 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                                 itemModel.MinimumFee = doubleValue;
                                 return doubleValue;
                             },
-                            conversionIsValid: ConvertUtils.CanConvertToDouble,
-                            isReadOnly: itemModel.IsReadOnly,
-                            isValueMultiline: true);
+                            validateFunc: ConvertUtils.CanConvertToDouble,
+                            readOnly: itemModel.IsReadOnly);
                         return cellView;
 
                     case FPATextCol:
@@ -158,8 +155,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                         cellView.ViewModel = new OptFieldCellViewModel(itemModel.FPAText,
                             null,
                             null,
-                            isReadOnly: false,
-                            isValueMultiline: true)
+                            readOnly: false)
                             {
                                 IsReadOnly = itemModel.IsReadOnly,
                             };

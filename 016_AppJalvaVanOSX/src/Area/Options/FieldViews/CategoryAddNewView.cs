@@ -1,8 +1,5 @@
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
 using App.JalvaVan.OSX.Area.Options.FieldViews;
-using App.JalvaVan.OSX.Resources;
-using Common;
-using FrameLib;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using MonoMac.AppKit;

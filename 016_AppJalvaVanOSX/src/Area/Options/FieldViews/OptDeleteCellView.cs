@@ -3,7 +3,6 @@ using MonoMac.AppKit;
 using MonoMac.Foundation;
 using System;
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
-using App.JalvaVan.OSX.Resources;
 
 namespace App.JalvaVan.OSX.Area.Options.FieldViews
 {

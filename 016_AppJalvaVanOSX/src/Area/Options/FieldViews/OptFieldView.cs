@@ -1,6 +1,4 @@
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
-using Common;
-using FrameLib;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using MonoMac.AppKit;

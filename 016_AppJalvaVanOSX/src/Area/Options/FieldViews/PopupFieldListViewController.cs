@@ -3,7 +3,6 @@ using MonoMac.AppKit;
 using MonoMac.Foundation;
 using Lib.OSX.AppCore;
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
-using Lib.Utility;
 using System.Threading.Tasks;
 using Lib.OSX.WeakSubscription;
 

@@ -6,10 +6,9 @@ using MonoMac.Foundation;
 using MonoMac.AppKit;
 using Lib.OSX;
 using Lib.OSX.AppCore;
-using App.JalvaVan.OSX.Resources;
+using static App.JalvaVan.OSX.Resources;
 using MonoMac.WebKit;
 using System.Reflection;
-using Common;
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
 
 namespace App.JalvaVan.OSX.Area.Options.FieldViews

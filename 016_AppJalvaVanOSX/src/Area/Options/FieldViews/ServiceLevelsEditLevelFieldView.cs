@@ -5,7 +5,6 @@ using MonoMac.AppKit;
 using MonoMac.Foundation;
 using MonoMac.ObjCRuntime;
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
-using App.JalvaVan.Common.ServicingLevel;
 using Lib.OSX;
 
 namespace App.JalvaVan.OSX.Area.Options.FieldViews
@@ -171,7 +170,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
 							var str = (string)value;
 							item.Name = str;
 							return str;
-						}, isReadOnly: !item.IsEnabled);
+						}, readOnly: !item.IsEnabled);
 						return view;
 					case AllowItemSelectionCol:
 						if(view == null) {
@@ -197,7 +196,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
 						}, value =>
 						{
 							return IsIntegerString((string)value);
-						}, isReadOnly: !item.IsEnabled);
+						}, readOnly: !item.IsEnabled);
 						return view;
 					case RelatedDocumentCol:
 						if(view == null) {

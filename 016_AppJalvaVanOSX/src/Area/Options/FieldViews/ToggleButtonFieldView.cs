@@ -49,7 +49,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
             TextFieldLabel.StringValue = ViewModel.Label ?? string.Empty;
             // Events are suppressed so that pushing the model value into the switch does not echo
             // back through OnSwitchViewOnChanged as user input.
-            SwitchViewValue.SetOn (ViewModel.Value, ViewModel.Animated, suppressEvents: true);
+            SwitchViewValue.SetOn (ViewModel.Value, ViewModel.Animated, fireEvent: false);
             // Later changes made by the user animate the same way as changes made by the model.
             SwitchViewValue.DefaultAnimated = ViewModel.Animated;
             SwitchViewValue.IsEnabled = ViewModel.IsEnabled;
@@ -69,7 +69,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
             // The view model may reject or alter the input, so the switch is set back to whatever
             // Value holds afterwards.
             ViewModel.SetInputValue (SwitchViewValue.On);
-            SwitchViewValue.SetOn (ViewModel.Value, ViewModel.Animated, suppressEvents: true);
+            SwitchViewValue.SetOn (ViewModel.Value, ViewModel.Animated, fireEvent: false);
         }
         #endregion
 
