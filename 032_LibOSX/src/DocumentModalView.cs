@@ -266,17 +266,12 @@ namespace Lib.OSX
 			if (string.IsNullOrEmpty (filePath))
 				return;
 			
-			// A file without a .pdf extension is converted to a .pdf of the same name in the temp
-			// folder before opening. For example, a.docx becomes a.pdf. If the conversion fails,
-			// the document itself is opened.
+			// A file without a .pdf extension is copied to the temp folder under a .pdf name
+			// before opening. For example, a.docx becomes a.pdf. Copy errors are ignored.
 			if (System.IO.Path.GetExtension (filePath) != ".pdf") {
-				var pdfPath = System.IO.Path.Combine (System.IO.Path.GetTempPath (), System.IO.Path.GetFileNameWithoutExtension (filePath) + ".pdf");
-				try {
-					new Aspose.Words.Document (_filePath).Save (pdfPath);
-					filePath = pdfPath;
-				} catch (Exception ex) {
-					DebugUtils.WriteLine (ex.Message);
-				}
+				filePath = System.IO.Path.Combine (System.IO.Path.GetTempPath (), System.IO.Path.GetFileNameWithoutExtension (filePath) + ".pdf");
+				NSError error;
+				MonoMac.Foundation.NSFileManager.DefaultManager.Copy (_filePath, filePath, out error);
 			}
 			
 			PlatformUtils.Open (filePath);

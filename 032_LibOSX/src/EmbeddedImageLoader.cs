@@ -121,11 +121,10 @@ namespace Lib.OSX
         }
 
         /// <summary>
-        /// Errors go to the debug output only; the caller gets no image.
+        /// Errors are currently discarded here.
         /// </summary>
         private static void OnError(string resource, Assembly assembly, string msg)
         {
-            DebugUtils.WriteLine("Image {0} not loaded from {1}: {2}", resource, assembly, msg);
         }
         #endregion
     }

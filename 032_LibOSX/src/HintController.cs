@@ -25,10 +25,7 @@ namespace Lib.OSX
 		}
 
 		public void ShowModal(NSWindow window, NSColor headColor, string title, string text, string videoUrl){
-			// A video address is shown under the text.
-			if (!string.IsNullOrWhiteSpace (videoUrl)) {
-				text = string.Format ("{0}\n\n{1}", text, videoUrl);
-			}
+			// The video URL is accepted but not passed on to the popup.
 			_popupController.ShowAsync (window, headColor, title, text, false, false);
 		}
 
