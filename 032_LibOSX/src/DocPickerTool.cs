@@ -120,10 +120,6 @@ namespace Lib.OSX
 			// Argument order differs from Begin's parameters: ShowFile takes revert, upload,
 			// download.
 			this.ShowFile (string.Empty, revertEnabled, uploadEnabled, downloadEnabled);
-			// The indicator stays until the controller shows the loaded file.
-			if (loadingEnabled) {
-				this.ShowBusyIndicator (true);
-			}
 		}
 
 

@@ -70,9 +70,6 @@ namespace Lib.OSX
                 {
                     view = new NSTableCellView();
                     view.Identifier = COLUMN_DETAILS_ID;
-                    // A cell view made in code has no text field of its own.
-                    view.TextField = new NSLabel { AutoresizingMask = ViewHelper.FillResizeMask() };
-                    view.AddSubview(view.TextField);
                 }
                 view.TextField.StringValue = item.Details;
                 // Details text is enabled for selectable items, and for every item while editing.
