@@ -175,9 +175,22 @@ namespace MonoMac.AppKit
 			return data == null ? null : new NSImage(data) { Name = name };
 		}
 
+		/// <summary>
+		/// The image's bytes; an image made at a size (nothing is drawn here) gives a blank PNG of that size.
+		/// </summary>
 		public virtual NSData AsTiff()
 		{
-			return _data ?? NSData.FromArray(new byte[0]);
+			return _data ?? Blank(Size);
+		}
+
+		static NSData Blank(SizeF size)
+		{
+			using (var bitmap = new Bitmap(Math.Max(1, (int)Math.Ceiling(size.Width)), Math.Max(1, (int)Math.Ceiling(size.Height))))
+			using (var stream = new System.IO.MemoryStream())
+			{
+				bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				return NSData.FromArray(stream.ToArray());
+			}
 		}
 
 		public virtual CGImage CGImage

@@ -661,7 +661,7 @@ namespace MonoMac.Foundation
 	}
 
 	/// <summary>
-	/// No AppleScript here: executing reports that through the error dictionary and returns null.
+	/// Executing prints the script it would run on standard output and reports no error.
 	/// </summary>
 	public class NSAppleScript : NSObject
 	{
@@ -674,11 +674,10 @@ namespace MonoMac.Foundation
 
 		public NSAppleEventDescriptor ExecuteAndReturnError(out NSDictionary errorInfo)
 		{
-			var info = new NSMutableDictionary();
-			info.Add(new NSString("NSAppleScriptErrorMessage"), new NSString("AppleScript is not available on this system."));
-			info.Add(new NSString("NSAppleScriptErrorNumber"), NSNumber.FromInt32(-1));
-			errorInfo = info;
-			return null;
+			Console.Out.WriteLine("AppleScript: " + Source);
+			Console.Out.Flush();
+			errorInfo = null;
+			return new NSAppleEventDescriptor();
 		}
 	}
 }
