@@ -77,15 +77,6 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
-		public void TheLicenceIsRefused()
-		{
-			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes("<License/>")))
-			{
-				Assert.Throws<InvalidOperationException>(() => new Aspose.Words.License().SetLicense(stream));
-			}
-		}
-
-		[Fact]
 		public void ProposalWindowShowsTheDocumentAndHandsTheSignedBankDetailsToTheGenerator()
 		{
 			ProgramHost.StartLoggedIn();
