@@ -300,12 +300,47 @@ namespace MonoMac.AppKit
 
 		public static NSBezierPath FromOvalInRect(RectangleF rect)
 		{
-			return FromRect(rect);
+			return FromRoundedRect(rect, rect.Width / 2, rect.Height / 2);
 		}
 
+		/// <summary>
+		/// The corners are quarter ellipses, kept as short lines (there are no curves here); radii of
+		/// half the size give the inscribed ellipse.
+		/// </summary>
 		public static NSBezierPath FromRoundedRect(RectangleF rect, float xRadius, float yRadius)
 		{
-			return FromRect(rect);
+			xRadius = Math.Min(xRadius, rect.Width / 2);
+			yRadius = Math.Min(yRadius, rect.Height / 2);
+			if (xRadius <= 0 || yRadius <= 0)
+			{
+				return FromRect(rect);
+			}
+			var centres = new[]
+			{
+				new PointF(rect.Right - xRadius, rect.Y + yRadius),
+				new PointF(rect.Right - xRadius, rect.Bottom - yRadius),
+				new PointF(rect.X + xRadius, rect.Bottom - yRadius),
+				new PointF(rect.X + xRadius, rect.Y + yRadius)
+			};
+			var path = new NSBezierPath();
+			for (var corner = 0; corner < 4; corner++)
+			{
+				for (var step = 0; step <= 8; step++)
+				{
+					var angle = (corner - 1 + step / 8.0) * Math.PI / 2;
+					var point = new PointF(centres[corner].X + xRadius * (float)Math.Cos(angle), centres[corner].Y + yRadius * (float)Math.Sin(angle));
+					if (corner == 0 && step == 0)
+					{
+						path.MoveTo(point);
+					}
+					else
+					{
+						path.LineTo(point);
+					}
+				}
+			}
+			path.ClosePath();
+			return path;
 		}
 
 		public virtual void MoveTo(PointF point)
@@ -332,7 +367,8 @@ namespace MonoMac.AppKit
 		public NSBezierPathElement ElementAt(int index, out PointF[] points)
 		{
 			var element = _elements[index];
-			points = element.Key == NSBezierPathElement.ClosePath ? new PointF[0] : new[] { element.Value };
+			// A close gives the point it closes to.
+			points = new[] { element.Value };
 			return element.Key;
 		}
 

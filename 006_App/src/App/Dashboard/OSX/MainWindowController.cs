@@ -194,6 +194,9 @@ namespace App.Dashboard.OSX
 		{
 			_dashboard = dashboard;
 			_app = appInfo;
+			foreach (var oldView in _centerView.Subviews.OfType<AppView> ().ToArray ()) {
+				oldView.RemoveFromSuperview ();
+			}
 
 			var defaultAppsIconLocations = _app
 				.Select (a => _dashboard.GetIconLocation (a.Application))

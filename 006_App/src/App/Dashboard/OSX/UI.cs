@@ -41,8 +41,11 @@ namespace App.Dashboard.OSX
 		public void Stop ()
 		{
 			ThreadHelper.EnsureOnMainThread (() => {
-				// Clearing Application stops a later window close from calling Deactivated.
+				// Clearing Application first stops the close below from calling Deactivated.
 				Application = null;
+				if (_mainWindowController != null) {
+					_mainWindowController.Close ();
+				}
 			});
 		}
 
