@@ -149,6 +149,27 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
+		public void TheSilentSyncBringsNoticesChangedOnTheServerToThePanel()
+		{
+			var platform = StartDashboard("demo@example.com", "demo");
+			var web = ProgramHost.Get<WebView>(MainWindow(platform), "_browserView");
+			var html = "<p>Office closed on Friday " + Guid.NewGuid().ToString("N") + ". <a href=\"" + NoticeLink + "\">Details</a></p>";
+
+			// Someone else changes the notices on the server meanwhile.
+			var notesType = typeof(App.Dashboard.Common.Application).Assembly.GetType("App.Dashboard.Common.NotificationsPage");
+			var notes = (Page)Activator.CreateInstance(notesType, true);
+			notesType.GetProperty("HTML").SetValue(notes, html);
+			var service = new AFCoreLib.ApplicationFramework(false);
+			var page = new AFCoreLib.ApplicationFrameworkService.PageDTO { Path = "1/917792e7-423d-4d20-b814-052c19461704/1/dashboardnotes", Content = notes.Serialise() };
+			service.SynchronisePhase2(service.Login("viewer@example.com", "viewer").Token, new[] { page }, new int[0], new int[0]);
+			Assert.NotEqual(html, web.Html);
+
+			// Ten minutes later.
+			ProgramHost.Get<System.Threading.Timer>(Framework(platform).Applications[0], "_syncTimer").Change(0, System.Threading.Timeout.Infinite);
+			Assert.True(ProgramHost.PumpUntil(() => web.Html == html));
+		}
+
+		[Fact]
 		public void AUserWithDashboardFeatureOneGoesStraightToTimesUp()
 		{
 			var platform = ProgramHost.Start();
