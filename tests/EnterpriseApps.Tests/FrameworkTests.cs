@@ -1,5 +1,12 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using AF.Common;
 using DORNEVAN.OSX;
+using Lib.Common.Pages;
 using MonoMac.AppKit;
 using Xunit;
 
@@ -7,6 +14,9 @@ namespace EnterpriseApps.Tests
 {
 	public class FrameworkTests
 	{
+		static readonly Guid ItpId = new Guid("AC3AEB9F-64E5-4B96-979F-6EDB3DF6D217");
+		static readonly Guid WhatsNewId = new Guid("FF6BDA04-1C5A-4A89-BA70-DE3C475232B5");
+
 		[Fact]
 		public void WrongPasswordShowsTheErrorAndTheRightOneOpensTheDashboard()
 		{
@@ -23,6 +33,232 @@ namespace EnterpriseApps.Tests
 			Assert.True(ProgramHost.PumpUntil(() => !login.Window.IsVisible));
 			Assert.True(error.Hidden);
 			Assert.True(ProgramHost.PumpUntil(() => NSApplication.SharedApplication.Windows.Any(w => w.IsVisible && w.Title == "GARMETRO Apps")));
+			WaitForFirstSync(Fw(platform));
+		}
+
+		[Fact]
+		public void PageWrittenByAModuleReachesTheServiceAndComesBackAfterItsFileIsRemoved()
+		{
+			var platform = StartSynced();
+			var fw = Fw(platform);
+			var dashboard = fw.Applications[0];
+			var name = "@/@/@/@/note-" + Guid.NewGuid().ToString("N");
+			fw.PageWrite(dashboard, name, new CompanySettingsPage { BankName = "First Bank" }, "note");
+			var path = fw.PageRead<CompanySettingsPage>(dashboard, name).Path;
+
+			Sync(fw, dashboard, true);
+			Assert.Contains("First Bank", ServerContent(path));
+
+			File.Delete(platform.FilePath("s/" + path));
+			Assert.Null(fw.PageRead<CompanySettingsPage>(dashboard, name));
+			Sync(fw, dashboard, true);
+			Assert.Equal("First Bank", fw.PageRead<CompanySettingsPage>(dashboard, name).BankName);
+		}
+
+		[Theory]
+		[InlineData("ButtonAction1", "Local", "Local", false)]
+		[InlineData("ButtonAction2", "Server", "Server", false)]
+		[InlineData("ButtonAction3", "Local", "Server", false)]
+		[InlineData("ButtonKeepBoth", "Server", "Server", true)]
+		public void PageChangedOnBothSidesAsksAndEachAnswerDoesWhatItSays(string button, string localAfter, string serverAfter, bool copyKept)
+		{
+			var platform = StartSynced();
+			var fw = Fw(platform);
+			var itp = fw.Applications.First(a => a.AppId == ItpId);
+			itp.Show();
+			var name = "@/@/@/@/@/conflict-" + Guid.NewGuid().ToString("N");
+			fw.PageWrite(itp, name, new CompanySettingsPage { BankName = "Base" }, "base");
+			var path = fw.PageRead<CompanySettingsPage>(itp, name).Path;
+			var file = platform.FilePath("s/" + path);
+			Sync(fw, itp, true);
+			var syncedBase = File.ReadAllBytes(file);
+
+			// Another computer changes the page on the service; this one changes its copy of the base.
+			fw.PageWrite(itp, name, new CompanySettingsPage { BankName = "Server" }, "server");
+			Sync(fw, itp, true);
+			File.WriteAllBytes(file, syncedBase);
+			fw.PageWrite(itp, name, new CompanySettingsPage { BankName = "Local" }, "local");
+
+			var sync = Task.Run(() => fw.Synchronise(itp, false, new string[0], new Guid[0]));
+			SynchronizingViewController overlay = null;
+			Assert.True(ProgramHost.PumpUntil(() =>
+			{
+				var syncUI = ProgramHost.Get<OSXSynchronisationUserInterface>(platform, "_synchronisationUserInterface");
+				overlay = syncUI == null ? null : ProgramHost.Get<SynchronizingViewController>(syncUI, "_synchronizingVC");
+				return overlay != null && !ProgramHost.Get<NSView>(overlay, "ViewHostOptions").Hidden;
+			}));
+			Assert.Equal("local", ProgramHost.Get<NSTextField>(overlay, "TextFieldSumaryOptionSync1").StringValue);
+			Assert.Equal("server", ProgramHost.Get<NSTextField>(overlay, "TextFieldSumaryOptionSync2").StringValue);
+			ProgramHost.Get<NSButton>(overlay, button).PerformClick(null);
+			Assert.True(ProgramHost.PumpUntil(() => sync.IsCompleted));
+			sync.Wait();
+
+			Assert.Equal(localAfter, fw.PageRead<CompanySettingsPage>(itp, name).BankName);
+			Assert.Contains(serverAfter, ServerContent(path));
+			var copies = fw.PageEnumerate(itp, name).Where(p => p != path).ToArray();
+			Assert.Equal(copyKept ? 1 : 0, copies.Length);
+			if (copyKept)
+			{
+				Assert.Equal("Local", fw.PageRead<CompanySettingsPage>(itp, copies[0]).BankName);
+				Assert.Contains("Local", ServerContent(copies[0]));
+			}
+		}
+
+		[Fact]
+		public void NextStartGoesStraightInOnTheStoredSession()
+		{
+			var token = Fw(StartSynced()).UserSessionToken;
+
+			var platform = ProgramHost.Start(keepLocalPages: true);
+			Assert.True(ProgramHost.PumpUntil(() => NSApplication.SharedApplication.Windows.Any(w => w.IsVisible && w.Title == "GARMETRO Apps")));
+			Assert.False(ProgramHost.LoginWindow(platform).Window.IsVisible);
+			Assert.Equal(token, Fw(platform).UserSessionToken);
+			WaitForFirstSync(Fw(platform));
+		}
+
+		[Fact]
+		public void AnInvalidStoredSessionShowsTheLoginWindow()
+		{
+			var first = StartSynced();
+			var session = first.FilePath("u/session");
+			var token = Fw(first).UserSessionToken;
+			File.WriteAllText(session, File.ReadAllText(session).Replace(token, Guid.NewGuid().ToString("N")));
+
+			var platform = ProgramHost.Start(keepLocalPages: true);
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.LoginWindow(platform).Window.IsVisible));
+			Assert.Null(Fw(platform).Applications);
+		}
+
+		[Fact]
+		public void LogoutShowsTheLoginWindowAgain()
+		{
+			var platform = StartSynced();
+			var dashboardWindow = NSApplication.SharedApplication.Windows.First(w => w.IsVisible && w.Title == "GARMETRO Apps");
+			var logout = Descendants(dashboardWindow.ContentView).OfType<NSButton>().First(b => b.Action != null && b.Action.Name == "logout:");
+			logout.PerformClick(null);
+
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.LoginWindow(platform).Window.IsVisible));
+			Assert.False(platform.FileExists("u/session"));
+			Assert.Null(Fw(platform).UserSessionToken);
+		}
+
+		[Fact]
+		public void UsageRecordsReachTheService()
+		{
+			var platform = StartSynced();
+			var fw = Fw(platform);
+			var usage = Path.Combine(ProgramHost.ServerDataFolder, "usage.txt");
+			Func<int> whatsNewLines = () => File.Exists(usage) ? File.ReadAllLines(usage).Count(l => l.Contains(WhatsNewId.ToString())) : 0;
+			var before = whatsNewLines();
+
+			fw.ActivateApplication(fw.Applications.First(a => a.AppId == WhatsNewId));
+			Sync(fw, fw.Applications[0], true);
+
+			Assert.Equal(before + 1, whatsNewLines());
+			Assert.Contains("demo@example.com\t" + WhatsNewId + "\t0\t", File.ReadAllText(usage));
+		}
+
+		[Fact]
+		public void TemplateDocumentUploadsShowsAndReverts()
+		{
+			var fw = Fw(StartSynced());
+			var folder = Path.Combine(Path.GetTempPath(), "fw-docs-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			var first = Path.Combine(folder, "first.docx");
+			var second = Path.Combine(folder, "second.docx");
+			File.WriteAllText(first, "first");
+			File.WriteAllText(second, "second");
+			try
+			{
+				var uploaded = Worker(() => fw.UploadTemplateDocument(0, first));
+				Assert.True(uploaded.DocumentId > 0);
+				Assert.False(uploaded.CanRevert);
+				Assert.Contains("(first.docx)", Pdf(uploaded));
+
+				var replaced = Worker(() => fw.UploadTemplateDocument(uploaded.DocumentId, second));
+				Assert.True(replaced.CanRevert);
+				Assert.Contains("(second.docx)", Pdf(replaced));
+
+				var reverted = Worker(() => fw.RevertTemplateDocument(uploaded.DocumentId));
+				Assert.False(reverted.CanRevert);
+				Assert.Contains("(first.docx)", Pdf(reverted));
+				Assert.Contains("(first.docx)", Pdf(Worker(() => fw.GetTemplateDocumentInfo(uploaded.DocumentId))));
+			}
+			finally
+			{
+				Directory.Delete(folder, true);
+			}
+		}
+
+		[Theory]
+		[InlineData("demo@example.com", "demo", "99F13ECB-0410-400D-803E-85560224894B", new[] { 0, 4 })]
+		[InlineData("demo@example.com", "demo", "1E7F6FF2-555D-4060-B101-416C705E057D", new[] { 0, 2, 3, 4, 5 })]
+		[InlineData("viewer@example.com", "viewer", "AC3AEB9F-64E5-4B96-979F-6EDB3DF6D217", new[] { 0 })]
+		[InlineData("viewer@example.com", "viewer", "99F13ECB-0410-400D-803E-85560224894B", new int[0])]
+		public void EachModuleGetsTheUsersFeatureCodes(string email, string password, string appId, int[] codes)
+		{
+			var fw = Fw(StartSynced(email, password));
+			Assert.Equal(codes, fw.GetFeatures(fw.Applications.First(a => a.AppId == new Guid(appId))).OrderBy(c => c));
+		}
+
+		/// <summary>
+		/// Logs in and waits until the dashboard's first sync is over, so no sync of this start
+		/// still writes pages when the next test clears the local folder.
+		/// </summary>
+		static OSXPlatform StartSynced(string email = "demo@example.com", string password = "demo")
+		{
+			var platform = ProgramHost.StartLoggedIn(email, password);
+			WaitForFirstSync(Fw(platform));
+			return platform;
+		}
+
+		static void WaitForFirstSync(AppFw fw)
+		{
+			Assert.True(ProgramHost.PumpUntil(() => fw.PageExists(fw.Applications[0], "@/hmrc")));
+			Sync(fw, fw.Applications[0], true);
+		}
+
+		static AppFw Fw(OSXPlatform platform)
+		{
+			return ProgramHost.Get<AppFw>(platform, "_aF");
+		}
+
+		/// <summary>
+		/// Runs on a worker, as the modules call the framework, and pumps the main loop meanwhile.
+		/// </summary>
+		static T Worker<T>(Func<T> call)
+		{
+			var task = Task.Run(call);
+			Assert.True(ProgramHost.PumpUntil(() => task.IsCompleted));
+			return task.Result;
+		}
+
+		static void Sync(AppFw fw, IApplication app, bool silent)
+		{
+			Worker(() => { fw.Synchronise(app, silent, new string[0], new Guid[0]); return 0; });
+		}
+
+		/// <summary>
+		/// The page's content as the stand-in service stores it.
+		/// </summary>
+		static string ServerContent(string path)
+		{
+			var page = XDocument.Load(Path.Combine(ProgramHost.ServerDataFolder, "store.xml")).Descendants("StoredPage")
+				.Single(p => string.Equals((string)p.Element("Path"), path, StringComparison.OrdinalIgnoreCase));
+			return Encoding.UTF8.GetString(Convert.FromBase64String((string)page.Element("Content")));
+		}
+
+		static string Pdf(TemplateDocumentInfo info)
+		{
+			var text = File.ReadAllText(info.PDFTempFilename);
+			File.Delete(info.PDFTempFilename);
+			Assert.StartsWith("%PDF", text);
+			return text;
+		}
+
+		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view)
+		{
+			return view.Subviews.SelectMany(v => new[] { v }.Concat(Descendants(v)));
 		}
 	}
 }
