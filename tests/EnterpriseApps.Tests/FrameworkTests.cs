@@ -39,7 +39,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void PageWrittenByAModuleReachesTheServiceAndComesBackAfterItsFileIsRemoved()
 		{
-			var platform = StartSynced();
+			var platform = ProgramHost.StartLoggedIn();
 			var fw = Fw(platform);
 			var dashboard = fw.Applications[0];
 			var name = "@/@/@/@/note-" + Guid.NewGuid().ToString("N");
@@ -62,7 +62,7 @@ namespace EnterpriseApps.Tests
 		[InlineData("ButtonKeepBoth", "Server", "Server", true)]
 		public void PageChangedOnBothSidesAsksAndEachAnswerDoesWhatItSays(string button, string localAfter, string serverAfter, bool copyKept)
 		{
-			var platform = StartSynced();
+			var platform = ProgramHost.StartLoggedIn();
 			var fw = Fw(platform);
 			var itp = fw.Applications.First(a => a.AppId == ItpId);
 			itp.Show();
@@ -107,7 +107,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void NextStartGoesStraightInOnTheStoredSession()
 		{
-			var token = Fw(StartSynced()).UserSessionToken;
+			var token = Fw(ProgramHost.StartLoggedIn()).UserSessionToken;
 
 			var platform = ProgramHost.Start(keepLocalPages: true);
 			Assert.True(ProgramHost.PumpUntil(() => NSApplication.SharedApplication.Windows.Any(w => w.IsVisible && w.Title == "GARMETRO Apps")));
@@ -119,7 +119,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void AnInvalidStoredSessionShowsTheLoginWindow()
 		{
-			var first = StartSynced();
+			var first = ProgramHost.StartLoggedIn();
 			var session = first.FilePath("u/session");
 			var token = Fw(first).UserSessionToken;
 			File.WriteAllText(session, File.ReadAllText(session).Replace(token, Guid.NewGuid().ToString("N")));
@@ -132,7 +132,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void LogoutShowsTheLoginWindowAgain()
 		{
-			var platform = StartSynced();
+			var platform = ProgramHost.StartLoggedIn();
 			var dashboardWindow = NSApplication.SharedApplication.Windows.First(w => w.IsVisible && w.Title == "GARMETRO Apps");
 			var logout = Descendants(dashboardWindow.ContentView).OfType<NSButton>().First(b => b.Action != null && b.Action.Name == "logout:");
 			logout.PerformClick(null);
@@ -145,7 +145,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void UsageRecordsReachTheService()
 		{
-			var platform = StartSynced();
+			var platform = ProgramHost.StartLoggedIn();
 			var fw = Fw(platform);
 			var usage = Path.Combine(ProgramHost.ServerDataFolder, "usage.txt");
 			Func<int> whatsNewLines = () => File.Exists(usage) ? File.ReadAllLines(usage).Count(l => l.Contains(WhatsNewId.ToString())) : 0;
@@ -161,7 +161,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void TemplateDocumentUploadsShowsAndReverts()
 		{
-			var fw = Fw(StartSynced());
+			var fw = Fw(ProgramHost.StartLoggedIn());
 			var folder = Path.Combine(Path.GetTempPath(), "fw-docs-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(folder);
 			var first = Path.Combine(folder, "first.docx");
@@ -197,7 +197,7 @@ namespace EnterpriseApps.Tests
 		[InlineData("viewer@example.com", "viewer", "99F13ECB-0410-400D-803E-85560224894B", new int[0])]
 		public void EachModuleGetsTheUsersFeatureCodes(string email, string password, string appId, int[] codes)
 		{
-			var fw = Fw(StartSynced(email, password));
+			var fw = Fw(ProgramHost.StartLoggedIn(email, password));
 			Assert.Equal(codes, fw.GetFeatures(fw.Applications.First(a => a.AppId == new Guid(appId))).OrderBy(c => c));
 		}
 
@@ -205,13 +205,6 @@ namespace EnterpriseApps.Tests
 		/// Logs in and waits until the dashboard's first sync is over, so no sync of this start
 		/// still writes pages when the next test clears the local folder.
 		/// </summary>
-		static OSXPlatform StartSynced(string email = "demo@example.com", string password = "demo")
-		{
-			var platform = ProgramHost.StartLoggedIn(email, password);
-			WaitForFirstSync(Fw(platform));
-			return platform;
-		}
-
 		static void WaitForFirstSync(AppFw fw)
 		{
 			Assert.True(ProgramHost.PumpUntil(() => fw.PageExists(fw.Applications[0], "@/hmrc")));
