@@ -310,8 +310,10 @@ namespace App.ITP.OSX
         {
             await Task.Delay(500);
             // Reads the field after the delay, so if Begin is called again within 500 ms the newer
-            // hint, or null, is the one shown.
-            ShowHint(_illegalDividendHint);
+            // hint, or null, is the one shown. If the user has left the results meanwhile, there is
+            // no window to show it on.
+            if (View.Window != null)
+                ShowHint(_illegalDividendHint);
         }
 
         private void FormatInput(NSTextField textField, int value)

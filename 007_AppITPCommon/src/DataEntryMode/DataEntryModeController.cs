@@ -167,7 +167,7 @@ namespace App.ITP.Common.DataEntryMode {
 			return number == 100 ? string.Empty : "Partners percentages must add up to 100%!";
 		}
 		void CheckNetProfit(out string errorString, out Action<bool> responseAction, Action succesfulAction) {
-			if (_illustrationPage.Project.PartnersTotalMinimumIncome > _project.NetProfit.Value) {
+			if (_illustrationPage.Project.PartnersTotalRequiredIncome > _project.NetProfit.Value) {
 				responseAction = b => {if (b) succesfulAction();};
 				errorString = "In the long-term you can't draw out more that your profits, so please ensure that the numbers you enter for required income are no more that your net profit.\nDo you wish to continue anyway?";
 			}

@@ -68,6 +68,7 @@ namespace App.ITP.Common.Pages
             // Project is assigned before ModifiedProject is read, because the ModifiedProject
             // getter copies partners from the project field.
             Project = page.Project.Copy();
+            SummaryInput = page.SummaryInput;
             ModifiedProject = page.ModifiedProject.Copy();
             Options = page.Options.Copy();
             HMRC = page.HMRC.Copy();
@@ -77,7 +78,6 @@ namespace App.ITP.Common.Pages
             // only.
             IllustrationAcceptedDate = DateTime.MinValue;
             ProposalCompletedDate = page.ProposalCompletedDate;
-            SummaryInput = page.SummaryInput;
             AddSolicitor = page.AddSolicitor;
 
             SelectedServiceLevelLegalPrice = page.SelectedServiceLevelLegalPrice;
@@ -212,7 +212,10 @@ namespace App.ITP.Common.Pages
             {
                 // Depends on _project and _input already being loaded; if Project and SummaryInput
                 // have not been read first, those fields can still be null here.
-                GetObject(_internalProjectModifiedFieldKeyPrefix, ref _modifiedProject);
+                // An illustration that never reached the summary has no stored modified project; it
+                // starts as a copy of the project, as the summary's does.
+                if (GetObject(_internalProjectModifiedFieldKeyPrefix, ref _modifiedProject) == null)
+                    _modifiedProject = _project.Copy();
                 // Partners are always rebuilt from the original project, so saved partner edits on
                 // the modified project are replaced on every read.
                 _modifiedProject.Partners =
