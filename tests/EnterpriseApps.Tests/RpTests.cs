@@ -1,0 +1,395 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AF.Common;
+using App.RP.Common.Externals;
+using App.RP.Common.Pages;
+using App.RP.OSX;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Wordprocessing;
+using Lib.Common.Pages;
+using Lib.OSX;
+using Lib.OSX.AppCore;
+using MonoMac.AppKit;
+using MonoMac.Foundation;
+using Xunit;
+using ClientList = App.RP.OSX.ClientSelectionModeViewController;
+using IllustrationList = App.RP.OSX.QuoteSelectionModeViewController;
+
+namespace EnterpriseApps.Tests
+{
+	public class RpTests
+	{
+		static readonly Guid RpId = new Guid("499EC31B-0C10-4B71-99BD-75A4ED589936");
+		static readonly Assembly RpCommon = typeof(IllustrationPage).Assembly;
+
+		#region The program, as the user drives it
+
+		/// <summary>
+		/// Logs in, uploads a template for the proposal and its Direct Debit form (the ids the
+		/// division options name), then opens RP as the dashboard would.
+		/// </summary>
+		static CANibWindowController StartRp()
+		{
+			var platform = ProgramHost.StartLoggedIn();
+			var aF = ProgramHost.Get<AppFw>(platform, "_aF");
+			var template = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
+			using (var doc = WordprocessingDocument.Create(template, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+			{
+				doc.AddMainDocumentPart().Document = new Document(new Body(
+					new Paragraph(new Run(new Text("Proposal for <BusinessName>"))),
+					new Paragraph(new Run(new Text("Account <BankAccountName> <accnumber> <sortco>")))));
+			}
+			foreach (var id in new[] { 25324, 21505, 25361 })
+			{
+				Assert.NotNull(aF.UploadTemplateDocument(id, template));
+			}
+			var rp = aF.Applications.Single(a => a.AppId == RpId);
+			aF.ActivateApplication(rp);
+			CANibWindowController window = null;
+			Assert.True(ProgramHost.PumpUntil(() => (window = ProgramHost.Get<CANibWindowController>(rp.UI, "_mainWindowController")) != null
+				&& window.RootViewController is ClientList, 60));
+			return window;
+		}
+
+		/// <summary>
+		/// Adds a limited company client, opens it, starts a new illustration and types the
+		/// company's figures with two directors on the data entry screen.
+		/// </summary>
+		static ModifyEntryDataModeViewController NewIllustration(CANibWindowController window, string profit = "300000", string distribute = "200000", string secondShare = "50")
+		{
+			var clients = Screen<ClientList>(window);
+			Header(clients, "Add");
+			AddEditClientViewController editor = null;
+			Assert.True(ProgramHost.PumpUntil(() => (editor = ProgramHost.Get<AddEditClientViewController>(clients, "_editViewController")) != null));
+			var fields = ProgramHost.Get<ViewModelField[]>(editor, "_fields");
+			((EntryField)fields.First(f => f.Title == "Contact Name")).Value = "Ann Owner";
+			((ComboboxField)fields.First(f => f.Title == "Trading Entity")).Value = "Limited Company";
+			Click(ProgramHost.Get<CAButton>(editor, "ButtonCommit"));
+			ProgramHost.Get<NSButton>(clients, "ButtonShowAll").PerformClick(null);
+			var table = ProgramHost.Get<CATableView>(clients, "TableView");
+			Assert.True(ProgramHost.PumpUntil(() => table.RowCount == 1));
+			var row = table.RectForRow(0);
+			Click(table, new PointF(row.X + 5, row.Y + row.Height / 2));
+			Header(Screen<IllustrationList>(window), "Add");
+			Click(ProgramHost.Get<MenuCellView>(Screen<ShowIllustrationModeViewController>(window), "Cell1"));
+			var entry = Screen<ModifyEntryDataModeViewController>(window);
+			Type(entry, "TextFieldProfitChargeable", profit);
+			Type(entry, "TextFieldAmountToDistribute", distribute);
+			Type(entry, "TextFieldBalanceOnDirectorLoanAccount", "100000");
+			Type(entry, "TextFieldPercentageShare", "50");
+			Click(ProgramHost.Get<NSView>(entry, "BtnAddDirector"));
+			var directors = ProgramHost.Get<NSTableView>(entry, "TableViewDirectors");
+			Assert.True(ProgramHost.PumpUntil(() => directors.RowCount == 2 && Text(entry, "TextFieldNumberOwnerManager") == "2"));
+			directors.SelectRow(1, false);
+			Type(entry, "TextFieldPercentageShare", secondShare);
+			ProgramHost.PumpUntil(() => false, 0.2);
+			return entry;
+		}
+
+		static T Screen<T>(CANibWindowController window) where T : class
+		{
+			T screen = null;
+			Assert.True(ProgramHost.PumpUntil(() => (screen = window.RootViewController as T) != null), typeof(T).Name + " not shown");
+			ProgramHost.PumpUntil(() => false, 0.2);
+			return screen;
+		}
+
+		static void Click(NSView view, PointF? at = null)
+		{
+			var point = view.ConvertPointToView(at ?? new PointF(view.Bounds.Width / 2, view.Bounds.Height / 2), null);
+			view.MouseDown(new NSEvent(NSEventType.LeftMouseDown, point));
+			view.MouseUp(new NSEvent(NSEventType.LeftMouseUp, point));
+		}
+
+		static void Header(object screen, string tooltip)
+		{
+			var header = ProgramHost.Get<HeaderButtonsView>(screen, screen is RPModifyOptionsMode ? "HeaderButtonsView" : "HeaderView");
+			var buttons = (header.LeftHeaderButtonViewModels ?? new HeaderButtonViewModel[0]).Concat(header.RightHeaderButtonViewModels ?? new HeaderButtonViewModel[0]);
+			buttons.Single(b => b.Tooltip == tooltip).PerformAction();
+		}
+
+		static void Type(object screen, string field, string text)
+		{
+			var textField = ProgramHost.Get<NSTextField>(screen, field);
+			textField.StringValue = text;
+			textField.TextDidChange(NSNotification.FromName("NSControlTextDidChangeNotification", textField));
+			textField.TextDidEndEditing(NSNotification.FromName("NSControlTextDidEndEditingNotification", textField));
+		}
+
+		static string Text(object screen, string field)
+		{
+			return ProgramHost.Get<NSTextField>(screen, field).StringValue;
+		}
+
+		static double Amount(object screen, string field)
+		{
+			double value;
+			return double.TryParse(new string(Text(screen, field).Where(c => char.IsDigit(c) || c == '-' || c == '.').ToArray()), out value) ? value : 0;
+		}
+
+		static string AllText(NSView view)
+		{
+			return (view is NSTextField ? ((NSTextField)view).StringValue + "|" : "") + string.Concat(view.Subviews.Select(AllText));
+		}
+
+		static string PdfText(string path)
+		{
+			var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+			return string.Concat(document.Pages.Cast<PdfSharp.Pdf.PdfPage>()
+				.SelectMany(page => Enumerable.Range(0, page.Contents.Elements.Count).Select(i => (PdfSharp.Pdf.PdfDictionary)page.Contents.Elements.GetObject(i)))
+				.Select(content => System.Text.Encoding.GetEncoding(1252).GetString(content.Stream.UnfilteredValue)));
+		}
+
+		/// <summary>
+		/// Runs the action with the program's standard output captured (the stand-in's alerts print there).
+		/// </summary>
+		static string Output(Action action)
+		{
+			var old = Console.Out;
+			var writer = new StringWriter();
+			Console.SetOut(writer);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetOut(old);
+			}
+			return writer.ToString();
+		}
+
+		#endregion
+
+		#region The modes
+
+		[Fact]
+		public void NewIllustrationWithTwoDirectorsShowsItsAvailableSolutions()
+		{
+			var window = StartRp();
+			var entry = NewIllustration(window);
+			ShowYourSolutionModeViewController solutions = null;
+			var alerts = Output(() =>
+			{
+				Header(entry, "Your Solutions");
+				solutions = Screen<ShowYourSolutionModeViewController>(window);
+			});
+
+			Assert.Contains("The Interest strategy has been removed", alerts);
+			var shown = AllText((NSView)ProgramHost.Get<NSScrollView>(solutions, "ScrollViewBody").DocumentView);
+			Assert.Contains("Bonus", shown);
+			Assert.Contains("Dividend", shown);
+			Assert.Contains("Alpha Index Trades", shown);
+		}
+
+		[Fact]
+		public void CustomSolutionRecalculatesAndBestTaxAndBestNetReturnAMixNoWorseThanTheStart()
+		{
+			var window = StartRp();
+			Header(NewIllustration(window), "Custom Solution");
+			var custom = Screen<ShowCustomSolutionModeViewController>(window);
+			Assert.Equal(200000, Amount(custom, "LabelBonusRoute"));
+			var allBonusNet = Amount(custom, "LabelNetAmountRecieved");
+
+			Type(custom, "TextFieldDividendRoute", "80000");
+			Assert.True(ProgramHost.PumpUntil(() => Amount(custom, "LabelBonusRoute") == 120000));
+			Assert.NotEqual(allBonusNet, Amount(custom, "LabelNetAmountRecieved"));
+
+			ProgramHost.Get<NSTableView>(custom, "TableViewBestResult").SelectRow(1, false);
+			foreach (var search in new[] { "ButtonBestTaxResult", "ButtonBestNetResult" })
+			{
+				var startSaving = Amount(custom, "LabelPotentialTaxSaving");
+				var startNet = Amount(custom, "LabelNetAmountRecieved");
+				var button = ProgramHost.Get<CAButton>(custom, search);
+				Click(button);
+				Assert.True(ProgramHost.PumpUntil(() => button.Tag == 1 && !button.Hidden && Text(custom, "LabelProgress").StartsWith("Checked all"), 60));
+				ProgramHost.PumpUntil(() => false, 0.3);
+
+				if (search == "ButtonBestTaxResult")
+					Assert.True(Amount(custom, "LabelPotentialTaxSaving") >= startSaving);
+				else
+					Assert.True(Amount(custom, "LabelNetAmountRecieved") >= startNet);
+				var routes = new[] { Amount(custom, "LabelBonusRoute"), Amount(custom, "TextFieldDividendRoute"), Amount(custom, "TextFieldInterestRoute"), Amount(custom, "TextFieldAlchemyDirect") };
+				Assert.True(routes.Count(r => r > 0) >= 2, search + " gave no mix");
+				Assert.Equal(200000, routes.Sum());
+			}
+		}
+
+		[Fact]
+		public void PricesFollowAndTheProposalComesBackFilledWithTheBankDetails()
+		{
+			var window = StartRp();
+			Header(NewIllustration(window), "Your Solutions");
+			Header(Screen<ShowYourSolutionModeViewController>(window), "Pricing");
+			var prices = Screen<ShowPricesModeViewController>(window);
+			Assert.Contains("Advanced", Text(prices, "op1Title"));
+			Assert.NotEqual("-", Text(prices, "LblAdvancedInvestion"));
+			Click(ProgramHost.Get<NSView>(prices, "SwitchAdvanced"));
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<CASwitchView>(prices, "SwitchAdvanced").On));
+
+			Header(prices, "Back");
+			Click(ProgramHost.Get<NSView>(Screen<ShowIllustrationModeViewController>(window), "ProposalPanelView"));
+			var proposal = Screen<ShowProposalModeViewController>(window);
+			Click(ProgramHost.Get<NSView>(proposal, "BtnGenerate"));
+			DocumentModalView modal = null;
+			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
+				&& ProgramHost.Get<string>(modal, "_filePath") != null, 60));
+			Header(modal, "Sign");
+			DocumentProposalSignPopupView sign = null;
+			Assert.True(ProgramHost.PumpUntil(() => (sign = window.Window.ContentView.Subviews.OfType<DocumentProposalSignPopupView>().FirstOrDefault()) != null));
+			Type(sign, "TextFieldNameOfHolder", "Owner Ltd");
+			Type(sign, "TextFieldBankBuidingSocietyAccountNumber", "12345678");
+			Type(sign, "TextFieldBranchSortCode", "11-22-33");
+			Header(sign, "Commit");
+
+			var pdf = "";
+			Assert.True(ProgramHost.PumpUntil(() =>
+			{
+				try { return (pdf = PdfText(ProgramHost.Get<string>(modal, "_filePath"))).Contains("12345678"); }
+				catch (IOException) { return false; }
+			}, 60));
+			Assert.Contains("(Ann) Tj", pdf);
+			Assert.Contains("(112233) Tj", pdf);
+			Assert.DoesNotContain("<accnumber>)", pdf.Substring(pdf.IndexOf("12345678") - 200));
+		}
+
+		[Fact]
+		public void OptionsHaveAWayBackFromTheIllustrationAndFromTheClientList()
+		{
+			var window = StartRp();
+			Header(NewIllustration(window), "Back");
+			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
+			Header(Screen<RPModifyOptionsMode>(window), "Back");
+			Header(Screen<ShowIllustrationModeViewController>(window), "Back");
+			Header(Screen<IllustrationList>(window), "Back");
+			Header(Screen<ClientList>(window), "Options");
+			Header(Screen<RPModifyOptionsMode>(window), "Back");
+			Screen<ClientList>(window);
+		}
+
+		[Theory]
+		[InlineData("60", "300000", "200000", "The directors you have entered are currently sharing 110%")]
+		[InlineData("50", "300000", "400000", "You can't distribute more than the profits.")]
+		[InlineData("50", "30000", "20000", "Profits under £40,000.")]
+		public void EntryDataChecksStopTheWayOn(string secondShare, string profit, string distribute, string warning)
+		{
+			var window = StartRp();
+			var entry = NewIllustration(window, profit, distribute, secondShare);
+			var alerts = Output(() =>
+			{
+				Header(entry, "Your Solutions");
+				ProgramHost.PumpUntil(() => false, 0.5);
+			});
+
+			Assert.Contains(warning, alerts);
+			Assert.Same(entry, window.RootViewController);
+		}
+
+		#endregion
+
+		#region The rules, on the program's engines
+
+		static object Engine(int taxYearIndex)
+		{
+			var factory = RpCommon.GetType("App.RP.Common.RemunerationCalculations.RemunerationFactory");
+			return factory.GetMethod("SharedRemunerationCalculations", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { "RPEngine" + (taxYearIndex + 1) });
+		}
+
+		static T Call<T>(object engine, string method, params object[] args)
+		{
+			var contract = RpCommon.GetType("App.RP.Common.RemunerationCalculations." + (method == "SolutionFormulas" ? "ICustomSolutionStrategy" : "IRemunerationCalculations"));
+			return (T)contract.GetMethods().First(m => m.Name == method).Invoke(engine, args);
+		}
+
+		/// <summary>
+		/// A new illustration as the program makes one, from the seeded division options and the
+		/// HMRC year at that index, for a company with two directors.
+		/// </summary>
+		static IllustrationPage Illustration(int taxYearIndex, double profit, double distribute, double loan)
+		{
+			var seed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed", "1");
+			var settingsType = RpCommon.GetType("App.RP.Common.Pages.RPDivisionSettingsPage");
+			var settings = typeof(Page).GetMethod("Deserialise").MakeGenericMethod(settingsType).Invoke(null, new object[] { File.ReadAllBytes(Path.Combine(seed, RpId.ToString(), "rpdivisionsettings.pag")) });
+			var hmrc = Page.Deserialise<HMRCPage>(File.ReadAllBytes(Path.Combine(seed, "hmrc.pag")));
+			var options = settingsType.GetProperty("QuoteOptions").GetValue(settings);
+			var page = (IllustrationPage)Activator.CreateInstance(typeof(IllustrationPage), BindingFlags.Instance | BindingFlags.NonPublic, null,
+				new object[] { "client", options, hmrc.HMRCYears[taxYearIndex], false }, null);
+			page.DataEntry = new DataEntry
+			{
+				BusinessDesc = "Owner Ltd",
+				ProfitChargeableToCorporateTax = profit,
+				AmountToDistribute = distribute,
+				BalanceOnDirectorsLoanAccount = loan,
+				Directors = new[] { new Director { Name = "Ann", PercentageOfShares = 50 }, new Director { Name = "Bob", PercentageOfShares = 50 } }
+			};
+			return page;
+		}
+
+		[Theory]
+		[InlineData(0)]
+		[InlineData(1)]
+		[InlineData(2)]
+		public void EachEngineGivesFiveSolutionsAndRecalculatesTheCustomOne(int taxYearIndex)
+		{
+			var page = Illustration(taxYearIndex, 300000, 200000, 10000000);
+			var engine = Engine(taxYearIndex);
+
+			var solutions = Call<IList<Solution>>(engine, "YourSolutionsFormulas", page);
+			Assert.Equal(5, solutions.Count);
+			Assert.Equal(5, solutions.Select(s => s.Title).Distinct().Count());
+			Assert.All(solutions.Skip(1), s => Assert.True(s.NetAmountRecieved > 0 && s.NetAmountRecieved <= 200000, s.Title));
+			Assert.Equal(0, solutions[0].PotentialTaxSaving);
+
+			var strategy = Call<object>(engine, "GetCustomSolutionStrategy");
+			var allBonus = Call<Solution>(strategy, "SolutionFormulas", page);
+			Assert.Equal(200000, allBonus.LessBonus + allBonus.LessEmployersNIC, 0);
+			page.DividendRoute = new NumberBooleanItem { Value = 80000 };
+			var mixed = Call<Solution>(strategy, "SolutionFormulas", page);
+			Assert.True(mixed.LessBonus < allBonus.LessBonus);
+			Assert.NotEqual(allBonus.NetAmountRecieved, mixed.NetAmountRecieved);
+			Assert.Equal(solutions[1].NetAmountRecieved, allBonus.NetAmountRecieved, 0);
+		}
+
+		[Theory]
+		[InlineData(0, 200000, true, false)]
+		[InlineData(100000, 200000, true, false)]
+		[InlineData(10000000, 200000, false, false)]
+		[InlineData(10000000, 50000, false, true)]
+		public void InterestNeedsALoanThatCoversItAndAlphaNeedsTheMinimum(double loan, double distribute, bool interestRemoved, bool alphaRemoved)
+		{
+			foreach (var taxYearIndex in new[] { 1, 2 })
+			{
+				var page = Illustration(taxYearIndex, 300000, distribute, loan);
+				var engine = Engine(taxYearIndex);
+				var solutions = Call<IList<Solution>>(engine, "YourSolutionsFormulas", page);
+				var args = new object[] { page, null };
+				Assert.Equal(interestRemoved, Call<bool>(engine, "CheckRemoveInterest", args));
+				args = new object[] { page, solutions[4].ThirdPartyPersonalFees, solutions[4].LessHedgeFundTrade, null };
+				Assert.Equal(alphaRemoved, Call<bool>(engine, "CheckRemoveHedgeFund", args));
+			}
+		}
+
+		[Theory]
+		[InlineData(200000, true, "Advanced", "Premium Plus", "Premium")]
+		[InlineData(50000, false, "Premium", "Standard", "Value")]
+		public void PriceTiersFollowTheSizeOfTheDistribution(double distribute, bool large, string first, string second, string third)
+		{
+			var page = Illustration(2, 300000, distribute, 10000000);
+			var args = new object[] { page, true, false };
+			var prices = Call<IList<PriceOption>>(Engine(2), "Pricing", args);
+
+			Assert.Equal(large, (bool)args[2]);
+			Assert.Equal(3, prices.Count);
+			Assert.Contains(first, prices[0].Title);
+			Assert.Contains(second, prices[1].Title);
+			Assert.Contains(third, prices[2].Title);
+			Assert.All(prices, p => Assert.True(p.AmountInvestment > 0));
+		}
+
+		#endregion
+	}
+}
