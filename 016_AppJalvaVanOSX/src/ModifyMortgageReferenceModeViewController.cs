@@ -190,6 +190,8 @@ namespace App.JalvaVan.OSX
 			TextFieldTagLine.StringValue = tagLine ?? string.Empty;
 
 			SwitchViewEnableFastTrack.SetOn (_project.FastTrack, false, true);
+			ButtonRadioMonthly.State = _project.MonthlyNotUpFront ? NSCellStateValue.On : NSCellStateValue.Off;
+			ButtonRadioUpFront.State = _project.MonthlyNotUpFront ? NSCellStateValue.Off : NSCellStateValue.On;
 
 			UpdateTotalPanel ();
 			UpdateLoanTextFields ();

@@ -1,0 +1,191 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using AF.Common;
+using App.JalvaVan.OSX;
+using ClientSelectionModeViewController = Lib.OSX.ClientSelectionModeViewController;
+using QuoteSelectionModeViewController = Lib.OSX.QuoteSelectionModeViewController;
+using DORNEVAN.OSX;
+
+using Lib.Common.Pages;
+using Lib.OSX;
+using Lib.OSX.AppCore;
+using MonoMac.AppKit;
+using Xunit;
+using JvApplication = App.JalvaVan.Common.Application;
+
+namespace EnterpriseApps.Tests
+{
+	public class JalvaVanTests
+	{
+		[Fact]
+		public void NewQuoteShowsItsPanelsAndTotals()
+		{
+			var menu = NewQuote(Open());
+			Assert.Equal(new[] { new[] { "Your Business", "£ 0.00", "Monthly" } }, Rows(menu));
+			Assert.Equal(new[] { "", "£0 +VAT" }, Totals(menu)[0]);
+		}
+
+		[Fact]
+		public void SpecialProjectIsAddedEditedAndPricedAndTheTotalsFollow()
+		{
+			var app = Open();
+			var menu = NewQuote(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, "Special Project");
+			var special = WaitFor<ModifySpecialProjectModeViewController>(app);
+			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "1,200");
+			ProgramHost.PumpUntil(() => false, 0.2);
+			Assert.Equal("£ 100.00", ProgramHost.Get<NSTextField>(special, "TextFieldTotalPrice").StringValue);
+			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal(new[] { "Special Project", "£ 100.00", "Monthly" }, Rows(menu)[1]);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£100 +VAT" }, Totals(menu)[0]);
+			Assert.Equal(new[] { "", "£0 +VAT" }, Totals(menu)[1]);
+
+			ClickRow(ProgramHost.Get<CATableView>(menu, "TableView"), 1);
+			special = WaitFor<ModifySpecialProjectModeViewController>(app);
+			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "2400");
+			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal("£ 200.00", Rows(menu)[1][1]);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£200 +VAT" }, Totals(menu)[0]);
+		}
+
+		[Fact]
+		public void MortgageReferenceIsAddedEditedAndPricedAndTheTotalsFollow()
+		{
+			var app = Open();
+			var menu = NewQuote(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, "Mortgage Reference");
+			var mortgage = WaitFor<ModifyMortgageReferenceModeViewController>(app);
+			// 0.5% of the loan, between the fees of 250 and 1000: 150,000 at 75% loan to value gives 750.
+			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoadAmount"), "150000");
+			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldValueAmount"), "200000");
+			Assert.Equal("75.0%", ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoanTextValue").StringValue);
+			Assert.Equal("£ 62.50", ProgramHost.Get<NSTextField>(mortgage, "TextFieldTotalPrice").StringValue);
+			Click(ProgramHost.Get<HeaderButtonsView>(mortgage, "HeaderView"), ButtonTypeEnum.GoBack);
+
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal(new[] { "Mortgage Reference", "£ 62.50", "Monthly" }, Rows(menu)[1]);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£63 +VAT" }, Totals(menu)[0]);
+
+			ClickRow(ProgramHost.Get<CATableView>(menu, "TableView"), 1);
+			mortgage = WaitFor<ModifyMortgageReferenceModeViewController>(app);
+			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoadAmount"), "20000");
+			Click(ProgramHost.Get<HeaderButtonsView>(mortgage, "HeaderView"), ButtonTypeEnum.GoBack);
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£21 +VAT" }, Totals(menu)[0]);
+		}
+
+		static JvApplication Open()
+		{
+			var platform = ProgramHost.StartLoggedIn();
+			var af = ProgramHost.Get<AppFw>(platform, "_aF");
+			var app = af.Applications.OfType<JvApplication>().Single();
+			af.ActivateApplication(app);
+			Assert.True(ProgramHost.PumpUntil(() => Root(app) is ClientSelectionModeViewController));
+			return app;
+		}
+
+		/// <summary>
+		/// Adds a client as the client editor's commit does, picks it, and presses Add on its quote list.
+		/// </summary>
+		static QuoteMenuModeViewController NewQuote(JvApplication app)
+		{
+			var clients = (ClientSelectionModeViewController)Root(app);
+			var client = new ClientPage { ClientId = Guid.NewGuid().ToString(), Name = "Ann Smith", TradingEntity = "Limited Company", YearEnd = new DateTime(2026, 3, 31) };
+			clients.Controller.ItemAdded(client);
+			clients.Controller.ItemSelected(client);
+			Assert.True(ProgramHost.PumpUntil(() => Root(app) is QuoteSelectionModeViewController));
+			Click(ProgramHost.Get<HeaderButtonsView>(Root(app), "HeaderView"), ButtonTypeEnum.Add);
+			Assert.True(ProgramHost.PumpUntil(() => Root(app) is QuoteMenuModeViewController && Rows((QuoteMenuModeViewController)Root(app)).Length > 0));
+			return (QuoteMenuModeViewController)Root(app);
+		}
+
+		/// <summary>
+		/// Presses the header button of that type (found by its image) with the mouse.
+		/// </summary>
+		static void Click(HeaderButtonsView header, ButtonTypeEnum type)
+		{
+			var key = new HeaderButtonViewModel(type, () => { }).ResourceKey;
+			var right = Array.FindIndex(header.RightHeaderButtonViewModels ?? new HeaderButtonViewModel[0], b => b.ResourceKey == key);
+			Click(right >= 0 ? header.RightButtonAtIndex(right) : header.LeftButtonAtIndex(Array.FindIndex(header.LeftHeaderButtonViewModels, b => b.ResourceKey == key)));
+		}
+
+		static void Click(NSView button)
+		{
+			var point = button.ConvertPointToView(new PointF(button.Bounds.Width / 2, button.Bounds.Height / 2), null);
+			button.MouseDown(new NSEvent(NSEventType.LeftMouseDown, point));
+			button.MouseUp(new NSEvent(NSEventType.LeftMouseUp, point));
+		}
+
+		/// <summary>
+		/// Title, price and payment text of each quote menu row as its cell shows them.
+		/// </summary>
+		static string[][] Rows(QuoteMenuModeViewController menu)
+		{
+			var table = ProgramHost.Get<NSTableView>(menu, "TableView");
+			return Enumerable.Range(0, table.RowCount).Select(i => table.GetView(0, i, false)).OfType<QuoteMenuModeCellView>()
+				.Select(c => new[] { "TextFieldTitle", "TextFieldPrice", "TextFieldPaymentDescription" }.Select(n => ProgramHost.Get<NSTextField>(c, n).StringValue).ToArray()).ToArray();
+		}
+
+		static T WaitFor<T>(JvApplication app) where T : CANibViewController
+		{
+			Assert.True(ProgramHost.PumpUntil(() => Root(app) is T), "Waiting for " + typeof(T).Name + ", showing " + Root(app));
+			ProgramHost.PumpUntil(() => false, 0.2);
+			return (T)Root(app);
+		}
+
+		static void Type(NSTextField field, string text)
+		{
+			field.StringValue = text;
+			field.TextDidChange(null);
+			field.TextDidEndEditing(null);
+			ProgramHost.PumpUntil(() => false, 0.1);
+		}
+
+		static void ClickRow(NSTableView table, int row)
+		{
+			var rect = table.RectForRow(row);
+			var point = table.ConvertPointToView(new PointF(rect.X + 5, rect.Y + rect.Height / 2), null);
+			table.MouseDown(new NSEvent(NSEventType.LeftMouseDown, point));
+			table.MouseUp(new NSEvent(NSEventType.LeftMouseUp, point));
+		}
+
+		/// <summary>
+		/// Clicks the row that shows the text in the list popup over the window.
+		/// </summary>
+		static void PickFromPopup(NSWindow window, string text)
+		{
+			Assert.True(ProgramHost.PumpUntil(() => window.ContentView.Subviews.OfType<PopupListSelectorView>().Any()));
+			var table = Descendants(window.ContentView.Subviews.OfType<PopupListSelectorView>().Last()).OfType<CATableView>().Single();
+			var row = Enumerable.Range(0, table.RowCount).Single(i => Descendants(table.GetView(0, i, false)).OfType<NSTextField>().Any(f => f.StringValue == text));
+			ClickRow(table, row);
+			ProgramHost.PumpUntil(() => false, 0.2);
+		}
+
+		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view)
+		{
+			return new[] { view }.Concat(view.Subviews.SelectMany(Descendants));
+		}
+
+		static string[][] Totals(QuoteMenuModeViewController menu)
+		{
+			var total = ProgramHost.Get<TotalPricePanelView>(menu, "TotalPricePanelView");
+			return new[]
+			{
+				new[] { total.FirstRowTitleLabel.StringValue, total.FirstRowValueLabel.StringValue },
+				new[] { total.SecondRowTitleLabel.StringValue, total.SecondRowValueLabel.StringValue },
+			};
+		}
+
+		static CANibViewController Root(JvApplication app)
+		{
+			var window = ProgramHost.Get<MainWindowController>(app.UI, "_mainWindowController");
+			return window == null ? null : window.RootViewController;
+		}
+	}
+}
