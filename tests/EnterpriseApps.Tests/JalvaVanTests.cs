@@ -80,6 +80,51 @@ namespace EnterpriseApps.Tests
 			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£21 +VAT" }, Totals(menu)[0]);
 		}
 
+		[Fact]
+		public void YourBusinessIsPricedAndShowsItsExtrasAndTheMenuFollows()
+		{
+			var app = Open();
+			ClickRow(ProgramHost.Get<CATableView>(NewQuote(app), "TableView"), 0);
+			var business = WaitFor<ModifyBusinessProjectViewController>(app);
+			var page = ProgramHost.Get<NSTableView>(business, "TableView");
+			Choose(app, page, "Business Type", "General");
+			Choose(app, page, "Accounting System", "Manual records", "Complete records");
+			Choose(app, page, "Turnover Range", "0 - 100000000");
+			Switch(app, page, "Standard");
+			// Limited company 1000 over 12 months.
+			Assert.True(ProgramHost.PumpUntil(() => Price(business) == "£83.33"), Price(business));
+
+			var header = ProgramHost.Get<HeaderButtonsView>(business, "HeaderView");
+			Click(header.RightButtonAtIndex(0));
+			var extras = WaitFor<ExtraCategoryBusinessViewController>(app);
+			var groups = ProgramHost.Get<NSTableView>(extras, "Tableview");
+			Assert.NotNull(FieldCell(groups, "Optional extras"));
+			Click(ProgramHost.Get<HeaderButtonsView>(extras, "HeaderView"), ButtonTypeEnum.Back);
+			business = WaitFor<ModifyBusinessProjectViewController>(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(business, "HeaderView"), ButtonTypeEnum.Back);
+
+			var menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal(new[] { "Your Business", "£ 83.33", "Monthly" }, Rows(menu)[0]);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£83 +VAT" }, Totals(menu)[0]);
+		}
+
+		[Fact]
+		public void YourTaxIsAddedEditedAndPricedAndTheTotalsFollow()
+		{
+			var app = Open();
+			var menu = NewQuote(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, "Your Tax");
+			var tax = WaitFor<YourTaxModeViewController>(app);
+			Switch(app, ProgramHost.Get<NSTableView>(tax, "TableViewContent"), "Four star tax service - our standard service");
+			Assert.True(ProgramHost.PumpUntil(() => Price(tax) == "£68.75"), Price(tax));
+			Click(ProgramHost.Get<HeaderButtonsView>(tax, "HeaderView"), ButtonTypeEnum.Back);
+
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal(new[] { "Your Tax", "£ 68.75", "Monthly" }, Rows(menu)[1]);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£69 +VAT" }, Totals(menu)[0]);
+		}
+
 		static JvApplication Open()
 		{
 			var platform = ProgramHost.StartLoggedIn();
@@ -180,6 +225,37 @@ namespace EnterpriseApps.Tests
 				new[] { total.FirstRowTitleLabel.StringValue, total.FirstRowValueLabel.StringValue },
 				new[] { total.SecondRowTitleLabel.StringValue, total.SecondRowValueLabel.StringValue },
 			};
+		}
+
+		static BaseFieldView FieldCell(NSTableView table, string title)
+		{
+			return Enumerable.Range(0, table.RowCount).Select(i => table.GetView(0, i, false)).OfType<BaseFieldView>().FirstOrDefault(c => c.Field != null && c.Field.Title == title);
+		}
+
+		/// <summary>
+		/// Opens the option field's list and picks down the path, then waits for the page to come back.
+		/// </summary>
+		static void Choose(JvApplication app, NSTableView table, string title, params string[] path)
+		{
+			var root = Root(app);
+			ProgramHost.Get<NSButton>(FieldCell(table, title), "ButtonOptionSelector").PerformClick(null);
+			foreach (var text in path)
+			{
+				PickFromPopup(root.View.Window, text);
+			}
+			ProgramHost.PumpUntil(() => false, 0.5);
+		}
+
+		static void Switch(JvApplication app, NSTableView table, string title)
+		{
+			Click(((BooleanFieldView)FieldCell(table, title)).SwitchView);
+			ProgramHost.PumpUntil(() => false, 0.5);
+		}
+
+		static string Price(CANibViewController view)
+		{
+			var panel = Descendants(view.View).OfType<PricePanelView>().FirstOrDefault();
+			return panel == null ? null : Descendants(panel).OfType<NSTextField>().Select(f => f.StringValue).FirstOrDefault(v => v.StartsWith("£"));
 		}
 
 		static CANibViewController Root(JvApplication app)
