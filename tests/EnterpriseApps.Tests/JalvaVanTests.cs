@@ -125,6 +125,35 @@ namespace EnterpriseApps.Tests
 			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£69 +VAT" }, Totals(menu)[0]);
 		}
 
+		[Fact]
+		public void TheQuoteOptionsChangeAPriceThatTheMenuThenUses()
+		{
+			var app = Open();
+			var menu = NewQuote(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, "Mortgage Reference");
+			var mortgage = WaitFor<ModifyMortgageReferenceModeViewController>(app);
+			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoadAmount"), "20000");
+			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldValueAmount"), "200000");
+			Click(ProgramHost.Get<HeaderButtonsView>(mortgage, "HeaderView"), ButtonTypeEnum.GoBack);
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal("£ 20.83", Rows(menu)[1][1]);
+
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Settings);
+			var options = WaitFor<App.JalvaVan.OSX.Area.Options.OptionsViewController>(app);
+			var pages = ProgramHost.Get<NSTableView>(options, "ListPagesTableView");
+			ClickRow(pages, Enumerable.Range(0, pages.RowCount).Single(i => ((NSTableCellView)pages.GetView(0, i, false)).TextField.StringValue == "Mortgage Reference"));
+			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
+			var minimumFee = Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
+				.OfType<App.JalvaVan.OSX.Area.Options.FieldViews.BaseTextFieldView>().Single(v => v.ViewModel.Label == "Minimum Fee");
+			Type(ProgramHost.Get<NSTextField>(minimumFee, "TextFieldValue"), "600");
+			Click(ProgramHost.Get<HeaderButtonsView>(options, "HeaderView"), ButtonTypeEnum.GoBack);
+
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.Equal("£ 50.00", Rows(menu)[1][1]);
+			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£50 +VAT" }, Totals(menu)[0]);
+		}
+
 		static JvApplication Open()
 		{
 			var platform = ProgramHost.StartLoggedIn();
