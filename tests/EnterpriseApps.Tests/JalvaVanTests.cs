@@ -1,5 +1,9 @@
 using System;
 using System.Drawing;
+using System.IO;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using System.Linq;
 using AF.Common;
 using App.JalvaVan.OSX;
@@ -154,6 +158,62 @@ namespace EnterpriseApps.Tests
 			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£50 +VAT" }, Totals(menu)[0]);
 		}
 
+		[Fact]
+		public void TheProposalFillsTheUploadedTemplatesWithTheBankDetailsAndSignature()
+		{
+			var app = Open();
+			var af = ProgramHost.Get<AppFw>(app, "_aI");
+			var fpa = af.UploadTemplateDocument(0, Template("Our proposal", "<SpecialProjects>")).DocumentId;
+			var directDebit = af.UploadTemplateDocument(0, Template("<BankNameAddress>", "<SortCo> <AccNumber>", "<Signature>")).DocumentId;
+			var menu = NewQuote(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, "Special Project");
+			var special = WaitFor<ModifySpecialProjectModeViewController>(app);
+			ProgramHost.Get<CATextView>(special, "TextViewDescription").Value = "Company formation";
+			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "1200");
+			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+
+			// The templates are linked as the document picker does once a document is chosen.
+			Click(ProgramHost.Get<HeaderButtonsView>(WaitFor<QuoteMenuModeViewController>(app), "HeaderView"), ButtonTypeEnum.Settings);
+			var options = WaitFor<App.JalvaVan.OSX.Area.Options.OptionsViewController>(app);
+			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
+			Func<string, App.JalvaVan.OSX.Area.Options.FieldViewModels.DocumentPickerFieldViewModel> picker = label => Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
+				.OfType<App.JalvaVan.OSX.Area.Options.FieldViews.OptFieldView>().Select(v => v.ViewModel).OfType<App.JalvaVan.OSX.Area.Options.FieldViewModels.DocumentPickerFieldViewModel>().First(m => m.Label == label);
+			picker("Special Project FPA Template").DocumentID = fpa;
+			picker("Direct Debit Template").DocumentID = directDebit;
+			Click(ProgramHost.Get<HeaderButtonsView>(options, "HeaderView"), ButtonTypeEnum.GoBack);
+			menu = WaitFor<QuoteMenuModeViewController>(app);
+			Assert.True(ProgramHost.PumpUntil(() => af.GetCachedDocumentFile(fpa) != null && af.GetCachedDocumentFile(directDebit) != null));
+
+			ProgramHost.Get<NSButton>(menu, "ButtonTotalDetail").PerformClick(null);
+			var proposal = WaitFor<ProposalViewController>(app);
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<string>(proposal, "_wordPath") != null));
+			Click(ProgramHost.Get<HeaderButtonsView>(proposal, "HeaderView"), ButtonTypeEnum.EditSign);
+			var sign = Descendants(proposal.View.Window.ContentView).OfType<ProposalSignPopupView>().Single();
+			ProgramHost.Get<NSTextField>(sign, "TextFieldBankBuidingSocietyName").StringValue = "Example Bank";
+			ProgramHost.Get<NSTextView>(sign, "TextFieldBankBuidingSocietyAdress").Value = "2 Bank Street";
+			ProgramHost.Get<NSTextField>(sign, "TextFieldBranchSortCode").StringValue = "112233";
+			ProgramHost.Get<NSTextField>(sign, "TextFieldBankBuidingSocietyAccountNumber").StringValue = "12345678";
+			var canvas = ProgramHost.Get<NSView>(sign, "CanvasView");
+			canvas.MouseDown(new NSEvent(NSEventType.LeftMouseDown, canvas.ConvertPointToView(new PointF(10, 10), null)));
+			canvas.MouseDragged(new NSEvent(NSEventType.LeftMouseDragged, canvas.ConvertPointToView(new PointF(60, 30), null)));
+			canvas.MouseUp(new NSEvent(NSEventType.LeftMouseUp, canvas.ConvertPointToView(new PointF(60, 30), null)));
+			Click(ProgramHost.Get<HeaderButtonsView>(sign, "HeaderView"), ButtonTypeEnum.Done);
+			Assert.True(ProgramHost.PumpUntil(() => WordText(ProgramHost.Get<string>(proposal, "_wordPath")).Contains("Example Bank")));
+
+			Assert.Equal("", ProgramHost.Get<NSTextField>(proposal, "TextFieldMessage").StringValue);
+			var text = WordText(ProgramHost.Get<string>(proposal, "_wordPath"));
+			Assert.Contains("Our proposal", text);
+			Assert.Contains("Company formation", text);
+			Assert.Contains("2 Bank Street", text);
+			Assert.Contains("11-22-33 12345678", text);
+			Assert.DoesNotContain("<", text);
+			using (var document = WordprocessingDocument.Open(ProgramHost.Get<string>(proposal, "_wordPath"), false))
+			{
+				Assert.NotEmpty(document.MainDocumentPart.ImageParts);
+			}
+		}
+
 		static JvApplication Open()
 		{
 			var platform = ProgramHost.StartLoggedIn();
@@ -285,6 +345,31 @@ namespace EnterpriseApps.Tests
 		{
 			var panel = Descendants(view.View).OfType<PricePanelView>().FirstOrDefault();
 			return panel == null ? null : Descendants(panel).OfType<NSTextField>().Select(f => f.StringValue).FirstOrDefault(v => v.StartsWith("£"));
+		}
+
+		static string Template(params string[] paragraphs)
+		{
+			var path = Path.Combine(Path.GetTempPath(), "jv-template-" + Guid.NewGuid().ToString("N") + ".docx");
+			using (var document = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
+			{
+				document.AddMainDocumentPart().Document = new W.Document(new W.Body(paragraphs.Select(p => new W.Paragraph(new W.Run(new W.Text(p))))));
+			}
+			return path;
+		}
+
+		static string WordText(string path)
+		{
+			try
+			{
+				using (var document = WordprocessingDocument.Open(path, false))
+				{
+					return document.MainDocumentPart.Document.InnerText;
+				}
+			}
+			catch (Exception)
+			{
+				return string.Empty;
+			}
 		}
 
 		static CANibViewController Root(JvApplication app)
