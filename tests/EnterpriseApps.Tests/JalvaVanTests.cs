@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml.Packaging;
 using W = DocumentFormat.OpenXml.Wordprocessing;
 using System.Linq;
 using AF.Common;
+using App.JalvaVan.Common.Externals;
 using App.JalvaVan.OSX;
 using ClientSelectionModeViewController = Lib.OSX.ClientSelectionModeViewController;
 using QuoteSelectionModeViewController = Lib.OSX.QuoteSelectionModeViewController;
@@ -88,15 +89,7 @@ namespace EnterpriseApps.Tests
 		public void YourBusinessIsPricedAndShowsItsExtrasAndTheMenuFollows()
 		{
 			var app = Open();
-			ClickRow(ProgramHost.Get<CATableView>(NewQuote(app), "TableView"), 0);
-			var business = WaitFor<ModifyBusinessProjectViewController>(app);
-			var page = ProgramHost.Get<NSTableView>(business, "TableView");
-			Choose(app, page, "Business Type", "General");
-			Choose(app, page, "Accounting System", "Manual records", "Complete records");
-			Choose(app, page, "Turnover Range", "0 - 100000000");
-			Switch(app, page, "Standard");
-			// Limited company 1000 over 12 months.
-			Assert.True(ProgramHost.PumpUntil(() => Price(business) == "£83.33"), Price(business));
+			var business = PriceYourBusiness(app);
 
 			var header = ProgramHost.Get<HeaderButtonsView>(business, "HeaderView");
 			Click(header.RightButtonAtIndex(0));
@@ -212,6 +205,80 @@ namespace EnterpriseApps.Tests
 			{
 				Assert.NotEmpty(document.MainDocumentPart.ImageParts);
 			}
+		}
+
+		[Theory]
+		[InlineData("ButtonFixedDiscount", "100", "£ 75.00")]
+		[InlineData("ButtonDiscountPercent", "15", "£ 70.83")]
+		[InlineData("ButtonFinalFigure", "600", "£ 50.00")]
+		public void OfficeUseDiscountsLowerTheYourBusinessPrice(string button, string value, string monthly)
+		{
+			var app = Open();
+			var business = PriceYourBusiness(app);
+			ProgramHost.Get<NSButton>(business, "ButtonBottomRightNext").PerformClick(null);
+			ProgramHost.Get<NSButton>(business, "ButtonBottomRightNext").PerformClick(null);
+			var office = ProgramHost.Get<OfficeUsePanelViewController>(business, "_officeUseViewController");
+			ProgramHost.Get<NSButton>(office, button).PerformClick(null);
+			Type(ProgramHost.Get<NSTextField>(office, "TextFieldValue"), value);
+			ProgramHost.PumpUntil(() => false, 0.5);
+			Click(ProgramHost.Get<HeaderButtonsView>(business, "HeaderView"), ButtonTypeEnum.Back);
+			Assert.Equal(monthly, Rows(WaitFor<QuoteMenuModeViewController>(app))[0][1]);
+		}
+
+		[Theory]
+		[InlineData(true, true, "Your monthly investment excluding sales tax", "£100 +VAT")]
+		[InlineData(true, false, "Your upfront investment excluding sales tax", "£1,200 +VAT")]
+		[InlineData(false, true, "Your monthly investment", "£100")]
+		[InlineData(false, false, "Your upfront investment", "£1,200")]
+		public void TotalsFollowThePaymentMethodAndShowSalesTaxOnlyWhenRegistered(bool registered, bool monthly, string line, string total)
+		{
+			var app = Open();
+			ProgramHost.Get<CompanySettingsPage>(app, "_companySettingsPage").SalesTaxRegistered = registered;
+			var menu = NewQuote(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, "Special Project");
+			var special = WaitFor<ModifySpecialProjectModeViewController>(app);
+			var payment = ProgramHost.Get<NSMatrix>(special, "MatrixRadioPayment");
+			payment.SelectCell(payment.Cells[monthly ? 1 : 0]);
+			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "1200");
+			Assert.Equal(line, ProgramHost.Get<NSTextField>(special, "TextFieldInvestmentLine").StringValue);
+			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+			Assert.Equal(new[] { line, total }, Totals(WaitFor<QuoteMenuModeViewController>(app))[0]);
+		}
+
+		/// <summary>
+		/// Edits the quote options as the options screen does (its copy, then its update provider) on a
+		/// quote whose Your Business uses the General business type and the Standard service level.
+		/// </summary>
+		[Theory]
+		[InlineData("bank", "You do not have permission to modify your company settings.")]
+		[InlineData("business types", "Business types must contain at least one entry.")]
+		[InlineData("service level", "You cannot delete 'Standard' because it is selected within the quote.")]
+		[InlineData("collection", "You cannot change the selected state of the service level collection because it is selected within the quote.")]
+		[InlineData("months", null)]
+		public void TheOptionsRulesRefuseEditsAgainstTheQuote(string edit, string error)
+		{
+			var app = Open();
+			var business = PriceYourBusiness(app);
+			Click(ProgramHost.Get<HeaderButtonsView>(business, "HeaderView"), ButtonTypeEnum.Back);
+			Click(ProgramHost.Get<HeaderButtonsView>(WaitFor<QuoteMenuModeViewController>(app), "HeaderView"), ButtonTypeEnum.Settings);
+			var view = WaitFor<App.JalvaVan.OSX.Area.Options.OptionsViewController>(app);
+			var options = (Options)JvApplication.DeepCopy(ProgramHost.Get<Options>(view, "_options"));
+			var collection = options.ServiceLevelsCollections.First(c => c.Selected);
+			switch (edit)
+			{
+				case "bank": options.GeneralBankName = "Other Bank"; break;
+				case "business types": options.BusinessTypes = new OptionsBusinessType[0]; break;
+				case "service level": collection.ServiceLevels = collection.ServiceLevels.Where(l => l.Name != "Standard").ToArray(); break;
+				case "collection":
+					var other = new OptionsServiceLevelCollection { Selected = true, ServiceLevels = new[] { new OptionsServiceLevel("Premium", 0, 0, true, false) } };
+					options.ServiceLevelsCollections = options.ServiceLevelsCollections.Concat(new[] { other }).ToArray();
+					break;
+				case "months": options.GeneralInvestmentPeriodMonths = 24; break;
+			}
+			var result = ProgramHost.Get<Func<Options, Options>>(view, "_updateProvider")(options);
+			Assert.Equal(error, result.UpdateError);
+			Assert.Equal(12, result.GeneralInvestmentPeriodMonths);
 		}
 
 		static JvApplication Open()
@@ -370,6 +437,22 @@ namespace EnterpriseApps.Tests
 			{
 				return string.Empty;
 			}
+		}
+
+		/// <summary>
+		/// New quote, Your Business filled in as a limited company: 1000 a year, 83.33 a month.
+		/// </summary>
+		static ModifyBusinessProjectViewController PriceYourBusiness(JvApplication app)
+		{
+			ClickRow(ProgramHost.Get<CATableView>(NewQuote(app), "TableView"), 0);
+			var business = WaitFor<ModifyBusinessProjectViewController>(app);
+			var page = ProgramHost.Get<NSTableView>(business, "TableView");
+			Choose(app, page, "Business Type", "General");
+			Choose(app, page, "Accounting System", "Manual records", "Complete records");
+			Choose(app, page, "Turnover Range", "0 - 100000000");
+			Switch(app, page, "Standard");
+			Assert.True(ProgramHost.PumpUntil(() => Price(business) == "£83.33"), Price(business));
+			return business;
 		}
 
 		static CANibViewController Root(JvApplication app)
