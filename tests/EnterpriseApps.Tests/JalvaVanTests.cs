@@ -281,9 +281,64 @@ namespace EnterpriseApps.Tests
 			Assert.Equal(12, result.GeneralInvestmentPeriodMonths);
 		}
 
+		/// <summary>
+		/// The seeded division page is version 0; versions 1 and 2 are that page, once upgraded, put back
+		/// as it stood before the later steps, then read by a new start of the program.
+		/// </summary>
+		[Theory]
+		[InlineData(0)]
+		[InlineData(1)]
+		[InlineData(2)]
+		public void TheDivisionPageIsUpgradedFromEachEarlierVersion(int version)
+		{
+			var app = Open();
+			var bundled = Of<OptionsExtraGroup[]>(QuoteOptions(app), "ExtraGroups").Single(g => g.Title == "Your Tax").Categories.Single(c => c.Title == "Bundled Items").Id;
+			if (version > 0)
+			{
+				var page = ProgramHost.Get<Page>(app, "_tuDivisionSettingsPage");
+				var savings = Savings(app);
+				savings.LookupTableItems[0].Id = version == 1 ? null : savings.LookupTableItems[0].Id;
+				savings.ShownInExtraCategoryIds = version == 2 ? new[] { bundled } : null;
+				page.GetType().GetProperty("QuoteOptions").SetValue(page, QuoteOptions(app));
+				page.PageVersion = version;
+				ProgramHost.Get<AppFw>(app, "_aI").PageWrite(app, "@/@/@/@/@/tudivisionsettings", page, "Before the upgrade");
+				var platform = ProgramHost.Start(true);
+				Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<AppFw>(platform, "_aF").Applications != null));
+				app = Activate(platform);
+			}
+
+			Assert.Equal(3, ProgramHost.Get<Page>(app, "_tuDivisionSettingsPage").PageVersion);
+			var collections = Of<OptionsServiceLevelCollection[]>(QuoteOptions(app), "ServiceLevelCollections");
+			Assert.Single(collections, c => c.Name == "Your Tax");
+			Assert.Single(collections.SelectMany(c => c.ServiceLevels), l => l.Name == "No accounts service");
+			Assert.NotNull(Savings(app).LookupTableItems[0].Id);
+			var shown = Savings(app).ShownInExtraCategories;
+			Assert.Equal(version == 2 ? bundled + " -1" : "", shown == null ? "" : string.Join(",", shown.Select(o => o.ExtraCategoryId + " " + o.Order)));
+		}
+
+		static object QuoteOptions(JvApplication app)
+		{
+			var page = ProgramHost.Get<Page>(app, "_tuDivisionSettingsPage");
+			return page.GetType().GetProperty("QuoteOptions").GetValue(page);
+		}
+
+		static T Of<T>(object owner, string property)
+		{
+			return (T)owner.GetType().GetProperty(property).GetValue(owner);
+		}
+
+		static OptionsExtraItem Savings(JvApplication app)
+		{
+			return Of<OptionsExtraGroup[]>(QuoteOptions(app), "ExtraGroups").SelectMany(g => g.Categories).SelectMany(c => c.Items ?? new OptionsExtraItem[0]).Single(i => i.Name == "Savings accounts");
+		}
+
 		static JvApplication Open()
 		{
-			var platform = ProgramHost.StartLoggedIn();
+			return Activate(ProgramHost.StartLoggedIn());
+		}
+
+		static JvApplication Activate(OSXPlatform platform)
+		{
 			var af = ProgramHost.Get<AppFw>(platform, "_aF");
 			var app = af.Applications.OfType<JvApplication>().Single();
 			af.ActivateApplication(app);
