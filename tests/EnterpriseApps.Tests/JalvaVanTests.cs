@@ -1,23 +1,25 @@
 using System;
 using System.Drawing;
 using System.IO;
-using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Packaging;
-using W = DocumentFormat.OpenXml.Wordprocessing;
 using System.Linq;
 using AF.Common;
 using App.JalvaVan.Common.Externals;
 using App.JalvaVan.OSX;
-using ClientSelectionModeViewController = Lib.OSX.ClientSelectionModeViewController;
-using QuoteSelectionModeViewController = Lib.OSX.QuoteSelectionModeViewController;
+using App.JalvaVan.OSX.Area.Options;
+using App.JalvaVan.OSX.Area.Options.FieldViewModels;
+using App.JalvaVan.OSX.Area.Options.FieldViews;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using DORNEVAN.OSX;
-
 using Lib.Common.Pages;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using MonoMac.AppKit;
 using Xunit;
+using ClientSelectionModeViewController = Lib.OSX.ClientSelectionModeViewController;
 using JvApplication = App.JalvaVan.Common.Application;
+using QuoteSelectionModeViewController = Lib.OSX.QuoteSelectionModeViewController;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace EnterpriseApps.Tests
 {
@@ -36,13 +38,11 @@ namespace EnterpriseApps.Tests
 		{
 			var app = Open();
 			var menu = NewQuote(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
-			PickFromPopup(menu.View.Window, "Special Project");
-			var special = WaitFor<ModifySpecialProjectModeViewController>(app);
-			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "1,200");
+			var special = AddProject<ModifySpecialProjectModeViewController>(app, menu, "Special Project");
+			Type(Field(special, "TextFieldPrice"), "1,200");
 			ProgramHost.PumpUntil(() => false, 0.2);
-			Assert.Equal("£ 100.00", ProgramHost.Get<NSTextField>(special, "TextFieldTotalPrice").StringValue);
-			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+			Assert.Equal("£ 100.00", Field(special, "TextFieldTotalPrice").StringValue);
+			Click(Header(special), ButtonTypeEnum.GoBack);
 
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal(new[] { "Special Project", "£ 100.00", "Monthly" }, Rows(menu)[1]);
@@ -51,8 +51,8 @@ namespace EnterpriseApps.Tests
 
 			ClickRow(ProgramHost.Get<CATableView>(menu, "TableView"), 1);
 			special = WaitFor<ModifySpecialProjectModeViewController>(app);
-			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "2400");
-			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+			Type(Field(special, "TextFieldPrice"), "2400");
+			Click(Header(special), ButtonTypeEnum.GoBack);
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal("£ 200.00", Rows(menu)[1][1]);
 			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£200 +VAT" }, Totals(menu)[0]);
@@ -63,15 +63,13 @@ namespace EnterpriseApps.Tests
 		{
 			var app = Open();
 			var menu = NewQuote(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
-			PickFromPopup(menu.View.Window, "Mortgage Reference");
-			var mortgage = WaitFor<ModifyMortgageReferenceModeViewController>(app);
+			var mortgage = AddProject<ModifyMortgageReferenceModeViewController>(app, menu, "Mortgage Reference");
 			// 0.5% of the loan, between the fees of 250 and 1000: 150,000 at 75% loan to value gives 750.
-			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoadAmount"), "150000");
-			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldValueAmount"), "200000");
-			Assert.Equal("75.0%", ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoanTextValue").StringValue);
-			Assert.Equal("£ 62.50", ProgramHost.Get<NSTextField>(mortgage, "TextFieldTotalPrice").StringValue);
-			Click(ProgramHost.Get<HeaderButtonsView>(mortgage, "HeaderView"), ButtonTypeEnum.GoBack);
+			Type(Field(mortgage, "TextFieldLoadAmount"), "150000");
+			Type(Field(mortgage, "TextFieldValueAmount"), "200000");
+			Assert.Equal("75.0%", Field(mortgage, "TextFieldLoanTextValue").StringValue);
+			Assert.Equal("£ 62.50", Field(mortgage, "TextFieldTotalPrice").StringValue);
+			Click(Header(mortgage), ButtonTypeEnum.GoBack);
 
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal(new[] { "Mortgage Reference", "£ 62.50", "Monthly" }, Rows(menu)[1]);
@@ -79,8 +77,8 @@ namespace EnterpriseApps.Tests
 
 			ClickRow(ProgramHost.Get<CATableView>(menu, "TableView"), 1);
 			mortgage = WaitFor<ModifyMortgageReferenceModeViewController>(app);
-			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoadAmount"), "20000");
-			Click(ProgramHost.Get<HeaderButtonsView>(mortgage, "HeaderView"), ButtonTypeEnum.GoBack);
+			Type(Field(mortgage, "TextFieldLoadAmount"), "20000");
+			Click(Header(mortgage), ButtonTypeEnum.GoBack);
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal(new[] { "Your monthly investment excluding sales tax", "£21 +VAT" }, Totals(menu)[0]);
 		}
@@ -91,14 +89,14 @@ namespace EnterpriseApps.Tests
 			var app = Open();
 			var business = PriceYourBusiness(app);
 
-			var header = ProgramHost.Get<HeaderButtonsView>(business, "HeaderView");
+			var header = Header(business);
 			Click(header.RightButtonAtIndex(0));
 			var extras = WaitFor<ExtraCategoryBusinessViewController>(app);
 			var groups = ProgramHost.Get<NSTableView>(extras, "Tableview");
 			Assert.NotNull(FieldCell(groups, "Optional extras"));
-			Click(ProgramHost.Get<HeaderButtonsView>(extras, "HeaderView"), ButtonTypeEnum.Back);
+			Click(Header(extras), ButtonTypeEnum.Back);
 			business = WaitFor<ModifyBusinessProjectViewController>(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(business, "HeaderView"), ButtonTypeEnum.Back);
+			Click(Header(business), ButtonTypeEnum.Back);
 
 			var menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal(new[] { "Your Business", "£ 83.33", "Monthly" }, Rows(menu)[0]);
@@ -110,12 +108,10 @@ namespace EnterpriseApps.Tests
 		{
 			var app = Open();
 			var menu = NewQuote(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
-			PickFromPopup(menu.View.Window, "Your Tax");
-			var tax = WaitFor<YourTaxModeViewController>(app);
+			var tax = AddProject<YourTaxModeViewController>(app, menu, "Your Tax");
 			Switch(app, ProgramHost.Get<NSTableView>(tax, "TableViewContent"), "Four star tax service - our standard service");
 			Assert.True(ProgramHost.PumpUntil(() => Price(tax) == "£68.75"), Price(tax));
-			Click(ProgramHost.Get<HeaderButtonsView>(tax, "HeaderView"), ButtonTypeEnum.Back);
+			Click(Header(tax), ButtonTypeEnum.Back);
 
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal(new[] { "Your Tax", "£ 68.75", "Monthly" }, Rows(menu)[1]);
@@ -127,24 +123,22 @@ namespace EnterpriseApps.Tests
 		{
 			var app = Open();
 			var menu = NewQuote(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
-			PickFromPopup(menu.View.Window, "Mortgage Reference");
-			var mortgage = WaitFor<ModifyMortgageReferenceModeViewController>(app);
-			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldLoadAmount"), "20000");
-			Type(ProgramHost.Get<NSTextField>(mortgage, "TextFieldValueAmount"), "200000");
-			Click(ProgramHost.Get<HeaderButtonsView>(mortgage, "HeaderView"), ButtonTypeEnum.GoBack);
+			var mortgage = AddProject<ModifyMortgageReferenceModeViewController>(app, menu, "Mortgage Reference");
+			Type(Field(mortgage, "TextFieldLoadAmount"), "20000");
+			Type(Field(mortgage, "TextFieldValueAmount"), "200000");
+			Click(Header(mortgage), ButtonTypeEnum.GoBack);
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal("£ 20.83", Rows(menu)[1][1]);
 
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Settings);
-			var options = WaitFor<App.JalvaVan.OSX.Area.Options.OptionsViewController>(app);
+			Click(Header(menu), ButtonTypeEnum.Settings);
+			var options = WaitFor<OptionsViewController>(app);
 			var pages = ProgramHost.Get<NSTableView>(options, "ListPagesTableView");
 			ClickRow(pages, Enumerable.Range(0, pages.RowCount).Single(i => ((NSTableCellView)pages.GetView(0, i, false)).TextField.StringValue == "Mortgage Reference"));
 			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
 			var minimumFee = Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
-				.OfType<App.JalvaVan.OSX.Area.Options.FieldViews.BaseTextFieldView>().Single(v => v.ViewModel.Label == "Minimum Fee");
-			Type(ProgramHost.Get<NSTextField>(minimumFee, "TextFieldValue"), "600");
-			Click(ProgramHost.Get<HeaderButtonsView>(options, "HeaderView"), ButtonTypeEnum.GoBack);
+				.OfType<BaseTextFieldView>().Single(v => v.ViewModel.Label == "Minimum Fee");
+			Type(Field(minimumFee, "TextFieldValue"), "600");
+			Click(Header(options), ButtonTypeEnum.GoBack);
 
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.Equal("£ 50.00", Rows(menu)[1][1]);
@@ -159,42 +153,40 @@ namespace EnterpriseApps.Tests
 			var fpa = af.UploadTemplateDocument(0, Template("Our proposal", "<SpecialProjects>")).DocumentId;
 			var directDebit = af.UploadTemplateDocument(0, Template("<BankNameAddress>", "<SortCo> <AccNumber>", "<Signature>")).DocumentId;
 			var menu = NewQuote(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
-			PickFromPopup(menu.View.Window, "Special Project");
-			var special = WaitFor<ModifySpecialProjectModeViewController>(app);
+			var special = AddProject<ModifySpecialProjectModeViewController>(app, menu, "Special Project");
 			ProgramHost.Get<CATextView>(special, "TextViewDescription").Value = "Company formation";
-			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "1200");
-			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+			Type(Field(special, "TextFieldPrice"), "1200");
+			Click(Header(special), ButtonTypeEnum.GoBack);
 
 			// The templates are linked as the document picker does once a document is chosen.
-			Click(ProgramHost.Get<HeaderButtonsView>(WaitFor<QuoteMenuModeViewController>(app), "HeaderView"), ButtonTypeEnum.Settings);
-			var options = WaitFor<App.JalvaVan.OSX.Area.Options.OptionsViewController>(app);
+			Click(Header(WaitFor<QuoteMenuModeViewController>(app)), ButtonTypeEnum.Settings);
+			var options = WaitFor<OptionsViewController>(app);
 			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
-			Func<string, App.JalvaVan.OSX.Area.Options.FieldViewModels.DocumentPickerFieldViewModel> picker = label => Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
-				.OfType<App.JalvaVan.OSX.Area.Options.FieldViews.OptFieldView>().Select(v => v.ViewModel).OfType<App.JalvaVan.OSX.Area.Options.FieldViewModels.DocumentPickerFieldViewModel>().First(m => m.Label == label);
+			Func<string, DocumentPickerFieldViewModel> picker = label => Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
+				.OfType<OptFieldView>().Select(v => v.ViewModel).OfType<DocumentPickerFieldViewModel>().First(m => m.Label == label);
 			picker("Special Project FPA Template").DocumentID = fpa;
 			picker("Direct Debit Template").DocumentID = directDebit;
-			Click(ProgramHost.Get<HeaderButtonsView>(options, "HeaderView"), ButtonTypeEnum.GoBack);
+			Click(Header(options), ButtonTypeEnum.GoBack);
 			menu = WaitFor<QuoteMenuModeViewController>(app);
 			Assert.True(ProgramHost.PumpUntil(() => af.GetCachedDocumentFile(fpa) != null && af.GetCachedDocumentFile(directDebit) != null));
 
 			ProgramHost.Get<NSButton>(menu, "ButtonTotalDetail").PerformClick(null);
 			var proposal = WaitFor<ProposalViewController>(app);
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<string>(proposal, "_wordPath") != null));
-			Click(ProgramHost.Get<HeaderButtonsView>(proposal, "HeaderView"), ButtonTypeEnum.EditSign);
+			Click(Header(proposal), ButtonTypeEnum.EditSign);
 			var sign = Descendants(proposal.View.Window.ContentView).OfType<ProposalSignPopupView>().Single();
-			ProgramHost.Get<NSTextField>(sign, "TextFieldBankBuidingSocietyName").StringValue = "Example Bank";
+			Field(sign, "TextFieldBankBuidingSocietyName").StringValue = "Example Bank";
 			ProgramHost.Get<NSTextView>(sign, "TextFieldBankBuidingSocietyAdress").Value = "2 Bank Street";
-			ProgramHost.Get<NSTextField>(sign, "TextFieldBranchSortCode").StringValue = "112233";
-			ProgramHost.Get<NSTextField>(sign, "TextFieldBankBuidingSocietyAccountNumber").StringValue = "12345678";
+			Field(sign, "TextFieldBranchSortCode").StringValue = "112233";
+			Field(sign, "TextFieldBankBuidingSocietyAccountNumber").StringValue = "12345678";
 			var canvas = ProgramHost.Get<NSView>(sign, "CanvasView");
 			canvas.MouseDown(new NSEvent(NSEventType.LeftMouseDown, canvas.ConvertPointToView(new PointF(10, 10), null)));
 			canvas.MouseDragged(new NSEvent(NSEventType.LeftMouseDragged, canvas.ConvertPointToView(new PointF(60, 30), null)));
 			canvas.MouseUp(new NSEvent(NSEventType.LeftMouseUp, canvas.ConvertPointToView(new PointF(60, 30), null)));
-			Click(ProgramHost.Get<HeaderButtonsView>(sign, "HeaderView"), ButtonTypeEnum.Done);
+			Click(Header(sign), ButtonTypeEnum.Done);
 			Assert.True(ProgramHost.PumpUntil(() => WordText(ProgramHost.Get<string>(proposal, "_wordPath")).Contains("Example Bank")));
 
-			Assert.Equal("", ProgramHost.Get<NSTextField>(proposal, "TextFieldMessage").StringValue);
+			Assert.Equal("", Field(proposal, "TextFieldMessage").StringValue);
 			var text = WordText(ProgramHost.Get<string>(proposal, "_wordPath"));
 			Assert.Contains("Our proposal", text);
 			Assert.Contains("Company formation", text);
@@ -219,9 +211,9 @@ namespace EnterpriseApps.Tests
 			ProgramHost.Get<NSButton>(business, "ButtonBottomRightNext").PerformClick(null);
 			var office = ProgramHost.Get<OfficeUsePanelViewController>(business, "_officeUseViewController");
 			ProgramHost.Get<NSButton>(office, button).PerformClick(null);
-			Type(ProgramHost.Get<NSTextField>(office, "TextFieldValue"), value);
+			Type(Field(office, "TextFieldValue"), value);
 			ProgramHost.PumpUntil(() => false, 0.5);
-			Click(ProgramHost.Get<HeaderButtonsView>(business, "HeaderView"), ButtonTypeEnum.Back);
+			Click(Header(business), ButtonTypeEnum.Back);
 			Assert.Equal(monthly, Rows(WaitFor<QuoteMenuModeViewController>(app))[0][1]);
 		}
 
@@ -235,14 +227,12 @@ namespace EnterpriseApps.Tests
 			var app = Open();
 			ProgramHost.Get<CompanySettingsPage>(app, "_companySettingsPage").SalesTaxRegistered = registered;
 			var menu = NewQuote(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(menu, "HeaderView"), ButtonTypeEnum.Add);
-			PickFromPopup(menu.View.Window, "Special Project");
-			var special = WaitFor<ModifySpecialProjectModeViewController>(app);
+			var special = AddProject<ModifySpecialProjectModeViewController>(app, menu, "Special Project");
 			var payment = ProgramHost.Get<NSMatrix>(special, "MatrixRadioPayment");
 			payment.SelectCell(payment.Cells[monthly ? 1 : 0]);
-			Type(ProgramHost.Get<NSTextField>(special, "TextFieldPrice"), "1200");
-			Assert.Equal(line, ProgramHost.Get<NSTextField>(special, "TextFieldInvestmentLine").StringValue);
-			Click(ProgramHost.Get<HeaderButtonsView>(special, "HeaderView"), ButtonTypeEnum.GoBack);
+			Type(Field(special, "TextFieldPrice"), "1200");
+			Assert.Equal(line, Field(special, "TextFieldInvestmentLine").StringValue);
+			Click(Header(special), ButtonTypeEnum.GoBack);
 			Assert.Equal(new[] { line, total }, Totals(WaitFor<QuoteMenuModeViewController>(app))[0]);
 		}
 
@@ -260,9 +250,9 @@ namespace EnterpriseApps.Tests
 		{
 			var app = Open();
 			var business = PriceYourBusiness(app);
-			Click(ProgramHost.Get<HeaderButtonsView>(business, "HeaderView"), ButtonTypeEnum.Back);
-			Click(ProgramHost.Get<HeaderButtonsView>(WaitFor<QuoteMenuModeViewController>(app), "HeaderView"), ButtonTypeEnum.Settings);
-			var view = WaitFor<App.JalvaVan.OSX.Area.Options.OptionsViewController>(app);
+			Click(Header(business), ButtonTypeEnum.Back);
+			Click(Header(WaitFor<QuoteMenuModeViewController>(app)), ButtonTypeEnum.Settings);
+			var view = WaitFor<OptionsViewController>(app);
 			var options = (Options)JvApplication.DeepCopy(ProgramHost.Get<Options>(view, "_options"));
 			var collection = options.ServiceLevelsCollections.First(c => c.Selected);
 			switch (edit)
@@ -356,7 +346,7 @@ namespace EnterpriseApps.Tests
 			clients.Controller.ItemAdded(client);
 			clients.Controller.ItemSelected(client);
 			Assert.True(ProgramHost.PumpUntil(() => Root(app) is QuoteSelectionModeViewController));
-			Click(ProgramHost.Get<HeaderButtonsView>(Root(app), "HeaderView"), ButtonTypeEnum.Add);
+			Click(Header(Root(app)), ButtonTypeEnum.Add);
 			Assert.True(ProgramHost.PumpUntil(() => Root(app) is QuoteMenuModeViewController && Rows((QuoteMenuModeViewController)Root(app)).Length > 0));
 			return (QuoteMenuModeViewController)Root(app);
 		}
@@ -386,6 +376,23 @@ namespace EnterpriseApps.Tests
 			var table = ProgramHost.Get<NSTableView>(menu, "TableView");
 			return Enumerable.Range(0, table.RowCount).Select(i => table.GetView(0, i, false)).OfType<QuoteMenuModeCellView>()
 				.Select(c => new[] { "TextFieldTitle", "TextFieldPrice", "TextFieldPaymentDescription" }.Select(n => ProgramHost.Get<NSTextField>(c, n).StringValue).ToArray()).ToArray();
+		}
+
+		static T AddProject<T>(JvApplication app, QuoteMenuModeViewController menu, string type) where T : CANibViewController
+		{
+			Click(Header(menu), ButtonTypeEnum.Add);
+			PickFromPopup(menu.View.Window, type);
+			return WaitFor<T>(app);
+		}
+
+		static HeaderButtonsView Header(object owner)
+		{
+			return ProgramHost.Get<HeaderButtonsView>(owner, "HeaderView");
+		}
+
+		static NSTextField Field(object owner, string name)
+		{
+			return ProgramHost.Get<NSTextField>(owner, name);
 		}
 
 		static T WaitFor<T>(JvApplication app) where T : CANibViewController
