@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using AF.Common;
 using App.RP.Common.Externals;
 using App.RP.Common.Pages;
@@ -15,6 +16,7 @@ using Lib.OSX;
 using Lib.OSX.AppCore;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
+using MonoMac.WebKit;
 using Xunit;
 using ClientList = App.RP.OSX.ClientSelectionModeViewController;
 using IllustrationList = App.RP.OSX.QuoteSelectionModeViewController;
@@ -41,7 +43,8 @@ namespace EnterpriseApps.Tests
 			{
 				doc.AddMainDocumentPart().Document = new Document(new Body(
 					new Paragraph(new Run(new Text("Proposal for <BusinessName>"))),
-					new Paragraph(new Run(new Text("Account <BankAccountName> <accnumber> <sortco>")))));
+					new Paragraph(new Run(new Text("Account <BankAccountName> <accnumber> <sortco>"))),
+					new Paragraph(new Run(new Text("<signature>")))));
 			}
 			foreach (var id in new[] { 25324, 21505, 25361 })
 			{
@@ -134,6 +137,23 @@ namespace EnterpriseApps.Tests
 		static string AllText(NSView view)
 		{
 			return (view is NSTextField ? ((NSTextField)view).StringValue + "|" : "") + string.Concat(view.Subviews.Select(AllText));
+		}
+
+		static IEnumerable<NSView> Descendants(NSView view)
+		{
+			return new[] { view }.Concat(view.Subviews.SelectMany(Descendants));
+		}
+
+		/// <summary>
+		/// Picks the page in the options' left-hand menu and presses the button of its row with the title.
+		/// </summary>
+		static BaseCellField PressOptionsRow(RPModifyOptionsMode options, string page, string title)
+		{
+			ProgramHost.Get<NSTableView>(options, "TableViewMenu").SelectRow(options.MenuItems.Select(m => m.Item1).ToList().IndexOf(page), false);
+			var fields = ProgramHost.Get<CellFieldsTableViewSource>(options, "TbSourceDetails").Fields;
+			var row = ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, Array.FindIndex(fields, f => f.Title == title), true);
+			Descendants(row).OfType<BNSButton>().First(b => !b.Hidden).MouseDown(new NSEvent(NSEventType.LeftMouseDown, PointF.Empty));
+			return fields.First(f => f.Title == title);
 		}
 
 		static string PdfText(string path)
@@ -255,6 +275,43 @@ namespace EnterpriseApps.Tests
 			Assert.Contains("(Ann) Tj", pdf);
 			Assert.Contains("(112233) Tj", pdf);
 			Assert.DoesNotContain("<accnumber>)", pdf.Substring(pdf.IndexOf("12345678") - 200));
+			Assert.Matches(@"/\w+\s+Do\b", pdf.Substring(pdf.IndexOf("12345678")));
+		}
+
+		[Fact]
+		public void ATemplateLinkedInTheOptionsComesBackFilledInTheDetailedWorkings()
+		{
+			var window = StartRp();
+			Header(NewIllustration(window), "Back");
+			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
+			var options = Screen<RPModifyOptionsMode>(window);
+			var aI = ProgramHost.Get<IApplicationInterface>(ProgramHost.Get<object>(options, "_controller"), "AI");
+			var template = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
+			using (var doc = WordprocessingDocument.Create(template, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+			{
+				doc.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Workings for <BusinessName> <Formulas13E6> <FormulasC11>")))));
+			}
+			var id = aI.UploadTemplateDocument(0, template).DocumentId;
+			foreach (var part in new[] { "First", "Second", "Third" })
+			{
+				var cell = (EditDocumentTemplateCellField)PressOptionsRow(options, "Edit Templates", "Working - Bonus " + part + " Template");
+				WebView picker = null;
+				Assert.True(ProgramHost.PumpUntil(() => (picker = Descendants(window.Window.ContentView).OfType<WebView>().FirstOrDefault()) != null));
+				picker.ClickLink(new Uri(picker.MainFrameUrl).GetLeftPart(UriPartial.Authority) + "/document/link/" + id);
+				Assert.True(ProgramHost.PumpUntil(() => cell.AssociatedDocumentID == id && picker.Window == null));
+			}
+			Header(options, "Back");
+			Assert.True(ProgramHost.PumpUntil(() => aI.GetCachedDocumentFile(id) != null));
+			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
+			options = Screen<RPModifyOptionsMode>(window);
+			PressOptionsRow(options, "Detailed workings", "Bonus");
+			DocumentModalView modal = null;
+			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
+				&& ProgramHost.Get<string>(modal, "_filePath") != null, 60));
+
+			// An opening page with the company's figures, a page per director with the bonus (half each), a closing page.
+			var words = string.Join(" ", Regex.Matches(PdfText(ProgramHost.Get<string>(modal, "_filePath")), @"\((.*?)\) Tj").Cast<Match>().Select(m => m.Groups[1].Value));
+			Assert.Matches(@"^Workings for Ann Owner 300,000 <FormulasC11> Workings for Ann Owner <Formulas13E6> (\d{2,3},\d{3}) Workings for Ann Owner <Formulas13E6> \1 Workings for Ann Owner <Formulas13E6> <FormulasC11>$", words);
 		}
 
 		[Fact]
