@@ -5,19 +5,24 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
 using AF.Common;
 using App.ITP.Common.Externals;
 using App.ITP.Common.Internals;
 using App.ITP.Common.Pages;
 using App.ITP.Common.TaxCalculations;
 using App.ITP.OSX;
+using DocumentFormat.OpenXml.Packaging;
 using Lib.Common.Externals;
 using Lib.Common.Pages;
 using Lib.OSX;
 using Lib.OSX.AppCore;
 using MonoMac.AppKit;
 using MonoMac.Foundation;
+using MonoMac.WebKit;
 using Xunit;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace EnterpriseApps.Tests
 {
@@ -129,6 +134,68 @@ namespace EnterpriseApps.Tests
 			QuoteList(itp, 1);
 		}
 
+		[Fact]
+		public void UploadedTemplatesComeBackFilledInTheShortReportAndTheSignedProposalWithTheGoodwillEntered()
+		{
+			var itp = EnterFigures(60, 40, 30000, af =>
+			{
+				var report = Docx("Report for <BusinessName>", "Net profit <NetProfit>", "Goodwill saving <GWSaving>");
+				var form = Docx("Pay from <bankaccountname> sort code <sortco> account <accnumber>", "<signature>");
+				Assert.NotNull(af.UploadTemplateDocument(30101, report));
+				Assert.NotNull(af.UploadTemplateDocument(30103, report));
+				Assert.NotNull(af.UploadTemplateDocument(30104, form));
+				File.Delete(report);
+				File.Delete(form);
+			});
+			var entry = Wait<DataEntryModeViewController>(itp);
+			Type(Text(entry, "TfEstimateOfGoodWill"), "100000");
+			Type(ProgramHost.Get<NSTextField>(entry, "TfUsefullEconomic"), "25");
+			Click(ProgramHost.Get<NSView>(entry, "SwEntrpreneur"));
+			Click(ProgramHost.Get<NSView>(entry, "SwCommenef"));
+			var project = ProgramHost.Get<InternalProject>(ProgramHost.Get<object>(itp, "_itpIllustrationPage"), "Project");
+			Assert.True(project.GWill == 100000 && project.UELife == 20 && project.ERelief && project.GWDate);
+			Press(Header(entry), ButtonTypeEnum.HomePage);
+			Click(ProgramHost.Get<NSView>(Wait<IllustrationMenuModeViewController>(itp), "Cell4"));
+			var pricing = Wait<PricingModeViewController>(itp);
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(pricing, "_serviceLevels") != null));
+			Click(ProgramHost.Get<NSView>(pricing, "sw4Star"));
+			Press(Header(pricing), ButtonTypeEnum.Back);
+			var menu = Wait<IllustrationMenuModeViewController>(itp);
+			var aI = ProgramHost.Get<IApplicationInterface>(itp, "_aI");
+			Assert.True(ProgramHost.PumpUntil(() => new[] { 30101, 30103, 30104 }.All(id => aI.GetCachedDocumentFile(id) != null)));
+
+			Click(ProgramHost.Get<NSView>(menu, "BtnShortReport"));
+			string path;
+			int images;
+			var modal = ShownDocument(out path);
+			var text = PdfText(path, out images);
+			Assert.Contains("ReportforSmithJoinery", text);
+			Assert.Contains("Netprofit£120,000", text);
+			Press(Header(modal), ButtonTypeEnum.Back);
+
+			Click(ProgramHost.Get<NSView>(menu, "PanelViewProposal"));
+			var proposal = Wait<ProposalModeViewController>(itp);
+			Assert.True(ProgramHost.PumpUntil(() => proposal.Title.StartsWith("Proposal")));
+			Click(ProgramHost.Get<NSView>(proposal, "BtnGenerate"));
+			modal = ShownDocument(out path);
+			File.Delete(path);
+			Click(ProgramHost.Get<CAButton[]>(Header(modal), "_rightHeaderButtons")[0]);
+			var popup = Descendants(NSApplication.SharedApplication.KeyWindow.ContentView).OfType<DocumentProposalSignPopupView>().Single();
+			Type(ProgramHost.Get<NSTextField>(popup, "TextFieldNameOfHolder"), "Jane Smith");
+			Type(ProgramHost.Get<NSTextField>(popup, "TextFieldBankBuidingSocietyName"), "Northern Bank");
+			Type(ProgramHost.Get<NSTextField>(popup, "TextFieldBranchSortCode"), "12-34-56");
+			Type(ProgramHost.Get<NSTextField>(popup, "TextFieldBankBuidingSocietyAccountNumber"), "1234.5678");
+			Click(ProgramHost.Get<CAButton[]>(Header(popup), "_rightHeaderButtons")[0]);
+			ShownDocument(out path);
+			text = PdfText(path, out images);
+			var hmrc = ProgramHost.Get<HMRCYear>(ProgramHost.Get<object>(itp, "_itpIllustrationPage"), "HMRC");
+			var saving = ProgramHost.Get<ITaxCalculator>(itp, "TaxCalculator").GoodwillSavings(project.Partners, IllustrationOptions.PlanningOptionsOnGoodwill.SellGoodwillToNewLimitedCompany, false, true, 100000, hmrc);
+			Assert.Contains("ReportforSmithJoinery", text);
+			Assert.Contains("Goodwillsaving£" + saving.ToString("#,##0.00"), text);
+			Assert.Contains("PayfromJaneSmithsortcode123456account12345678", text);
+			Assert.Equal(1, images);
+		}
+
 		[Theory]
 		[InlineData(60, 30, 0, "Partners percentages must add up to 100%!")]
 		[InlineData(60, 40, 130000, "In the long-term you can't draw out more that your profits")]
@@ -233,10 +300,44 @@ namespace EnterpriseApps.Tests
 			return Number(Label(results, "LbValCorporationTax"));
 		}
 
-		static App.ITP.Common.Application EnterFigures(int firstShare, int secondShare, int requiredIncome)
+		static string Docx(params string[] paragraphs)
+		{
+			var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
+			using (var document = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+			{
+				document.AddMainDocumentPart().Document = new W.Document(new W.Body(paragraphs.Select(p => new W.Paragraph(new W.Run(new W.Text(p))))));
+			}
+			return path;
+		}
+
+		/// <summary>
+		/// The document overlay of the key window, once it shows a file that exists.
+		/// </summary>
+		static DocumentModalView ShownDocument(out string path)
+		{
+			DocumentModalView modal = null;
+			string url = null;
+			Assert.True(ProgramHost.PumpUntil(() => (modal = Descendants(NSApplication.SharedApplication.KeyWindow.ContentView).OfType<DocumentModalView>().SingleOrDefault()) != null
+				&& File.Exists(url = ProgramHost.Get<WebView>(modal, "WebView").MainFrameUrl), 60));
+			path = url;
+			return modal;
+		}
+
+		/// <summary>
+		/// The text the PDF's pages draw, without spaces, and how many images they draw.
+		/// </summary>
+		static string PdfText(string path, out int images)
+		{
+			var content = string.Concat(PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.ReadOnly).Pages.Cast<PdfSharp.Pdf.PdfPage>()
+				.SelectMany(p => Enumerable.Range(0, p.Contents.Elements.Count).Select(i => Encoding.GetEncoding(1252).GetString(p.Contents.Elements.GetDictionary(i).Stream.UnfilteredValue))));
+			images = Regex.Matches(content, @"/\w+\s+Do\b").Count;
+			return string.Concat(Regex.Matches(content, @"\(((?:\\.|[^\\)])*)\)\s*Tj").Cast<Match>().Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"))).Replace(" ", "");
+		}
+
+		static App.ITP.Common.Application EnterFigures(int firstShare, int secondShare, int requiredIncome, Action<AppFw> beforeStart = null)
 		{
 			AppFw af;
-			var itp = OpenNewIllustration("Partnership", out af);
+			var itp = OpenNewIllustration("Partnership", out af, beforeStart);
 			Click(ProgramHost.Get<NSView>(Wait<IllustrationMenuModeViewController>(itp), "Cell1"));
 			var entry = Wait<DataEntryModeViewController>(itp);
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(entry, "_updateProvider") != null));
@@ -283,10 +384,14 @@ namespace EnterpriseApps.Tests
 			return view == null ? new NSView[0] : new[] { view }.Concat(view.Subviews.SelectMany(Descendants));
 		}
 
-		static App.ITP.Common.Application OpenNewIllustration(string tradingEntity, out AppFw af)
+		static App.ITP.Common.Application OpenNewIllustration(string tradingEntity, out AppFw af, Action<AppFw> beforeStart = null)
 		{
 			var platform = ProgramHost.StartLoggedIn();
 			af = ProgramHost.Get<AppFw>(platform, "_aF");
+			if (beforeStart != null)
+			{
+				beforeStart(af);
+			}
 			var itp = (App.ITP.Common.Application)af.Applications.Single(a => a.AppId == ItpId);
 			af.ActivateApplication(itp);
 			var clients = Wait<App.ITP.OSX.ClientSelectionModeViewController>(itp);
@@ -295,6 +400,7 @@ namespace EnterpriseApps.Tests
 			var edit = ProgramHost.Get<AddEditClientViewController>(clients, "_editViewController");
 			var fields = ProgramHost.Get<ViewModelField[]>(edit, "_fields");
 			Set(fields, "Contact Name", "Pat Smith");
+			Set(fields, "Business Name", "Smith Joinery");
 			Set(fields, "Trading Entity", tradingEntity);
 			Set(fields, "Year End", (DateTime?)DateTime.Today);
 			Click(ProgramHost.Get<NSView>(edit, "ButtonCommit"));
