@@ -234,6 +234,9 @@ namespace Lib.OSX
                 // Writes county and postcode into the record, then refreshes the county combobox
                 // so it shows the new value.
                 countryItem.UpdateBoundCountyAndPostcode(_selectionItem.Item, country);
+                var entryPostcode = _fields.FirstOrDefault(x => x.Tag is PostcodeSelectionSchemaItem<ClientPage>) as EntryField;
+                if (entryPostcode != null)
+                    entryPostcode.IsRequired = !((PostcodeSelectionSchemaItem<ClientPage>)entryPostcode.Tag).Optional;
                 var comboboxCounty = _fields.FirstOrDefault(x => x.Tag is CountySelectionSchemaItem<ClientPage>) as ComboboxField;
                 if (comboboxCounty == null)
                     return;
