@@ -68,6 +68,11 @@ namespace EnterpriseApps.Tests
 		/// </summary>
 		static void ClickHeader(HeaderButtonsView header, string tooltip)
 		{
+			// A header placed by constraints gets its size as AppKit's layout would give it (the stand-in solves none).
+			if (header.Frame.Width == 0)
+			{
+				header.SetFrameSize(new SizeF(800, 62));
+			}
 			var right = Array.FindIndex(header.RightHeaderButtonViewModels ?? new HeaderButtonViewModel[0], b => b.Tooltip == tooltip);
 			Click(right >= 0 ? header.RightButtonAtIndex(right) : header.LeftButtonAtIndex(Array.FindIndex(header.LeftHeaderButtonViewModels, b => b.Tooltip == tooltip)));
 		}
@@ -279,6 +284,141 @@ namespace EnterpriseApps.Tests
 			Assert.Equal(new[] { QuoteSelectionModeController.CompleteResult.LoadQuote, QuoteSelectionModeController.CompleteResult.LoadQuote,
 				QuoteSelectionModeController.CompleteResult.DuplicateQuote, QuoteSelectionModeController.CompleteResult.ReturnToClients }, results.Select(r => r.Item1).ToArray());
 			Assert.Equal(new[] { quotes[0], null, quotes[1], null }, results.Select(r => r.Item2).ToArray());
+		}
+
+		/// <summary>
+		/// An options screen as the modules make one: the base view controller with saving left to
+		/// the module (here it counts the saves the rows ask for).
+		/// </summary>
+		class OptionsScreen : ModifyOptionsViewController
+		{
+			public int Saves;
+
+			public OptionsScreen() : base(NSColor.White)
+			{
+			}
+
+			public void Begin(params LHSGroup[] groups)
+			{
+				BeginUI("Options", "£", null, groups);
+			}
+
+			public override void SaveAndReload()
+			{
+				Saves++;
+				ReloadSelectedPageData();
+			}
+
+			public override void BeginChangingPage()
+			{
+			}
+		}
+
+		/// <summary>
+		/// The main thread as the program has it (ProgramHost.Start does the same), for tests that
+		/// need no login.
+		/// </summary>
+		static void InitMainThread()
+		{
+			System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+			NSApplication.Init();
+		}
+
+		static T Find<T>(NSView root) where T : NSView
+		{
+			return root as T ?? root.Subviews.Select(Find<T>).FirstOrDefault(v => v != null);
+		}
+
+		[Fact]
+		public void OptionsRowsEditedInTheViewAreHandedBack()
+		{
+			InitMainThread();
+			var rate = new GenericLabelRow<double, string>("Rate", 5, "%");
+			var note = new GenericLabelRow<string>("Note", "old");
+			var plan = new SelectRow("Plan", new[] { new SelectRowOption("Basic", true), new SelectRowOption("Full", false) });
+			var screen = new OptionsScreen();
+			var window = new NSWindow();
+			window.ContentView.AddSubview(screen.View);
+			screen.Begin(new LHSGroup("Settings", new LHSWithRowsMenuItem("Prices", new LHSMenuGroup("Rows", rate, note, plan))));
+
+			// Row 0 of the menu is the group's title; row 1 opens the page: a header, then one cell per row.
+			ProgramHost.Get<NSTableView>(screen, "TableViewMenu").SelectRow(1, false);
+			var detail = ProgramHost.Get<NSTableView>(screen, "TableViewDetail");
+			Assert.Equal(4, detail.RowCount);
+			Type(ProgramHost.Get<NSTextField>(detail.GetView(0, 1, true), "_txtValue"), "7.5");
+			var noteText = ProgramHost.Get<NSTextView>(detail.GetView(0, 2, true), "_txtValue");
+			noteText.Value = "new";
+			noteText.DidChangeText();
+			Assert.Equal(7.5, rate.Value);
+			Assert.Equal("new", note.Value);
+			Assert.Equal(0, screen.Saves);
+
+			// A choice is made in the list popup; it marks the option and asks the module to save.
+			ProgramHost.Get<NSButton>(detail.GetView(0, 3, true), "_btnPicker").PerformClick(null);
+			var popup = Pump(() => Find<CATableView>(window.ContentView.Subviews.Last()));
+			ClickRow(popup, 1);
+			Assert.True(ProgramHost.PumpUntil(() => screen.Saves == 1));
+			Assert.Equal("Full", SelectRowOption.FindSelected(plan.Options).Value);
+		}
+
+		[Theory]
+		[InlineData("IncreaseValue:", 3, 4)]
+		[InlineData("DecreaseValue:", 3, 2)]
+		[InlineData("IncreaseValue:", 9, 9)]
+		[InlineData("DecreaseValue:", 0, 0)]
+		public void NumericFieldViewStepsItsFieldWithinItsBounds(string action, int value, int expected)
+		{
+			InitMainThread();
+			var field = new NumericField { MinimumValue = 0, MaximumValue = 9, Value = value };
+			var view = NumericFieldView.Create();
+			view.BindField(field);
+			ProgramHost.Get<NSButton>(view, action == "IncreaseValue:" ? "ButtonIncrease" : "ButtonDecrease").PerformClick(null);
+			Assert.Equal(expected, field.Value);
+			Assert.Equal(expected.ToString(), view.TextFieldValue.StringValue);
+		}
+
+		[Fact]
+		public void DocumentPickerUploadsRevertsAndHandsBackTheDocumentId()
+		{
+			IApplication itp;
+			var aF = StartLoggedIn(out itp);
+			var window = NSApplication.SharedApplication.Windows.First(w => w.IsVisible);
+			var tool = new DocPickerTool(window, NSColor.White);
+			var result = new DocPickerController(aF, tool).Execute("Letter", 0, true);
+			var header = Pump(() => ProgramHost.Get<HeaderButtonsView>(tool, "_headerView"));
+			var error = ProgramHost.Get<NSTextField>(tool, "_lbTextError");
+			Assert.True(ProgramHost.PumpUntil(() => !error.Hidden));
+			Assert.Equal("Document not linked", error.StringValue);
+
+			var docx = Path.Combine(ProgramHost.ServerDataFolder, "letter.docx");
+			File.WriteAllBytes(docx, new byte[] { 1, 2, 3 });
+			Func<string, bool> enabled = tooltip => header.RightHeaderButtonViewModels.Single(b => b.Tooltip == tooltip).Enabled;
+			var input = Console.In;
+			var output = Console.Out;
+			var asked = new StringWriter();
+			try
+			{
+				// The open panel and the revert question read their answers from standard input.
+				Console.SetIn(new StringReader(docx + "\n" + docx + "\nYes\n"));
+				Console.SetOut(asked);
+				ClickHeader(header, "Upload");
+				Assert.True(ProgramHost.PumpUntil(() => enabled("Download")));
+				Assert.False(enabled("Revert"));
+				ClickHeader(header, "Upload");
+				Assert.True(ProgramHost.PumpUntil(() => enabled("Revert")));
+				ClickHeader(header, "Revert");
+				Assert.True(ProgramHost.PumpUntil(() => !enabled("Revert") && enabled("Download")));
+			}
+			finally
+			{
+				Console.SetIn(input);
+				Console.SetOut(output);
+			}
+			Assert.Contains("Open panel (doc, docx)", asked.ToString());
+			ClickHeader(header, "Back");
+			Assert.True(result.IsCompleted);
+			Assert.True(result.Result > 0);
+			Assert.Null(tool.Superview);
 		}
 	}
 }
