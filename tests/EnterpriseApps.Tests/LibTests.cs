@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using AF.Common;
 using Lib.Common.DocPicker;
 using Lib.Common.Modes;
