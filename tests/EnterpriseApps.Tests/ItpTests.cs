@@ -401,6 +401,7 @@ namespace EnterpriseApps.Tests
 			var fields = ProgramHost.Get<ViewModelField[]>(edit, "_fields");
 			Set(fields, "Contact Name", "Pat Smith");
 			Set(fields, "Business Name", "Smith Joinery");
+			Set(fields, "Postcode", "EX1 1AA");
 			Set(fields, "Trading Entity", tradingEntity);
 			Set(fields, "Year End", (DateTime?)DateTime.Today);
 			Click(ProgramHost.Get<NSView>(edit, "ButtonCommit"));

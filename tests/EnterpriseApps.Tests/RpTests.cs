@@ -70,6 +70,7 @@ namespace EnterpriseApps.Tests
 			Assert.True(ProgramHost.PumpUntil(() => (editor = ProgramHost.Get<AddEditClientViewController>(clients, "_editViewController")) != null));
 			var fields = ProgramHost.Get<ViewModelField[]>(editor, "_fields");
 			((EntryField)fields.First(f => f.Title == "Contact Name")).Value = "Ann Owner";
+			((EntryField)fields.First(f => f.Title == "Postcode")).Value = "EX1 1AA";
 			((ComboboxField)fields.First(f => f.Title == "Trading Entity")).Value = "Limited Company";
 			Click(ProgramHost.Get<CAButton>(editor, "ButtonCommit"));
 			ProgramHost.Get<NSButton>(clients, "ButtonShowAll").PerformClick(null);
