@@ -69,11 +69,15 @@ namespace EnterpriseApps.Tests
 			AddEditClientViewController editor = null;
 			Assert.True(ProgramHost.PumpUntil(() => (editor = ProgramHost.Get<AddEditClientViewController>(clients, "_editViewController")) != null));
 			var fields = ProgramHost.Get<ViewModelField[]>(editor, "_fields");
-			((EntryField)fields.First(f => f.Title == "Contact Name")).Value = "Ann Owner";
+			// A name of its own, so that clients other tests synced to the service do not show in the filtered list.
+			var name = "Ann Owner " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			((EntryField)fields.First(f => f.Title == "Contact Name")).Value = name;
 			((EntryField)fields.First(f => f.Title == "Postcode")).Value = "EX1 1AA";
 			((ComboboxField)fields.First(f => f.Title == "Trading Entity")).Value = "Limited Company";
 			Click(ProgramHost.Get<CAButton>(editor, "ButtonCommit"));
-			ProgramHost.Get<NSButton>(clients, "ButtonShowAll").PerformClick(null);
+			var filter = ProgramHost.Get<NSTextField>(clients, "TextFieldFilterText");
+			filter.StringValue = name;
+			filter.TextDidChange(null);
 			var table = ProgramHost.Get<CATableView>(clients, "TableView");
 			Assert.True(ProgramHost.PumpUntil(() => table.RowCount == 1));
 			var row = table.RectForRow(0);
@@ -312,7 +316,7 @@ namespace EnterpriseApps.Tests
 
 			// An opening page with the company's figures, a page per director with the bonus (half each), a closing page.
 			var words = string.Join(" ", Regex.Matches(PdfText(ProgramHost.Get<string>(modal, "_filePath")), @"\((.*?)\) Tj").Cast<Match>().Select(m => m.Groups[1].Value));
-			Assert.Matches(@"^Workings for Ann Owner 300,000 <FormulasC11> Workings for Ann Owner <Formulas13E6> (\d{2,3},\d{3}) Workings for Ann Owner <Formulas13E6> \1 Workings for Ann Owner <Formulas13E6> <FormulasC11>$", words);
+			Assert.Matches(@"^Workings for Ann Owner [0-9a-f]{8} 300,000 <FormulasC11> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> (\d{2,3},\d{3}) Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> \1 Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> <FormulasC11>$", words);
 		}
 
 		[Fact]
