@@ -399,15 +399,19 @@ namespace EnterpriseApps.Tests
 			Press(Header(clients), ButtonTypeEnum.Add);
 			var edit = ProgramHost.Get<AddEditClientViewController>(clients, "_editViewController");
 			var fields = ProgramHost.Get<ViewModelField[]>(edit, "_fields");
-			Set(fields, "Contact Name", "Pat Smith");
+			// A name of its own, so that clients other tests synced to the service do not show in the filtered list.
+			var name = "Pat Smith " + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Set(fields, "Contact Name", name);
 			Set(fields, "Business Name", "Smith Joinery");
 			Set(fields, "Postcode", "EX1 1AA");
 			Set(fields, "Trading Entity", tradingEntity);
 			Set(fields, "Year End", (DateTime?)DateTime.Today);
 			Click(ProgramHost.Get<NSView>(edit, "ButtonCommit"));
 			var table = ProgramHost.Get<CATableView>(clients, "TableView");
-			ProgramHost.Get<NSButton>(clients, "ButtonShowAll").PerformClick(null);
-			Assert.True(ProgramHost.PumpUntil(() => table.RowCount > 0));
+			var filter = ProgramHost.Get<NSTextField>(clients, "TextFieldFilterText");
+			filter.StringValue = name;
+			filter.TextDidChange(null);
+			Assert.True(ProgramHost.PumpUntil(() => table.RowCount == 1));
 			ClickRow(table, 0);
 			var quotes = Wait<App.ITP.OSX.QuoteSelectionModeViewController>(itp);
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(quotes, "_itemFunc") != null));
