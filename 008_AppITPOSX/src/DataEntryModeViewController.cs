@@ -118,9 +118,6 @@ namespace App.ITP.OSX {
             this.LbValInfoEstimatedRunningCosts.OnChange += (sender, e) => PersistChanges();
             this.LbValInfoEstimatedBusiness.OnChange += (sender, e) => PersistChanges();
             this.SwCarOwnedCompany.OnChanged += (sender, e) => PersistChanges();
-            this.TfUsefullEconomic.Changed += (sender, e) => PersistChanges();
-            this.SwEntrpreneur.OnChanged += (sender, e) => PersistChanges();
-            this.SwCommenef.OnChanged += (sender, e) => PersistChanges();
 
             _partnersTableSource = new PartnersTableViewSource (this);
             TablePartners.Source = _partnersTableSource;
@@ -132,8 +129,6 @@ namespace App.ITP.OSX {
             this.LbPartnerInfoTitle.TextColor = Colors.APP_TINT;
             this.SwSharedToSpouse.TintColor = Colors.APP_TINT;
             this.SwCarOwnedCompany.TintColor = Colors.APP_TINT;
-            this.SwEntrpreneur.TintColor = Colors.APP_TINT;
-            this.SwCommenef.TintColor = Colors.APP_TINT;
             this.LbNetprofit.TextColor = Colors.APP_TINT;
             this.TfNetProfit.TextColor = Colors.APP_TINT;
         }
@@ -245,16 +240,6 @@ namespace App.ITP.OSX {
 
             this.dpEstimateDate.Value = _project.EstimatedDateOfIncorporation.Value;
             this.dpEstimateDate.Enabled = _project.EstimatedDateOfIncorporation.Enabled;
-
-            LbUsefullEconomic.StringValue = _project.UsefulEconomicLife.Label;
-            TfUsefullEconomic.StringValue = _project.UsefulEconomicLife.Value.ToString ();
-            TfUsefullEconomic.Enabled = _project.UsefulEconomicLife.Enabled;
-            LbEntrepreneur.StringValue = _project.EnterpreneurReliefAvailable.Label;
-            SwEntrpreneur.On = _project.EnterpreneurReliefAvailable.Value;
-            SwEntrpreneur.IsEnabled = _project.EnterpreneurReliefAvailable.Enabled;
-            LbCommenef.StringValue = _project.CommencedAfterApril.Label;
-            SwCommenef.On = _project.CommencedAfterApril.Value;
-            SwCommenef.IsEnabled = _project.CommencedAfterApril.Enabled;
 
             _partnersTableSource.Partners = _project.Partners;
 
@@ -417,9 +402,6 @@ namespace App.ITP.OSX {
             _project.EstimateOfGoodwill.Value = DisplayUtils.ParseInt (TfEstimateOfGoodWill.Value, 0);
             _project.EstimatedDateOfIncorporation.Value = this.dpEstimateDate.Value;
             _project.Description.Value = this.tfDescription.StringValue;
-            _project.UsefulEconomicLife.Value = DisplayUtils.ParseInt (TfUsefullEconomic.StringValue, 0);
-            _project.EnterpreneurReliefAvailable.Value = SwEntrpreneur.On;
-            _project.CommencedAfterApril.Value = SwCommenef.On;
 
             // Partner values are written only when the selected index is in range. With no
             // partners, only the business figures are saved.

@@ -12,7 +12,7 @@ namespace Lib.OSX
 	/// Row cell that shows a selection item's name, plus a tick box in edit mode. It reads its view
 	/// model through delegates captured at bind time.
 	/// </summary>
-	[Register ("SelectionItemNameCellView")]
+	[Register ("SelectionItemCellView")]
 	public class SelectionItemNameCellView : CANibContentView
 	{
 		private Func<object> _viewModelGetterSelectionItem;

@@ -136,7 +136,7 @@ namespace AF.Common
             // Discovery puts the dashboard first.
             _applications = applications;
             ActivateApplication(applications[0]);
-            FlushUsage();
+            FlushUsage(_session);
         }
 
         /// <summary>
@@ -152,6 +152,9 @@ namespace AF.Common
         public void Logout()
         {
             StopApplications(true);
+            // The pending usage goes out with the session it was recorded in.
+            var session = _session;
+            RunOffMainThread(() => FlushUsage(session));
             _session = null;
             _applications = null;
             _platform.FileDelete(_sessionPath);
@@ -225,7 +228,7 @@ namespace AF.Common
             }
             else
             {
-                app.Show();
+                Guard(app.Show);
             }
         }
 
@@ -474,7 +477,7 @@ namespace AF.Common
                     if (SynchronisePages(app, syncUI, session.Token, forceOverwritePaths, appIds))
                     {
                         // The service answered, so the usage can go too.
-                        FlushUsage();
+                        FlushUsage(session);
                     }
                     else
                     {
@@ -904,9 +907,8 @@ namespace AF.Common
         /// Called only once the service has answered, since the platform reports success even
         /// when the call fails.
         /// </summary>
-        private void FlushUsage()
+        private void FlushUsage(SessionPage session)
         {
-            var session = _session;
             UsagePage usage;
             lock (_usageLock)
             {

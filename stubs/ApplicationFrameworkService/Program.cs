@@ -1,6 +1,6 @@
 // Stand-in for the Application Framework web service (the real one can't be had): serves the service on
-// 127.0.0.1 (port from the first argument or AF_SERVICE_PORT, default 8733) with its data in a folder (second
-// argument or AF_SERVICE_DATA, default "data" beside the executable).
+// 127.0.0.1 (port from the first argument, default 8733) with its data in a folder (second argument, default
+// "data" beside the executable).
 using System;
 using System.IO;
 using System.ServiceModel;
@@ -13,9 +13,9 @@ namespace ApplicationFrameworkService
     {
         public static void Main(string[] args)
         {
-            var port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("AF_SERVICE_PORT") ?? "8733");
+            var port = int.Parse(args.Length > 0 ? args[0] : "8733");
             var exeFolder = AppDomain.CurrentDomain.BaseDirectory;
-            var dataFolder = Path.GetFullPath(args.Length > 1 ? args[1] : Environment.GetEnvironmentVariable("AF_SERVICE_DATA") ?? Path.Combine(exeFolder, "data"));
+            var dataFolder = Path.GetFullPath(args.Length > 1 ? args[1] : Path.Combine(exeFolder, "data"));
             var baseUrl = "http://127.0.0.1:" + port;
             var serviceUrl = baseUrl + "/services/ApplicationFrameworkService.svc";
 

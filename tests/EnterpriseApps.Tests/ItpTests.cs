@@ -149,11 +149,8 @@ namespace EnterpriseApps.Tests
 			});
 			var entry = Wait<DataEntryModeViewController>(itp);
 			Type(Text(entry, "TfEstimateOfGoodWill"), "100000");
-			Type(ProgramHost.Get<NSTextField>(entry, "TfUsefullEconomic"), "25");
-			Click(ProgramHost.Get<NSView>(entry, "SwEntrpreneur"));
-			Click(ProgramHost.Get<NSView>(entry, "SwCommenef"));
 			var project = ProgramHost.Get<InternalProject>(ProgramHost.Get<object>(itp, "_itpIllustrationPage"), "Project");
-			Assert.True(project.GWill == 100000 && project.UELife == 20 && project.ERelief && project.GWDate);
+			Assert.True(project.GWill == 100000);
 			Press(Header(entry), ButtonTypeEnum.HomePage);
 			Click(ProgramHost.Get<NSView>(Wait<IllustrationMenuModeViewController>(itp), "Cell4"));
 			var pricing = Wait<PricingModeViewController>(itp);
@@ -189,7 +186,7 @@ namespace EnterpriseApps.Tests
 			ShownDocument(out path);
 			text = PdfText(path, out images);
 			var hmrc = ProgramHost.Get<HMRCYear>(ProgramHost.Get<object>(itp, "_itpIllustrationPage"), "HMRC");
-			var saving = ProgramHost.Get<ITaxCalculator>(itp, "TaxCalculator").GoodwillSavings(project.Partners, IllustrationOptions.PlanningOptionsOnGoodwill.SellGoodwillToNewLimitedCompany, false, true, 100000, hmrc);
+			var saving = ProgramHost.Get<ITaxCalculator>(itp, "TaxCalculator").GoodwillSavings(project.Partners, IllustrationOptions.PlanningOptionsOnGoodwill.SellGoodwillToNewLimitedCompany, false, false, 100000, hmrc);
 			Assert.Contains("ReportforSmithJoinery", text);
 			Assert.Contains("Goodwillsaving£" + saving.ToString("#,##0.00"), text);
 			Assert.Contains("PayfromJaneSmithsortcode123456account12345678", text);

@@ -37,14 +37,18 @@ namespace App.ITP.Common.Externals
 
         public readonly GenericLabelRow<DateTime> EstimatedDateOfIncorporation;
 
-        public readonly GenericLabelRow<int> UsefulEconomicLife;
+        internal readonly GenericLabelRow<int> UsefulEconomicLife;
 
-        public readonly GenericLabelRow<bool> EnterpreneurReliefAvailable;
+        internal readonly GenericLabelRow<bool> EnterpreneurReliefAvailable;
 
-        public readonly GenericLabelRow<bool> CommencedAfterApril;
+        internal readonly GenericLabelRow<bool> CommencedAfterApril;
 
         internal readonly string Id;
 
+        /// <summary>
+        /// The useful economic life and entrepreneur relief rows are internal, so they are not
+        /// exposed to outside callers but still round-trip.
+        /// </summary>
         internal Project(string currencySymbol, InternalProject project, string tradingEntity, bool enabled)
         {
             this.Description = new GenericLabelRow<string>("Description");

@@ -370,7 +370,7 @@ namespace App.ITP.Common.Pages
             // before this call.
             var defaultResult = taxCalculator.CalculateDefaultRoute(_project, clientPage, HMRC);
             var dividendRoutePlanTotalTax = taxCalculator.CalculateDividendRoute(_project, defaultResult, HMRC, _input.SalaryPer).TotalTax.Value;
-            var i = 0;
+            var i = 100;
             // Slider step j asks for 100 - j, so j runs from 0 to 100.
             for (var j = 0; j <= 100; j++)
             {

@@ -444,6 +444,9 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
 							}
 							if (before != ExtraItemChoice(extraItem))
 								quoteOptionsChanged = true;
+							// The item's copies shown in other categories follow it.
+							foreach (var copy in quoteOptions.ExtraGroups.Where(g => g.Categories != null).SelectMany(g => g.Categories).Where(c => c.Items != null).SelectMany(c => c.Items).Where(i => i.Id == setItem.Id && i != extraItem))
+								ModifyYourBusinessProjectModeFunctions.UpdateRestrictedExtraItemFromExtraItem(copy, extraItem);
 						}
 					}
 				}

@@ -1,7 +1,7 @@
 namespace Lib.Common.PDF
 {
   /// <summary>
-  /// A table of rows by columns; cells start out null.
+  /// A table of rows by columns; a cell that nobody set reads as an empty one.
   /// </summary>
   public class TableReplacementFieldSection : ReplacementFieldSection
   {
@@ -19,7 +19,7 @@ namespace Lib.Common.PDF
 
     public TableReplacementFieldSectionCell this[int row, int column]
     {
-      get { return _cells[row, column]; }
+      get { return _cells[row, column] ?? new TableReplacementFieldSectionCell(string.Empty, false); }
       set { _cells[row, column] = value; }
     }
   }
