@@ -104,6 +104,12 @@ namespace EnterpriseApps.Tests
 				Assert.True(ProgramHost.PumpUntil(() => _output.ToString().Contains(line), 10), "Not opened: " + module[1]);
 			}
 			Assert.Equal(expected.Select(m => "OpenUrl: " + m[1]), OpenedUrls());
+
+			// Without its page, a module shown again fails as on its first start, and the program goes on.
+			platform.FileDelete("s/1/917792e7-423d-4d20-b814-052c19461704/appglobalinfo");
+			Click(Icon(platform, "218959c5-b757-498f-8bf0-2dc9b59c2892"));
+			ProgramHost.PumpUntil(() => false, 1);
+			Assert.Equal(expected.Length, OpenedUrls().Length);
 		}
 
 		[Fact]

@@ -148,14 +148,18 @@ namespace EnterpriseApps.Tests
 			var platform = ProgramHost.StartLoggedIn();
 			var fw = Fw(platform);
 			var usage = Path.Combine(ProgramHost.ServerDataFolder, "usage.txt");
-			Func<int> whatsNewLines = () => File.Exists(usage) ? File.ReadAllLines(usage).Count(l => l.Contains(WhatsNewId.ToString())) : 0;
+			Func<int> whatsNewLines = () => File.Exists(usage) ? File.ReadAllLines(usage).Count(l => l.Contains("\tdemo@example.com\t" + WhatsNewId + "\t0\t")) : 0;
 			var before = whatsNewLines();
+			var whatsNew = fw.Applications.First(a => a.AppId == WhatsNewId);
 
-			fw.ActivateApplication(fw.Applications.First(a => a.AppId == WhatsNewId));
+			fw.ActivateApplication(whatsNew);
 			Sync(fw, fw.Applications[0], true);
-
 			Assert.Equal(before + 1, whatsNewLines());
-			Assert.Contains("demo@example.com\t" + WhatsNewId + "\t0\t", File.ReadAllText(usage));
+
+			// What is used before logging out goes out with that session, not the next user's.
+			fw.ActivateApplication(whatsNew);
+			fw.Logout();
+			Assert.True(ProgramHost.PumpUntil(() => whatsNewLines() == before + 2));
 		}
 
 		[Fact]

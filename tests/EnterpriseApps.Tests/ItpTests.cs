@@ -74,6 +74,17 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
+		public void YourRouteIsTheCheapestSliderStepWhenNoStepIsAsCheapAsTheDividendRoute()
+		{
+			var itp = EnterFigures(70, 30, 40000, null, new[] { 185000, 42500, 27500 }, 25000);
+			Press(Header(Wait<DataEntryModeViewController>(itp)), null, "Summary");
+			var summary = Wait<SummaryModeViewController>(itp);
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(summary, "_summary") != null));
+			Assert.Equal(22430, Number(Label(summary, "LbDividendTotalTax")));
+			Assert.Equal(22583, Number(Label(summary, "LbYourRouteTotalTax")));
+		}
+
+		[Fact]
 		public void PricingPricesTheChosenServiceLevelFromTheSaving()
 		{
 			var itp = EnterFigures(100, 0, 0);
@@ -144,6 +155,9 @@ namespace EnterpriseApps.Tests
 				Assert.NotNull(af.UploadTemplateDocument(30101, report));
 				Assert.NotNull(af.UploadTemplateDocument(30103, report));
 				Assert.NotNull(af.UploadTemplateDocument(30104, form));
+				var goodwill = Docx("Goodwill for <BusinessName>", "<GWTable>");
+				Assert.NotNull(af.UploadTemplateDocument(30110, goodwill));
+				File.Delete(goodwill);
 				File.Delete(report);
 				File.Delete(form);
 			});
@@ -159,7 +173,7 @@ namespace EnterpriseApps.Tests
 			Press(Header(pricing), ButtonTypeEnum.Back);
 			var menu = Wait<IllustrationMenuModeViewController>(itp);
 			var aI = ProgramHost.Get<IApplicationInterface>(itp, "_aI");
-			Assert.True(ProgramHost.PumpUntil(() => new[] { 30101, 30103, 30104 }.All(id => aI.GetCachedDocumentFile(id) != null)));
+			Assert.True(ProgramHost.PumpUntil(() => new[] { 30101, 30103, 30104, 30110 }.All(id => aI.GetCachedDocumentFile(id) != null)));
 
 			Click(ProgramHost.Get<NSView>(menu, "BtnShortReport"));
 			string path;
@@ -169,6 +183,17 @@ namespace EnterpriseApps.Tests
 			Assert.Contains("ReportforSmithJoinery", text);
 			Assert.Contains("Netprofit£120,000", text);
 			Press(Header(modal), ButtonTypeEnum.Back);
+
+			// The goodwill report's table leaves blank rows between its figures.
+			Press(Header(menu), ButtonTypeEnum.Options);
+			var options = Wait<ITPModifyOptionsMode>(itp);
+			ProgramHost.Get<NSTableView>(options, "TableViewMenu").SelectRow(options.MenuItems.Select(m => m.Item1).ToList().IndexOf("Goodwill Report"), false);
+			Descendants(ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, 1, true)).OfType<BNSButton>().First(b => !b.Hidden).MouseDown(new NSEvent(NSEventType.LeftMouseDown, PointF.Empty));
+			modal = ShownDocument(out path);
+			Assert.Matches("^GoodwillforSmithJoineryUsingavalueforGoodwillof£100,000.*CapitalGainsTax", PdfText(path, out images));
+			Press(Header(modal), ButtonTypeEnum.Back);
+			Press(Header(options), ButtonTypeEnum.Forward);
+			menu = Wait<IllustrationMenuModeViewController>(itp);
 
 			Click(ProgramHost.Get<NSView>(menu, "PanelViewProposal"));
 			var proposal = Wait<ProposalModeViewController>(itp);
@@ -276,7 +301,7 @@ namespace EnterpriseApps.Tests
 		static HMRCYear Year(string year, out ITaxCalculator calculator)
 		{
 			calculator = new ITPGlobalInfoPage().LookupTable.Single(t => t.Year == year).TaxCalculator;
-			var page = Page.Deserialise<HMRCPage>(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed", "1", "hmrc.pag")));
+			var page = Page.Deserialise<HMRCPage>(File.ReadAllBytes(Path.Combine(ProgramHost.Folder, "seed", "1", "hmrc.pag")));
 			return page.HMRCYears.Single(y => y.Year == year);
 		}
 
@@ -331,16 +356,18 @@ namespace EnterpriseApps.Tests
 			return string.Concat(Regex.Matches(content, @"\(((?:\\.|[^\\)])*)\)\s*Tj").Cast<Match>().Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"))).Replace(" ", "");
 		}
 
-		static App.ITP.Common.Application EnterFigures(int firstShare, int secondShare, int requiredIncome, Action<AppFw> beforeStart = null)
+		static App.ITP.Common.Application EnterFigures(int firstShare, int secondShare, int requiredIncome, Action<AppFw> beforeStart = null,
+			int[] figures = null, int secondRequiredIncome = 0)
 		{
 			AppFw af;
 			var itp = OpenNewIllustration("Partnership", out af, beforeStart);
 			Click(ProgramHost.Get<NSView>(Wait<IllustrationMenuModeViewController>(itp), "Cell1"));
 			var entry = Wait<DataEntryModeViewController>(itp);
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(entry, "_updateProvider") != null));
-			Type(Text(entry, "TfTurnover"), "200000");
-			Type(Text(entry, "TfCostOfSales"), "50000");
-			Type(Text(entry, "TfOverhead"), "30000");
+			figures = figures ?? new[] { 200000, 50000, 30000 };
+			Type(Text(entry, "TfTurnover"), figures[0].ToString());
+			Type(Text(entry, "TfCostOfSales"), figures[1].ToString());
+			Type(Text(entry, "TfOverhead"), figures[2].ToString());
 			Click(ProgramHost.Get<NSView>(entry, "BtnAddPartner"));
 			var partners = ProgramHost.Get<NSTableView>(entry, "TablePartners");
 			Assert.Equal(2, partners.RowCount);
@@ -348,6 +375,10 @@ namespace EnterpriseApps.Tests
 			Type(Text(entry, "LbValInfoRequiredIncome"), requiredIncome.ToString());
 			partners.SelectRow(1, false);
 			Type(Text(entry, "LbValInfoProfit"), secondShare.ToString());
+			if (secondRequiredIncome > 0)
+			{
+				Type(Text(entry, "LbValInfoRequiredIncome"), secondRequiredIncome.ToString());
+			}
 			return itp;
 		}
 

@@ -104,6 +104,28 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
+		public void AnEditToAnExtraItemReachesItsCopyInTheRestrictedGroup()
+		{
+			var app = Open();
+			// A Your Tax item also shown among the optional extras, as the options keep it once stored.
+			var groups = Of<OptionsExtraGroup[]>(QuoteOptions(app), "ExtraGroups");
+			var item = groups.Single(g => g.RestrictCategories).Categories.SelectMany(c => c.Items).Single(i => i.Name == "Gift aid claim to be made");
+			groups.Single(g => g.Default).Categories[0].Items = new[] { (OptionsExtraItem)JvApplication.DeepCopy(item) };
+			var business = PriceYourBusiness(app);
+			ProgramHost.Get<CAPageControl>(business, "PageControl").PageButtons[1].PerformClick(null);
+			var table = ProgramHost.Get<NSTableView>(business, "TableView");
+			Switch(app, table, item.Name);
+			ClickRow(table, Enumerable.Range(0, table.RowCount).Single(i => table.GetView(0, i, false) == FieldCell(table, item.Name)));
+			var panel = ProgramHost.Get<DescriptionPanelViewController>(business, "_bottomLeftDescriptionController");
+			typeof(DescriptionPanelViewController).GetMethod("PersistChanges", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(panel, new object[] { "Claims for every donation" });
+
+			Func<string[]> descriptions = () => Of<OptionsExtraGroup[]>(Of<object>(ProgramHost.Get<Page>(app, "_tuQuotePage"), "QuoteOptions"), "ExtraGroups")
+				.SelectMany(g => g.Categories).SelectMany(c => c.Items ?? new OptionsExtraItem[0]).Where(i => i.Id == item.Id).Select(i => i.Description).ToArray();
+			ProgramHost.PumpUntil(() => descriptions().All(d => d == "Claims for every donation"), 5);
+			Assert.Equal(new[] { "Claims for every donation", "Claims for every donation" }, descriptions());
+		}
+
+		[Fact]
 		public void YourTaxIsAddedEditedAndPricedAndTheTotalsFollow()
 		{
 			var app = Open();

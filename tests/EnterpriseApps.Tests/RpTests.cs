@@ -294,7 +294,7 @@ namespace EnterpriseApps.Tests
 			var template = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
 			using (var doc = WordprocessingDocument.Create(template, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
 			{
-				doc.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Workings for <BusinessName> <Formulas13E6> <FormulasC11>")))));
+				doc.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Workings for <BusinessName> <Formulas13E6> <FormulasC11>"))), new Paragraph(new Run(new Text("<TableSummary>")))));
 			}
 			var id = aI.UploadTemplateDocument(0, template).DocumentId;
 			foreach (var part in new[] { "First", "Second", "Third" })
@@ -314,9 +314,9 @@ namespace EnterpriseApps.Tests
 			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
 				&& ProgramHost.Get<string>(modal, "_filePath") != null, 60));
 
-			// An opening page with the company's figures, a page per director with the bonus (half each), a closing page.
+			// An opening page with the company's figures, a page per director with the bonus (half each), a closing page with the summary table (its first cell left unset).
 			var words = string.Join(" ", Regex.Matches(PdfText(ProgramHost.Get<string>(modal, "_filePath")), @"\((.*?)\) Tj").Cast<Match>().Select(m => m.Groups[1].Value));
-			Assert.Matches(@"^Workings for Ann Owner [0-9a-f]{8} 300,000 <FormulasC11> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> (\d{2,3},\d{3}) Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> \1 Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> <FormulasC11>$", words);
+			Assert.Matches(@"^Workings for Ann Owner [0-9a-f]{8} 300,000 <FormulasC11> <TableSummary> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> (\d{2,3},\d{3}) <TableSummary> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> \1 <TableSummary> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> <FormulasC11> Extra income tax .* Totals for all business owners [\d,]+ [\d,]+ [\d,]+$", words);
 		}
 
 		[Fact]
@@ -373,7 +373,7 @@ namespace EnterpriseApps.Tests
 		/// </summary>
 		static IllustrationPage Illustration(int taxYearIndex, double profit, double distribute, double loan)
 		{
-			var seed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed", "1");
+			var seed = Path.Combine(ProgramHost.Folder, "seed", "1");
 			var settingsType = RpCommon.GetType("App.RP.Common.Pages.RPDivisionSettingsPage");
 			var settings = typeof(Page).GetMethod("Deserialise").MakeGenericMethod(settingsType).Invoke(null, new object[] { File.ReadAllBytes(Path.Combine(seed, RpId.ToString(), "rpdivisionsettings.pag")) });
 			var hmrc = Page.Deserialise<HMRCPage>(File.ReadAllBytes(Path.Combine(seed, "hmrc.pag")));

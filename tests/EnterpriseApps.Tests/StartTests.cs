@@ -12,7 +12,7 @@ namespace EnterpriseApps.Tests
 		[Fact]
 		public void ProgramStartsFromMainMenuAndStopsAtTheLicenceRefusal()
 		{
-			var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmetroApps.exe");
+			var exe = Path.Combine(ProgramHost.Folder, "GarmetroApps.exe");
 			var info = new ProcessStartInfo("mono", "\"" + exe + "\"")
 			{
 				UseShellExecute = false,
