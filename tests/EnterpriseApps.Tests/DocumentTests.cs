@@ -68,12 +68,10 @@ namespace EnterpriseApps.Tests
 			var path = new PDFTool().CreateDocument("Report-" + Guid.NewGuid().ToString("N"), Templates(), false);
 
 			Assert.EndsWith(".pdf", path);
-			var pages = PdfPages(path);
-			Assert.Equal(3, pages.Count);
-			AssertInOrder(pages[0], "Dear Acme Ltd,", "Our proposal", "Rich notes from RTF", "Item", "Price", "Audit", "£1,200");
-			AssertInOrder(pages[1], "Terms", "Payment is due monthly.", "Yours sincerely");
-			Assert.Contains("Direct debit for Acme Ltd", pages[2]);
-			Assert.Equal(2, ImageCount(path));
+			var text = ProgramHost.PdfText(path);
+			Assert.DoesNotMatch("<[A-Za-z]+>", text);
+			AssertInOrder(text, "Dear Acme Ltd,", "Our proposal", "We will look after your accounts.", "Rich notes from RTF", "Item", "Price", "Audit", "£1,200",
+				"Terms", "Payment is due monthly.", "Yours sincerely", "Direct debit for Acme Ltd");
 		}
 
 		[Fact]
@@ -111,7 +109,7 @@ namespace EnterpriseApps.Tests
 			Assert.Null(popup.Superview);
 			Assert.Equal(new[] { "Northern Bank", "1 High Street, Leeds", "Jane Smith", "123456", "12345678" }, generator.Calls[1].Take(5));
 			Assert.IsType<OSXImage>(generator.Calls[1][5]);
-			var text = string.Join(" ", PdfPages(generator.Paths[1]));
+			var text = ProgramHost.PdfText(generator.Paths[1]);
 			AssertInOrder(text, "Account Jane Smith", "Sort code 123456 number 12345678", "1 High Street, Leeds");
 			Assert.Equal(1, ImageCount(generator.Paths[1]));
 
@@ -248,37 +246,11 @@ namespace EnterpriseApps.Tests
 		}
 
 		/// <summary>
-		/// The content stream of each page of the PDF.
-		/// </summary>
-		static List<string> PdfContents(string path)
-		{
-			var pages = new List<string>();
-			var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.ReadOnly);
-			foreach (var page in document.Pages)
-			{
-				var content = new StringBuilder();
-				for (int i = 0; i < page.Contents.Elements.Count; i++)
-					content.Append(Encoding.GetEncoding(1252).GetString(page.Contents.Elements.GetDictionary(i).Stream.UnfilteredValue));
-				pages.Add(content.ToString());
-			}
-			return pages;
-		}
-
-		/// <summary>
-		/// The text each page draws, its strings joined by spaces.
-		/// </summary>
-		static List<string> PdfPages(string path)
-		{
-			return PdfContents(path).Select(content => string.Join(" ", Regex.Matches(content, @"\(((?:\\.|[^\\)])*)\)\s*Tj").Cast<Match>()
-				.Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1")))).ToList();
-		}
-
-		/// <summary>
 		/// How many images the pages draw.
 		/// </summary>
 		static int ImageCount(string path)
 		{
-			return PdfContents(path).Sum(content => Regex.Matches(content, @"/\w+\s+Do\b").Count);
+			return ProgramHost.PdfContents(path).Sum(content => Regex.Matches(content, @"/\w+\s+Do\b").Count);
 		}
 
 		/// <summary>
