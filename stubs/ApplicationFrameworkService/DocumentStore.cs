@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace ApplicationFrameworkService
 {
@@ -154,7 +153,7 @@ namespace ApplicationFrameworkService
 
         /// <summary>
         /// The bytes at a download or preview address (documents/<id>/<version>/<name>): the stored file,
-        /// or for a missing .pdf beside a template, a one-page PDF naming that template.
+        /// or for a missing .pdf beside a template, that template rendered as PDF and kept there.
         /// </summary>
         public byte[] Read(string relativePath)
         {
@@ -173,7 +172,10 @@ namespace ApplicationFrameworkService
                 if (!IsPdf(name) || !Directory.Exists(versionFolder))
                     return null;
                 var template = Directory.GetFiles(versionFolder).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileNameWithoutExtension(name));
-                return template == null ? null : PlaceholderPdf(Path.GetFileName(template));
+                if (template == null)
+                    return null;
+                new Aspose.Words.Document(template).Save(file);
+                return File.ReadAllBytes(file);
             }
         }
 
@@ -196,37 +198,6 @@ namespace ApplicationFrameworkService
         static bool IsPdf(string file)
         {
             return string.Equals(Path.GetExtension(file), ".pdf", StringComparison.OrdinalIgnoreCase);
-        }
-
-        /// <summary>
-        /// No Word renderer runs here, so the preview of a template without a stored PDF is one page
-        /// that names the document and says so.
-        /// </summary>
-        static byte[] PlaceholderPdf(string documentName)
-        {
-            var text = new string(documentName.Select(c => c < 32 || c > 126 ? '?' : c).ToArray()).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
-            var content = "BT /F1 16 Tf 72 760 Td (" + text + ") Tj 0 -28 Td /F1 11 Tf (No PDF rendering of this document is stored on this server.) Tj ET";
-            var objects = new[]
-                {
-                    "<< /Type /Catalog /Pages 2 0 R >>",
-                    "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
-                    "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
-                    "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
-                    "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream"
-                };
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = new List<int>();
-            for (var i = 0; i < objects.Length; i++)
-            {
-                offsets.Add(pdf.Length);
-                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-            }
-            var xref = pdf.Length;
-            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
-            foreach (var offset in offsets)
-                pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
-            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            return Encoding.ASCII.GetBytes(pdf.ToString());
         }
 
         #endregion

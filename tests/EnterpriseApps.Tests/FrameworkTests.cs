@@ -166,32 +166,19 @@ namespace EnterpriseApps.Tests
 		public void TemplateDocumentUploadsShowsAndReverts()
 		{
 			var fw = Fw(ProgramHost.StartLoggedIn());
-			var folder = Path.Combine(Path.GetTempPath(), "fw-docs-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			var first = Path.Combine(folder, "first.docx");
-			var second = Path.Combine(folder, "second.docx");
-			File.WriteAllText(first, "first");
-			File.WriteAllText(second, "second");
-			try
-			{
-				var uploaded = Worker(() => fw.UploadTemplateDocument(0, first));
-				Assert.True(uploaded.DocumentId > 0);
-				Assert.False(uploaded.CanRevert);
-				Assert.Contains("(first.docx)", Pdf(uploaded));
+			var uploaded = Worker(() => fw.UploadTemplateDocument(0, ProgramHost.Template("first")));
+			Assert.True(uploaded.DocumentId > 0);
+			Assert.False(uploaded.CanRevert);
+			Assert.Equal("first", Pdf(uploaded));
 
-				var replaced = Worker(() => fw.UploadTemplateDocument(uploaded.DocumentId, second));
-				Assert.True(replaced.CanRevert);
-				Assert.Contains("(second.docx)", Pdf(replaced));
+			var replaced = Worker(() => fw.UploadTemplateDocument(uploaded.DocumentId, ProgramHost.Template("second")));
+			Assert.True(replaced.CanRevert);
+			Assert.Equal("second", Pdf(replaced));
 
-				var reverted = Worker(() => fw.RevertTemplateDocument(uploaded.DocumentId));
-				Assert.False(reverted.CanRevert);
-				Assert.Contains("(first.docx)", Pdf(reverted));
-				Assert.Contains("(first.docx)", Pdf(Worker(() => fw.GetTemplateDocumentInfo(uploaded.DocumentId))));
-			}
-			finally
-			{
-				Directory.Delete(folder, true);
-			}
+			var reverted = Worker(() => fw.RevertTemplateDocument(uploaded.DocumentId));
+			Assert.False(reverted.CanRevert);
+			Assert.Equal("first", Pdf(reverted));
+			Assert.Equal("first", Pdf(Worker(() => fw.GetTemplateDocumentInfo(uploaded.DocumentId))));
 		}
 
 		[Theory]
@@ -247,9 +234,8 @@ namespace EnterpriseApps.Tests
 
 		static string Pdf(TemplateDocumentInfo info)
 		{
-			var text = File.ReadAllText(info.PDFTempFilename);
+			var text = ProgramHost.PdfText(info.PDFTempFilename);
 			File.Delete(info.PDFTempFilename);
-			Assert.StartsWith("%PDF", text);
 			return text;
 		}
 

@@ -8,7 +8,6 @@ using App.JalvaVan.OSX;
 using App.JalvaVan.OSX.Area.Options;
 using App.JalvaVan.OSX.Area.Options.FieldViewModels;
 using App.JalvaVan.OSX.Area.Options.FieldViews;
-using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DORNEVAN.OSX;
 using Lib.Common.Pages;
@@ -19,7 +18,6 @@ using Xunit;
 using ClientSelectionModeViewController = Lib.OSX.ClientSelectionModeViewController;
 using JvApplication = App.JalvaVan.Common.Application;
 using QuoteSelectionModeViewController = Lib.OSX.QuoteSelectionModeViewController;
-using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace EnterpriseApps.Tests
 {
@@ -172,8 +170,8 @@ namespace EnterpriseApps.Tests
 		{
 			var app = Open();
 			var af = ProgramHost.Get<AppFw>(app, "_aI");
-			var fpa = af.UploadTemplateDocument(0, Template("Our proposal", "<SpecialProjects>")).DocumentId;
-			var directDebit = af.UploadTemplateDocument(0, Template("<BankNameAddress>", "<SortCo> <AccNumber>", "<Signature>")).DocumentId;
+			var fpa = af.UploadTemplateDocument(0, ProgramHost.Template("Our proposal", "<SpecialProjects>")).DocumentId;
+			var directDebit = af.UploadTemplateDocument(0, ProgramHost.Template("<BankNameAddress>", "<SortCo> <AccNumber>", "<Signature>")).DocumentId;
 			var menu = NewQuote(app);
 			var special = AddProject<ModifySpecialProjectModeViewController>(app, menu, "Special Project");
 			ProgramHost.Get<CATextView>(special, "TextViewDescription").Value = "Company formation";
@@ -496,16 +494,6 @@ namespace EnterpriseApps.Tests
 		{
 			var panel = Descendants(view.View).OfType<PricePanelView>().FirstOrDefault();
 			return panel == null ? null : Descendants(panel).OfType<NSTextField>().Select(f => f.StringValue).FirstOrDefault(v => v.StartsWith("£"));
-		}
-
-		static string Template(params string[] paragraphs)
-		{
-			var path = Path.Combine(Path.GetTempPath(), "jv-template-" + Guid.NewGuid().ToString("N") + ".docx");
-			using (var document = WordprocessingDocument.Create(path, WordprocessingDocumentType.Document))
-			{
-				document.AddMainDocumentPart().Document = new W.Document(new W.Body(paragraphs.Select(p => new W.Paragraph(new W.Run(new W.Text(p))))));
-			}
-			return path;
 		}
 
 		static string WordText(string path)

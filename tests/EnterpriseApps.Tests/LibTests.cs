@@ -389,8 +389,7 @@ namespace EnterpriseApps.Tests
 			Assert.True(ProgramHost.PumpUntil(() => !error.Hidden));
 			Assert.Equal("Document not linked", error.StringValue);
 
-			var docx = Path.Combine(ProgramHost.ServerDataFolder, "letter.docx");
-			File.WriteAllBytes(docx, new byte[] { 1, 2, 3 });
+			var docx = ProgramHost.Template("Dear client");
 			Func<string, bool> enabled = tooltip => header.RightHeaderButtonViewModels.Single(b => b.Tooltip == tooltip).Enabled;
 			var input = Console.In;
 			var output = Console.Out;
