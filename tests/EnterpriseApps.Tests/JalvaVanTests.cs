@@ -139,7 +139,7 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
-		public void TheQuoteOptionsChangeAPriceThatTheMenuThenUses()
+		public void TheQuoteOptionsChangeAPriceThatThePrintsAndTheMenuThenUse()
 		{
 			var app = Open();
 			var menu = NewQuote(app);
@@ -152,12 +152,19 @@ namespace EnterpriseApps.Tests
 
 			Click(Header(menu), ButtonTypeEnum.Settings);
 			var options = WaitFor<OptionsViewController>(app);
-			var pages = ProgramHost.Get<NSTableView>(options, "ListPagesTableView");
-			ClickRow(pages, Enumerable.Range(0, pages.RowCount).Single(i => ((NSTableCellView)pages.GetView(0, i, false)).TextField.StringValue == "Mortgage Reference"));
-			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
-			var minimumFee = Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
-				.OfType<BaseTextFieldView>().Single(v => v.ViewModel.Label == "Minimum Fee");
+			var minimumFee = OptionsPage(options, "Mortgage Reference").OfType<BaseTextFieldView>().Single(v => v.ViewModel.Label == "Minimum Fee");
 			Type(Field(minimumFee, "TextFieldValue"), "600");
+
+			// The print templates the service seeds (30201, 30202) are filled from the options as edited.
+			var af = ProgramHost.Get<AppFw>(app, "_aI");
+			Assert.True(ProgramHost.PumpUntil(() => af.GetCachedDocumentFile(30201) != null && af.GetCachedDocumentFile(30202) != null));
+			var workings = Print(options, "Print Workings");
+			Assert.Contains("Workings for Ann Smith", workings);
+			Assert.Contains("Mortgage Reference Fee Running sum TOTAL: £600.00", workings);
+			var priceLists = Print(options, "Print Price Lists");
+			Assert.Contains("Price lists of Head Office", priceLists);
+			Assert.Contains("Limited Company £1000.00", priceLists);
+			Assert.DoesNotContain("<", workings + priceLists);
 			Click(Header(options), ButtonTypeEnum.GoBack);
 
 			menu = WaitFor<QuoteMenuModeViewController>(app);
@@ -448,6 +455,32 @@ namespace EnterpriseApps.Tests
 			var row = Enumerable.Range(0, table.RowCount).Single(i => Descendants(table.GetView(0, i, false)).OfType<NSTextField>().Any(f => f.StringValue == text));
 			ClickRow(table, row);
 			ProgramHost.PumpUntil(() => false, 0.2);
+		}
+
+		/// <summary>
+		/// Clicks the page in the options' list; returns the views of its rows.
+		/// </summary>
+		static System.Collections.Generic.IEnumerable<NSView> OptionsPage(OptionsViewController options, string title)
+		{
+			var pages = ProgramHost.Get<NSTableView>(options, "ListPagesTableView");
+			ClickRow(pages, Enumerable.Range(0, pages.RowCount).Single(i => ((NSTableCellView)pages.GetView(0, i, false)).TextField.StringValue == title));
+			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
+			return Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false))).ToArray();
+		}
+
+		/// <summary>
+		/// Presses the button of the options' print page; returns the text of the PDF its popup shows, then closes it.
+		/// </summary>
+		static string Print(OptionsViewController options, string page)
+		{
+			ProgramHost.Get<NSButton>(OptionsPage(options, page).OfType<ConfirmActionFieldView>().Single(), "ButtonConfirm").PerformClick(null);
+			PrintFilePopupView popup = null;
+			Assert.True(ProgramHost.PumpUntil(() => (popup = Descendants(options.View.Window.ContentView).OfType<PrintFilePopupView>().FirstOrDefault()) != null
+				&& ProgramHost.Get<NSProgressIndicator>(popup, "IndicatorLoading").Hidden));
+			Assert.True(Field(popup, "TextFieldErrorMessage").Hidden, Field(popup, "TextFieldErrorMessage").StringValue);
+			var text = ProgramHost.PdfText(ProgramHost.Get<string>(popup, "_filePath"));
+			Click(Header(popup), ButtonTypeEnum.Back);
+			return text;
 		}
 
 		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view)

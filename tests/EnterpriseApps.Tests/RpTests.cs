@@ -31,8 +31,8 @@ namespace EnterpriseApps.Tests
 		#region The program, as the user drives it
 
 		/// <summary>
-		/// Logs in, uploads a template for the proposal and its Direct Debit form (the ids the
-		/// division options name), then opens RP as the dashboard would.
+		/// Logs in, uploads a template for the proposal and its Direct Debit and Standing Order forms
+		/// (the ids the division options name), then opens RP as the dashboard would.
 		/// </summary>
 		static CANibWindowController StartRp()
 		{
@@ -44,9 +44,10 @@ namespace EnterpriseApps.Tests
 				doc.AddMainDocumentPart().Document = new Document(new Body(
 					new Paragraph(new Run(new Text("Proposal for <BusinessName>"))),
 					new Paragraph(new Run(new Text("Account <BankAccountName> <accnumber> <sortco>"))),
+					new Paragraph(new Run(new Text("Pay to <accountantbanksortcode> <accountantbankaccountnumber>"))),
 					new Paragraph(new Run(new Text("<signature>")))));
 			}
-			foreach (var id in new[] { 25324, 21505, 25361 })
+			foreach (var id in new[] { 25324, 21505, 25361, 25364 })
 			{
 				Assert.NotNull(aF.UploadTemplateDocument(id, template));
 			}
@@ -244,8 +245,10 @@ namespace EnterpriseApps.Tests
 			}
 		}
 
-		[Fact]
-		public void PricesFollowAndTheProposalComesBackFilledWithTheBankDetails()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void PricesFollowAndTheProposalComesBackFilledWithTheBankDetails(bool standingOrder)
 		{
 			var window = StartRp();
 			Header(NewIllustration(window), "Your Solutions");
@@ -257,6 +260,14 @@ namespace EnterpriseApps.Tests
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<CASwitchView>(prices, "SwitchAdvanced").On));
 
 			Header(prices, "Back");
+			if (standingOrder)
+			{
+				Header(Screen<ShowIllustrationModeViewController>(window), "Options");
+				var options = Screen<RPModifyOptionsMode>(window);
+				ProgramHost.Get<NSTableView>(options, "TableViewMenu").SelectRow(options.MenuItems.Select(m => m.Item1).ToList().IndexOf("Payment Type"), false);
+				Click(Descendants(ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, 0, true)).OfType<CASwitchView>().Single());
+				Header(options, "Back");
+			}
 			Click(ProgramHost.Get<NSView>(Screen<ShowIllustrationModeViewController>(window), "ProposalPanelView"));
 			var proposal = Screen<ShowProposalModeViewController>(window);
 			Click(ProgramHost.Get<NSView>(proposal, "BtnGenerate"));
@@ -281,6 +292,8 @@ namespace EnterpriseApps.Tests
 			Assert.Contains("(112233) Tj", pdf);
 			Assert.DoesNotContain("<accnumber>)", pdf.Substring(pdf.IndexOf("12345678") - 200));
 			Assert.Matches(@"/\w+\s+Do\b", pdf.Substring(pdf.IndexOf("12345678")));
+			// The Standing Order form pays to the company's own bank details, as the service seeds them.
+			Assert.Equal(standingOrder, pdf.Contains("(40-50-60) Tj") && pdf.Contains("(87654321) Tj"));
 		}
 
 		[Fact]
@@ -320,12 +333,24 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
-		public void OptionsHaveAWayBackFromTheIllustrationAndFromTheClientList()
+		public void OptionsShowTheSoftwareGuidanceAndHaveAWayBackFromTheIllustrationAndFromTheClientList()
 		{
 			var window = StartRp();
 			Header(NewIllustration(window), "Back");
 			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
-			Header(Screen<RPModifyOptionsMode>(window), "Back");
+			var options = Screen<RPModifyOptionsMode>(window);
+			// The guide the service seeds (30301) shows as it is.
+			var aI = ProgramHost.Get<IApplicationInterface>(ProgramHost.Get<object>(options, "_controller"), "AI");
+			Assert.True(ProgramHost.PumpUntil(() => aI.GetCachedDocumentFile(30301) != null));
+			PressOptionsRow(options, "Reports and Guidance", "Software Guidance");
+			DocumentModalView modal = null;
+			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
+				&& ProgramHost.Get<string>(modal, "_filePath") != null));
+			using (var document = WordprocessingDocument.Open(ProgramHost.Get<string>(modal, "_filePath"), false))
+			{
+				Assert.StartsWith("RP software guidance", document.MainDocumentPart.Document.InnerText);
+			}
+			Header(options, "Back");
 			Header(Screen<ShowIllustrationModeViewController>(window), "Back");
 			Header(Screen<IllustrationList>(window), "Back");
 			Header(Screen<ClientList>(window), "Options");
