@@ -13,7 +13,6 @@ using App.ITP.Common.Internals;
 using App.ITP.Common.Pages;
 using App.ITP.Common.TaxCalculations;
 using App.ITP.OSX;
-using DocumentFormat.OpenXml.Packaging;
 using Lib.Common.Externals;
 using Lib.Common.Pages;
 using Lib.OSX;
@@ -22,7 +21,6 @@ using MonoMac.AppKit;
 using MonoMac.Foundation;
 using MonoMac.WebKit;
 using Xunit;
-using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace EnterpriseApps.Tests
 {
@@ -150,12 +148,12 @@ namespace EnterpriseApps.Tests
 		{
 			var itp = EnterFigures(60, 40, 30000, af =>
 			{
-				var report = Docx("Report for <BusinessName>", "Net profit <NetProfit>", "Goodwill saving <GWSaving>");
-				var form = Docx("Pay from <bankaccountname> sort code <sortco> account <accnumber>", "<signature>");
+				var report = ProgramHost.Template("Report for <BusinessName>", "Net profit <NetProfit>", "Goodwill saving <GWSaving>");
+				var form = ProgramHost.Template("Pay from <bankaccountname> sort code <sortco> account <accnumber>", "<signature>");
 				Assert.NotNull(af.UploadTemplateDocument(30101, report));
 				Assert.NotNull(af.UploadTemplateDocument(30103, report));
 				Assert.NotNull(af.UploadTemplateDocument(30104, form));
-				var goodwill = Docx("Goodwill for <BusinessName>", "<GWTable>");
+				var goodwill = ProgramHost.Template("Goodwill for <BusinessName>", "<GWTable>");
 				Assert.NotNull(af.UploadTemplateDocument(30110, goodwill));
 				File.Delete(goodwill);
 				File.Delete(report);
@@ -320,16 +318,6 @@ namespace EnterpriseApps.Tests
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(results, "_results") != null));
 			Click(ProgramHost.Get<NSView>(results, "BtnRight3"));
 			return Number(Label(results, "LbValCorporationTax"));
-		}
-
-		static string Docx(params string[] paragraphs)
-		{
-			var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
-			using (var document = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
-			{
-				document.AddMainDocumentPart().Document = new W.Document(new W.Body(paragraphs.Select(p => new W.Paragraph(new W.Run(new W.Text(p))))));
-			}
-			return path;
 		}
 
 		/// <summary>
