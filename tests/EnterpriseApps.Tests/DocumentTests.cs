@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using System.Text.RegularExpressions;
 using AF.Common;
 using App.ITP.Common.ProposalMode;
 using App.ITP.OSX;
@@ -111,7 +110,7 @@ namespace EnterpriseApps.Tests
 			Assert.IsType<OSXImage>(generator.Calls[1][5]);
 			var text = ProgramHost.PdfText(generator.Paths[1]);
 			AssertInOrder(text, "Account Jane Smith", "Sort code 123456 number 12345678", "1 High Street, Leeds");
-			Assert.Equal(1, ImageCount(generator.Paths[1]));
+			Assert.Equal(1, ProgramHost.PdfImageCount(generator.Paths[1]));
 
 			var output = new StringWriter();
 			var console = Console.Out;
@@ -243,14 +242,6 @@ namespace EnterpriseApps.Tests
 					text.Append('\n');
 			}
 			return text.ToString();
-		}
-
-		/// <summary>
-		/// How many images the pages draw.
-		/// </summary>
-		static int ImageCount(string path)
-		{
-			return ProgramHost.PdfContents(path).Sum(content => Regex.Matches(content, @"/\w+\s+Do\b").Count);
 		}
 
 		/// <summary>

@@ -5,8 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
-using System.Text.RegularExpressions;
 using AF.Common;
 using App.ITP.Common.Externals;
 using App.ITP.Common.Internals;
@@ -338,10 +336,8 @@ namespace EnterpriseApps.Tests
 		/// </summary>
 		static string PdfText(string path, out int images)
 		{
-			var content = string.Concat(PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.ReadOnly).Pages.Cast<PdfSharp.Pdf.PdfPage>()
-				.SelectMany(p => Enumerable.Range(0, p.Contents.Elements.Count).Select(i => Encoding.GetEncoding(1252).GetString(p.Contents.Elements.GetDictionary(i).Stream.UnfilteredValue))));
-			images = Regex.Matches(content, @"/\w+\s+Do\b").Count;
-			return string.Concat(Regex.Matches(content, @"\(((?:\\.|[^\\)])*)\)\s*Tj").Cast<Match>().Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1"))).Replace(" ", "");
+			images = ProgramHost.PdfImageCount(path);
+			return ProgramHost.PdfText(path).Replace(" ", "");
 		}
 
 		static App.ITP.Common.Application EnterFigures(int firstShare, int secondShare, int requiredIncome, Action<AppFw> beforeStart = null,

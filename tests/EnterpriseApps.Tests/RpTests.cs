@@ -4,13 +4,11 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using AF.Common;
 using App.RP.Common.Externals;
 using App.RP.Common.Pages;
 using App.RP.OSX;
 using DocumentFormat.OpenXml.Packaging;
-using DocumentFormat.OpenXml.Wordprocessing;
 using Lib.Common.Pages;
 using Lib.OSX;
 using Lib.OSX.AppCore;
@@ -38,15 +36,8 @@ namespace EnterpriseApps.Tests
 		{
 			var platform = ProgramHost.StartLoggedIn();
 			var aF = ProgramHost.Get<AppFw>(platform, "_aF");
-			var template = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
-			using (var doc = WordprocessingDocument.Create(template, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
-			{
-				doc.AddMainDocumentPart().Document = new Document(new Body(
-					new Paragraph(new Run(new Text("Proposal for <BusinessName>"))),
-					new Paragraph(new Run(new Text("Account <BankAccountName> <accnumber> <sortco>"))),
-					new Paragraph(new Run(new Text("Pay to <accountantbanksortcode> <accountantbankaccountnumber>"))),
-					new Paragraph(new Run(new Text("<signature>")))));
-			}
+			var template = ProgramHost.Template("Proposal for <BusinessName>", "Account <BankAccountName> <accnumber> <sortco>",
+				"Pay to <accountantbanksortcode> <accountantbankaccountnumber>", "<signature>");
 			foreach (var id in new[] { 25324, 21505, 25361, 25364 })
 			{
 				Assert.NotNull(aF.UploadTemplateDocument(id, template));
@@ -160,14 +151,6 @@ namespace EnterpriseApps.Tests
 			var row = ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, Array.FindIndex(fields, f => f.Title == title), true);
 			Descendants(row).OfType<BNSButton>().First(b => !b.Hidden).MouseDown(new NSEvent(NSEventType.LeftMouseDown, PointF.Empty));
 			return fields.First(f => f.Title == title);
-		}
-
-		static string PdfText(string path)
-		{
-			var document = PdfSharp.Pdf.IO.PdfReader.Open(path, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
-			return string.Concat(document.Pages.Cast<PdfSharp.Pdf.PdfPage>()
-				.SelectMany(page => Enumerable.Range(0, page.Contents.Elements.Count).Select(i => (PdfSharp.Pdf.PdfDictionary)page.Contents.Elements.GetObject(i)))
-				.Select(content => System.Text.Encoding.GetEncoding(1252).GetString(content.Stream.UnfilteredValue)));
 		}
 
 		/// <summary>
@@ -285,7 +268,7 @@ namespace EnterpriseApps.Tests
 			var pdf = "";
 			Assert.True(ProgramHost.PumpUntil(() =>
 			{
-				try { return (pdf = PdfText(ProgramHost.Get<string>(modal, "_filePath"))).Contains("12345678"); }
+				try { return (pdf = string.Concat(ProgramHost.PdfContents(ProgramHost.Get<string>(modal, "_filePath")))).Contains("12345678"); }
 				catch (IOException) { return false; }
 			}, 60));
 			Assert.Contains("(Ann) Tj", pdf);
@@ -304,11 +287,7 @@ namespace EnterpriseApps.Tests
 			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
 			var options = Screen<RPModifyOptionsMode>(window);
 			var aI = ProgramHost.Get<IApplicationInterface>(ProgramHost.Get<object>(options, "_controller"), "AI");
-			var template = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
-			using (var doc = WordprocessingDocument.Create(template, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
-			{
-				doc.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(new Run(new Text("Workings for <BusinessName> <Formulas13E6> <FormulasC11>"))), new Paragraph(new Run(new Text("<TableSummary>")))));
-			}
+			var template = ProgramHost.Template("Workings for <BusinessName> <Formulas13E6> <FormulasC11>", "<TableSummary>");
 			var id = aI.UploadTemplateDocument(0, template).DocumentId;
 			foreach (var part in new[] { "First", "Second", "Third" })
 			{
@@ -328,7 +307,7 @@ namespace EnterpriseApps.Tests
 				&& ProgramHost.Get<string>(modal, "_filePath") != null, 60));
 
 			// An opening page with the company's figures, a page per director with the bonus (half each), a closing page with the summary table (its first cell left unset).
-			var words = string.Join(" ", Regex.Matches(PdfText(ProgramHost.Get<string>(modal, "_filePath")), @"\((.*?)\) Tj").Cast<Match>().Select(m => m.Groups[1].Value));
+			var words = ProgramHost.PdfText(ProgramHost.Get<string>(modal, "_filePath"));
 			Assert.Matches(@"^Workings for Ann Owner [0-9a-f]{8} 300,000 <FormulasC11> <TableSummary> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> (\d{2,3},\d{3}) <TableSummary> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> \1 <TableSummary> Workings for Ann Owner [0-9a-f]{8} <Formulas13E6> <FormulasC11> Extra income tax .* Totals for all business owners [\d,]+ [\d,]+ [\d,]+$", words);
 		}
 

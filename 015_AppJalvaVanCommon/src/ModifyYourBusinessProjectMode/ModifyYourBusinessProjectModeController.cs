@@ -445,7 +445,7 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
 							if (before != ExtraItemChoice(extraItem))
 								quoteOptionsChanged = true;
 							// The item's copies shown in other categories follow it.
-							foreach (var copy in quoteOptions.ExtraGroups.Where(g => g.Categories != null).SelectMany(g => g.Categories).Where(c => c.Items != null).SelectMany(c => c.Items).Where(i => i.Id == setItem.Id && i != extraItem))
+							foreach (var copy in FindExtraItems(quoteOptions, setItem.Id).Where(i => i != extraItem))
 								ModifyYourBusinessProjectModeFunctions.UpdateRestrictedExtraItemFromExtraItem(copy, extraItem);
 						}
 					}
@@ -508,7 +508,12 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
 
 		private static OptionsExtraItem FindExtraItem(QuoteOptions quoteOptions, string extraItemId)
 		{
-			return quoteOptions.ExtraGroups.Where(g => g.Categories != null).SelectMany(g => g.Categories).Where(c => c.Items != null).SelectMany(c => c.Items).FirstOrDefault(i => i.Id == extraItemId);
+			return FindExtraItems(quoteOptions, extraItemId).FirstOrDefault();
+		}
+
+		private static IEnumerable<OptionsExtraItem> FindExtraItems(QuoteOptions quoteOptions, string extraItemId)
+		{
+			return quoteOptions.ExtraGroups.Where(g => g.Categories != null).SelectMany(g => g.Categories).Where(c => c.Items != null).SelectMany(c => c.Items).Where(i => i.Id == extraItemId);
 		}
 
 		/// <summary>
