@@ -8,7 +8,6 @@ using AF.Common;
 using App.RP.Common.Externals;
 using App.RP.Common.Pages;
 using App.RP.OSX;
-using DocumentFormat.OpenXml.Packaging;
 using Lib.Common.Pages;
 using Lib.OSX;
 using Lib.OSX.AppCore;
@@ -318,17 +317,14 @@ namespace EnterpriseApps.Tests
 			Header(NewIllustration(window), "Back");
 			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
 			var options = Screen<RPModifyOptionsMode>(window);
-			// The guide the service seeds (30301) shows as it is.
+			// The guide the service seeds (30301), a PDF, shows as it is.
 			var aI = ProgramHost.Get<IApplicationInterface>(ProgramHost.Get<object>(options, "_controller"), "AI");
 			Assert.True(ProgramHost.PumpUntil(() => aI.GetCachedDocumentFile(30301) != null));
 			PressOptionsRow(options, "Reports and Guidance", "Software Guidance");
 			DocumentModalView modal = null;
 			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
 				&& ProgramHost.Get<string>(modal, "_filePath") != null));
-			using (var document = WordprocessingDocument.Open(ProgramHost.Get<string>(modal, "_filePath"), false))
-			{
-				Assert.StartsWith("RP software guidance", document.MainDocumentPart.Document.InnerText);
-			}
+			Assert.StartsWith("RP software guidance Enter the company's figures", ProgramHost.PdfText(ProgramHost.Get<string>(modal, "_filePath")));
 			Header(options, "Back");
 			Header(Screen<ShowIllustrationModeViewController>(window), "Back");
 			Header(Screen<IllustrationList>(window), "Back");
