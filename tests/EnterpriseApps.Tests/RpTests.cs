@@ -97,6 +97,17 @@ namespace EnterpriseApps.Tests
 			return screen;
 		}
 
+		/// <summary>
+		/// The document window over the screen, once it has its file.
+		/// </summary>
+		static DocumentModalView ShownDocument(CANibWindowController window, double seconds = 30)
+		{
+			DocumentModalView modal = null;
+			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
+				&& ProgramHost.Get<string>(modal, "_filePath") != null, seconds));
+			return modal;
+		}
+
 		static void Click(NSView view, PointF? at = null)
 		{
 			var point = view.ConvertPointToView(at ?? new PointF(view.Bounds.Width / 2, view.Bounds.Height / 2), null);
@@ -253,9 +264,7 @@ namespace EnterpriseApps.Tests
 			Click(ProgramHost.Get<NSView>(Screen<ShowIllustrationModeViewController>(window), "ProposalPanelView"));
 			var proposal = Screen<ShowProposalModeViewController>(window);
 			Click(ProgramHost.Get<NSView>(proposal, "BtnGenerate"));
-			DocumentModalView modal = null;
-			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
-				&& ProgramHost.Get<string>(modal, "_filePath") != null, 60));
+			var modal = ShownDocument(window, 60);
 			Header(modal, "Sign");
 			DocumentProposalSignPopupView sign = null;
 			Assert.True(ProgramHost.PumpUntil(() => (sign = window.Window.ContentView.Subviews.OfType<DocumentProposalSignPopupView>().FirstOrDefault()) != null));
@@ -301,9 +310,7 @@ namespace EnterpriseApps.Tests
 			Header(Screen<ShowIllustrationModeViewController>(window), "Options");
 			options = Screen<RPModifyOptionsMode>(window);
 			PressOptionsRow(options, "Detailed workings", "Bonus");
-			DocumentModalView modal = null;
-			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
-				&& ProgramHost.Get<string>(modal, "_filePath") != null, 60));
+			var modal = ShownDocument(window, 60);
 
 			// An opening page with the company's figures, a page per director with the bonus (half each), a closing page with the summary table (its first cell left unset).
 			var words = ProgramHost.PdfText(ProgramHost.Get<string>(modal, "_filePath"));
@@ -321,9 +328,7 @@ namespace EnterpriseApps.Tests
 			var aI = ProgramHost.Get<IApplicationInterface>(ProgramHost.Get<object>(options, "_controller"), "AI");
 			Assert.True(ProgramHost.PumpUntil(() => aI.GetCachedDocumentFile(30301) != null));
 			PressOptionsRow(options, "Reports and Guidance", "Software Guidance");
-			DocumentModalView modal = null;
-			Assert.True(ProgramHost.PumpUntil(() => (modal = window.Window.ContentView.Subviews.OfType<DocumentModalView>().FirstOrDefault()) != null
-				&& ProgramHost.Get<string>(modal, "_filePath") != null));
+			var modal = ShownDocument(window);
 			Assert.StartsWith("RP software guidance Enter the company's figures", ProgramHost.PdfText(ProgramHost.Get<string>(modal, "_filePath")));
 			Header(options, "Back");
 			Header(Screen<ShowIllustrationModeViewController>(window), "Back");
