@@ -167,9 +167,19 @@ namespace AFCoreLib
 			// matters because completion can arrive on another thread before WaitOne runs, and
 			// ManualReset keeps the signal until it is seen.
 			_eventWait = new EventWaitHandle(false, EventResetMode.ManualReset);
-			invoker(client);
-			// This blocks the calling thread with no timeout until the completed event fires. On a
-			// thread that the client needs for raising completions, this waits forever.
+			// The call is started with no synchronization context, so the client raises its
+			// completion on a pool thread rather than posting it back to the blocked caller.
+			var previousContext = SynchronizationContext.Current;
+			SynchronizationContext.SetSynchronizationContext(null);
+			try
+			{
+				invoker(client);
+			}
+			finally
+			{
+				SynchronizationContext.SetSynchronizationContext(previousContext);
+			}
+			// This blocks the calling thread with no timeout until the completed event fires.
 			_eventWait.WaitOne();
 			_eventWait.Dispose();
 
