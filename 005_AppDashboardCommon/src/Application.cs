@@ -146,10 +146,20 @@ namespace App.Dashboard.Common
 
       private void SyncTimerCallback(object state)
       {
-         _aI.Synchronise(this, true, new string[0], new Guid[0]);
-         ShowNotifications();
-         // Re-arms only after a sync succeeds; an exception thrown here stops all later syncs.
-         _syncTimer.Change(_syncInterval, Timeout.Infinite);
+         IApplicationInterface aI = _aI;
+         if (aI == null)
+            return;
+         try
+         {
+            aI.Synchronise(this, true, new string[0], new Guid[0]);
+            ShowNotifications();
+         }
+         catch (Exception)
+         {
+         }
+         // Re-arms after each attempt while the application is still started.
+         if (_aI != null)
+            _syncTimer.Change(_syncInterval, Timeout.Infinite);
       }
    }
 }
