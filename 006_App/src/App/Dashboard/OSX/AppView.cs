@@ -103,7 +103,7 @@ namespace App.Dashboard.OSX
 				&& theEvent.Type != NSEventType.LeftMouseUp) {
 				// Each pass drains the objects that CalculatePoint creates for that event.
 				using (new NSAutoreleasePool ()) {
-					var pointInSuperview = Superview.ConvertPointToView (theEvent.LocationInWindow, Superview);
+					var pointInSuperview = Superview.ConvertPointFromView (theEvent.LocationInWindow, null);
 
 					var drawPoint = CalculatePoint (pointInSuperview);
 					if (drawPoint != PointF.Empty) {
