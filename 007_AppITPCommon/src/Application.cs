@@ -207,7 +207,8 @@ namespace App.ITP.Common {
                 _aI.Synchronise(this, true, new string[] { }, new Guid[] { Utils.DashboardGuid });
                 LoadApplicationPages();
                 LoadApplicationPages();
-                CacheDocuments(_itpDivisionSettingsPage.IllustrationOptions);
+                if (_itpDivisionSettingsPage != null)
+                    CacheDocuments(_itpDivisionSettingsPage.IllustrationOptions);
                 _uI.HideAlert();
             }
 
