@@ -67,6 +67,7 @@ namespace App.ITP.Common.DataEntryMode {
 			// WaitOne(0) does not block. If another update holds the semaphore, normalisation is
 			// skipped, but the range checks below still run on the unnormalised input.
 			if (_updateSemaphore.WaitOne(0)) {
+				try {
 				#region Validation and Business rules
 			
 				// With no partners, the edit is dropped and the last stored project is returned
@@ -81,6 +82,8 @@ namespace App.ITP.Common.DataEntryMode {
 				// locked so the percentage total check passes.
 				if (project.Partners.Length == 1) {
 					var partner = project.Partners[0];
+					if (partner.Profit == null)
+						partner = project.Partners[0] = new Partner(_countryInfoPage.CurrencySymbol, new InternalPartner(), true);
 					if (string.IsNullOrEmpty(partner.Name))
 						partner.Name = _clientPage.TradingEntity == "Sole Trader" ? "Sole Trader" : "Partner 1";
 					partner.FirstCall.Value = 0;
@@ -119,6 +122,11 @@ namespace App.ITP.Common.DataEntryMode {
 				// gives net profit 20,000.
 				project.NetProfit.Value = project.Turnover.Value - (project.CostOfSales.Value + project.Overheads.Value);
 				_updateSemaphore.Release();
+				}
+				catch {
+					_updateSemaphore.Release();
+					throw;
+				}
 			}
 			// Later checks overwrite earlier ones, so only the last failing rule's message is
 			// reported.
