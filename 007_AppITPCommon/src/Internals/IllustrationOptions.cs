@@ -173,7 +173,7 @@ namespace App.ITP.Common.Internals
             // A null string contributes 0, so null and a string whose hash is 0 fold in the same
             // way.
             result = (result * 397) ^ (SelectedPlanningOptionsOnGoodwill != null ? SelectedPlanningOptionsOnGoodwill.GetHashCode() : 0);
-            result = (result * 397) ^ (OptionalExtraGroups != null ? OptionalExtraGroups.GetHashCode() : 0);
+            result = (result * 397) ^ (OptionalExtraGroups != null ? OptionalExtraGroups.Aggregate(0, (h, g) => unchecked((h * 397) ^ (g != null ? g.GetHashCode() : 0))) : 0);
 
             return result;
         }
