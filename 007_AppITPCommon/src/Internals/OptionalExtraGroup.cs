@@ -39,9 +39,8 @@ namespace App.ITP.Common.Internals
         {
             unchecked
             {
-                // The hash uses the array reference while Equals compares items, so equal groups
-                // with different arrays can hash differently.
-                return ((Name != null ? Name.GetHashCode() : 0) * 397) ^ (Items != null ? Items.GetHashCode() : 0);
+                // The hash combines the items in order, matching the sequence comparison in Equals.
+                return ((Name != null ? Name.GetHashCode() : 0) * 397) ^ (Items != null ? Items.Aggregate(17, (h, item) => h * 31 + (item != null ? item.GetHashCode() : 0)) : 0);
             }
         }
 
