@@ -107,8 +107,8 @@ namespace App.ITP.Common.Pages
 
         protected bool Equals(ITPDivisionSettingsPage other)
         {
-            // Throws if IllustrationOptions is null on this page.
-            return IllustrationOptions.Equals(other.IllustrationOptions) && string.Equals(SelectedTaxYear, other.SelectedTaxYear);
+            // Options that are null on both pages compare as equal.
+            return object.Equals(IllustrationOptions, other.IllustrationOptions) && string.Equals(SelectedTaxYear, other.SelectedTaxYear);
         }
 
         #endregion
