@@ -173,10 +173,11 @@ namespace App.ITP.Common.PricingMode
             // The solicitor flag is stored before the rebuild so the new prices and documents use
             // it.
             _illustrationPage.AddSolicitor = addSolicitor;
-            AI.PageWrite(Application, _illustrationPage.Path, _illustrationPage, _illustrationPage.Summary);
             // Levels are rebuilt rather than edited in place because each price depends on the
             // solicitor flag.
-            return GetServiceLevels(_illustrationPage.AddSolicitor, serviceLevels);
+            var rebuiltLevels = GetServiceLevels(_illustrationPage.AddSolicitor, serviceLevels);
+            AI.PageWrite(Application, _illustrationPage.Path, _illustrationPage, _illustrationPage.Summary);
+            return rebuiltLevels;
         }
 
 
