@@ -313,15 +313,16 @@ namespace App.ITP.Common.ProposalMode
                 incomeAllowanceInc[i] = salary[i] + carBenefitInKind[i] + project.Partners[i].OIncome + grossDividend[i];
                 personalAllowanceInc[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, incomeAllowanceInc[i]);
                 taxableIncomeInc[i] = (int)calculator.TaxableIncome(incomeAllowanceInc[i], personalAllowanceInc[i]);
-                taxableAt20Gross[i] = (int)calculator.TaxedAt20(taxableIncomeInc[i], 0, hmrc.ITHighBand);
+                taxableAt20Gross[i] = (int)calculator.TaxedAt20Gross(grossDividend[i], taxableIncomeInc[i], 0,
+                    incomeAllowanceInc[i], hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
                 taxedAt20Gross[i] = (int)calculator.TaxedAtTotal(taxableAt20Gross[i], hmrc.ITBasic);
-                taxableAt40Gross[i] = (int)calculator.TaxedAt40(taxableIncomeInc[i], 0, taxableAt20Gross[i], hmrc.ITHighBand, hmrc.ITAddBand);
+                taxableAt40Gross[i] = (int)calculator.TaxedAt40Gross(grossDividend[i], taxableIncomeInc[i], taxableAt20Gross[i], hmrc.ITHighBand, hmrc.ITAddBand);
                 taxedAt40Gross[i] = (int)calculator.TaxedAtTotal(taxableAt40Gross[i], hmrc.ITHigher);
                 unBasicRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedBasicRateBandsBeforeDiv(salary[i], carBenefitInKind[i], 
                     project.Partners[i].OIncome, hmrc.ITHighBand, personalAllowanceInc[i], hmrc.DivAll, grossDividend[i]), MidpointRounding.AwayFromZero));
                 unHigherRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedHigherRateBandsBeforeDiv(salary[i], carBenefitInKind[i], 
                     project.Partners[i].OIncome, hmrc.ITAddBand, personalAllowanceInc[i], hmrc.DivAll, grossDividend[i]), MidpointRounding.AwayFromZero));
-                taxableDividendBRDivs[i] = calculator.UnusedBasicRateBandsBeforeDiv(project.Partners[i].RIncome, project.Partners[i].CarBik,
+                taxableDividendBRDivs[i] = calculator.UnusedBasicRateBandsBeforeDiv(salary[i], carBenefitInKind[i],
                    project.Partners[i].OIncome, hmrc.ITHighBand, personalAllowanceInc[i], hmrc.DivAll, grossDividend[i]);
                 taxableAtBRDivs[i] = (int)calculator.DividendTaxedAt0(grossDividend[i], taxableIncomeInc[i], taxableAt20Gross[i], hmrc.ITHighBand, taxableDividendBRDivs[i]);
                 taxedAtBRDivs[i] = (int)calculator.TaxedAtTotal(taxableAtBRDivs[i], hmrc.BRDivs);
@@ -329,7 +330,7 @@ namespace App.ITP.Common.ProposalMode
                 taxedAt325[i] = (int)calculator.TaxedAtDividendTotal(taxableAt325[i], hmrc.CTCredit, hmrc.CTDivs);
                 taxableAt375[i] = (int)calculator.DividendTaxedAt375(grossDividend[i], taxableIncomeInc[i], taxableAtBRDivs[i], taxableAt325[i], hmrc.ITAddBand);
                 taxedAt375[i] = (int)calculator.TaxedAtDividendTotal(taxableAt375[i], hmrc.CTCredit, hmrc.ARDivs);
-                taxableAt45[i] = (int)calculator.TaxedAt45(taxableIncomeInc[i], hmrc.ITAddBand);
+                taxableAt45[i] = (int)calculator.TaxedAt45Gross(grossDividend[i], taxableIncomeInc[i], taxableAt20Gross[i], taxableAt40Gross[i], hmrc.ITAddBand);
                 taxedAt45Gross[i] = (int)calculator.TaxedAtTotal(taxableAt45[i], hmrc.ITAdd);
                 taxPayableIncludingDividends[i] = (int)calculator.TotalTaxPayable(new double[]{taxedAt20Gross[i], taxedAtBRDivs[i], taxedAt40Gross[i], taxedAt45Gross[i], taxedAt325[i], taxedAt375[i]});
                 // The excluding total is passed first and the including total second, the same
@@ -373,9 +374,9 @@ namespace App.ITP.Common.ProposalMode
                 // Salary and car benefit are passed as 0, and the spouse income goes in the slot
                 // other income uses for a partner.
                 standardUnBasicRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedBasicRateBandsBeforeDiv(0, 0,
-                    presalary[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, grossDividend[i]), MidpointRounding.AwayFromZero));
+                    presalary[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]), MidpointRounding.AwayFromZero));
                 standardUnHigherRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedHigherRateBandsBeforeDiv(0, 0,
-                    presalary[i], hmrc.ITAddBand, standardPersonalAllowanceInc[i], hmrc.DivAll, grossDividend[i]), MidpointRounding.AwayFromZero));
+                    presalary[i], hmrc.ITAddBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]), MidpointRounding.AwayFromZero));
 
                 standardTaxableAt20Gross[i] = (int)calculator.TaxedAt20Gross(standardGrossDividend[i], standardTaxableIncomeInc[i], 0,
                     standardIncomeAllowanceInc[i], hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
@@ -385,7 +386,8 @@ namespace App.ITP.Common.ProposalMode
                     standardTaxableAt20Gross[i], hmrc.ITHighBand, hmrc.ITAddBand);
                 standardTaxedAt40Gross[i] = (int)calculator.TaxedAtTotal(standardTaxableAt40Gross[i], hmrc.ITHigher);
                 standardTaxableBRDivs[i] = (int)calculator.DividendTaxedAt0(standardGrossDividend[i], standardTaxableIncomeInc[i],
-                    standardTaxableAt20Gross[i], hmrc.ITHighBand, taxableDividendBRDivs[i]);
+                    standardTaxableAt20Gross[i], hmrc.ITHighBand, calculator.UnusedBasicRateBandsBeforeDiv(0, 0,
+                    presalary[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]));
                 standardTaxedAtBRDivs[i] = (int)calculator.TaxedAtTotal(standardTaxableBRDivs[i], hmrc.BRDivs);
 
                 standardTaxable325[i] = (int)calculator.DividendTaxedAt325(standardGrossDividend[i],
@@ -409,7 +411,7 @@ namespace App.ITP.Common.ProposalMode
 
                 // The spouse row combines the spouse's excluding and including totals into one
                 // figure.
-                spouseTotalTaxPayable[i] = (int)calculator.TotalTaxPayable(new double[] { standardTaxPayableExcludingDividends[i], standardTotalTaxPayable[i] });
+                spouseTotalTaxPayable[i] = (int)calculator.TaxPayableForBusinessIncome(standardTaxPayableExcludingDividends[i], standardTotalTaxPayable[i]);
                 cells.Add(new TableCell("Spouse of " + project.Partners[i].Name, true, TableReplacementFieldSectionCell.CellAlignment.left));
                 cells.Add(new TableCell(FormatDoubleToCurrency(spouseTotalTaxPayable[i], countryInfoPage.CurrencySymbol), false, TableReplacementFieldSectionCell.CellAlignment.left));
                 // Two empty cells fill the NIC columns so that the spouse row still has four cells
