@@ -92,9 +92,9 @@ namespace App.ITP.Common.SummaryMode
                 {
                     // Zero means "not yet entered", so the field is seeded from the project; a
                     // genuine zero cannot be entered this way.
-                    if (_input.TaxableProfit == 0)
+                    if (input.TaxableProfit == 0)
                         input.TaxableProfit += _project.NetProfit;
-                    if (_input.RequiredIncome == 0)
+                    if (input.RequiredIncome == 0)
                         input.RequiredIncome += _project.PartnersTotalRequiredIncome;
 
                     // Sets turnover so that turnover minus overheads and cost of sales equals the
