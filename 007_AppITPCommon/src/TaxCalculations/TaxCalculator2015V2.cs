@@ -46,7 +46,7 @@ namespace App.ITP.Common.TaxCalculations
             result.ClassIV.Value = (int) Math.Round(classIV, MidpointRounding.AwayFromZero);
             result.TotalTax.Value = (int) Math.Round(TotalTaxAndNIC(incomeTax, classII, classIV),
                 MidpointRounding.AwayFromZero);
-            var netInPocket = NetInPocket(taxableProfit, incomeTax, classII, classIV);
+            var netInPocket = taxableProfit - TotalTaxAndNIC(incomeTax, classII, classIV);
             result.NetInPocket = (int) Math.Round(netInPocket, MidpointRounding.AwayFromZero);
             // The unincorporated route has nothing left in a company, so 0 is passed.
             result.Totals = (int) Math.Round(Totals(netInPocket, 0), MidpointRounding.AwayFromZero);
@@ -851,15 +851,11 @@ namespace App.ITP.Common.TaxCalculations
         public double ClassIAEmployersNIC(double salary, bool inco, double carBIK, HMRCYear options, double existingClassIEmployersNIC = 0)
         {
             double employersNIC = 0;
-            // Employer NIC is charged only when Inco is set. Otherwise it is 0 regardless of
-            // salary.
-            if (inco)
+            // Employer NIC is charged on salary, plus the car benefit when Inco is set.
+            double annualTotal = salary + CarBenefitInKind(inco, carBIK);
+            if (annualTotal > options.ERSlower)
             {
-                double annualTotal = salary + CarBenefitInKind(true, carBIK);
-                if (annualTotal > options.ERSlower)
-                {
-                    employersNIC = ((annualTotal - options.ERSlower) * options.ERSrate) - existingClassIEmployersNIC;
-                }
+                employersNIC = ((annualTotal - options.ERSlower) * options.ERSrate) - existingClassIEmployersNIC;
             }
 
             return employersNIC;
@@ -1151,27 +1147,27 @@ namespace App.ITP.Common.TaxCalculations
             foreach (InternalPartner partner in partners)
             {
                 double salary = GetSalary(route, partner, salaryPer, ITPA);
-                grossDividend += GrossDividend(partner.RIncome, partner.SpDiv, salary, CTCredit, DivAll);
-                // grossDividend is the running total across partners here, so this caps the
-                // running total, not this partner's own dividend.
-                usedDividendAllowance += UsedDividendAllowance(grossDividend, DivAll);
+                double partnerDividend = GrossDividend(partner.RIncome, partner.SpDiv, salary, CTCredit, DivAll);
+                grossDividend += partnerDividend;
+                // The cap applies to this partner's own dividend, not the running total.
+                usedDividendAllowance += UsedDividendAllowance(partnerDividend, DivAll);
 
                 // Only the salary route deducts the partner's salary from the spouse's share. The
                 // other routes pass 0, so the spouse share is never reduced by salary.
+                double spouseDividend;
                 if (route == Route.Salary)
-                    spouseTax += GrossDividendSpouse(partner.RIncome, partner.SpDiv, salary, CTCredit, DivAll);
+                    spouseDividend = GrossDividendSpouse(partner.RIncome, partner.SpDiv, salary, CTCredit, DivAll);
                 else
-                    spouseTax += GrossDividendSpouse(partner.RIncome, partner.SpDiv, 0, CTCredit, DivAll);
-                // spouseTax is also a running total, so the same running-total behaviour applies
-                // to the spouse side.
-                spouseUsedDividendAllowance += UsedDividendAllowance(spouseTax, DivAll);
+                    spouseDividend = GrossDividendSpouse(partner.RIncome, partner.SpDiv, 0, CTCredit, DivAll);
+                spouseTax += spouseDividend;
+                // The spouse side is capped on each spouse's own dividend in the same way.
+                spouseUsedDividendAllowance += UsedDividendAllowance(spouseDividend, DivAll);
             }
 
             // Sign convention: the result is negative so it can be added as a deduction. Each
             // gross figure is scaled back by (1 - CTCredit), so with CTCredit 0.1 a gross 10000
             // becomes 9000 of cash. The allowance totals are added on top. The allowance counters
-            // are fed the running grossDividend and spouseTax sums, not the per-partner amounts,
-            // so they can exceed what a single partner used.
+            // are fed the per-partner and per-spouse amounts.
             return (((spouseTax * ((1 - CTCredit) / 1)) + usedDividendAllowance) + (grossDividend * ((1 - CTCredit) / 1) + spouseUsedDividendAllowance)) * -1;
         }
 
