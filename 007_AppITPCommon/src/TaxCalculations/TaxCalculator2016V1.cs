@@ -159,7 +159,7 @@ namespace App.ITP.Common.TaxCalculations
             var totalTaxAndNIC = TotalTaxAndNIC(cTax, taxCalc, taxCalcClassIEES, taxCalcClassIERS);
             result.TotalTax.Value = (int)Math.Round(totalTaxAndNIC, MidpointRounding.AwayFromZero);
 
-            var netInPocket = NetInPocket(directorsRemuneration, dividends, taxCalc);
+            var netInPocket = NetInPocket(directorsRemuneration, dividends, taxCalc, taxCalcClassIEES);
             result.NetInPocket = (int)Math.Round(netInPocket, MidpointRounding.AwayFromZero);
             var leftInCompany = LeftInCompany(retainedProfit, cTax);
             result.LeftInCompany = (int)Math.Round(leftInCompany, MidpointRounding.AwayFromZero);
@@ -512,13 +512,13 @@ namespace App.ITP.Common.TaxCalculations
         }
 
         /// <summary>
-        /// Without relief, the part of the gain that pushes income plus gain past ITPA + ITHighBand
+        /// Without relief, the part of the gain that pushes income plus gain past ITHighBand
         /// is taxed at HighCGT. This is the complement of CapitalGainsTax.
         /// </summary>
         public double HigherCapitalGains(bool enterprenuerReliefAvailable, double totalIncome, double gainLiableToCapitalGains, HMRCYear options)
         {
             double retVal = 0;
-            if (!enterprenuerReliefAvailable && (totalIncome + gainLiableToCapitalGains) > (options.ITPA + options.ITHighBand))
+            if (!enterprenuerReliefAvailable && (totalIncome + gainLiableToCapitalGains) > options.ITHighBand)
             {
                 if ((gainLiableToCapitalGains - options.ITHighBand + totalIncome) < gainLiableToCapitalGains)
                     retVal = gainLiableToCapitalGains - options.ITHighBand + totalIncome;
@@ -1277,8 +1277,9 @@ namespace App.ITP.Common.TaxCalculations
             foreach (var partner in partners)
             {
                 double yourSalary = GetSalary(route, partner, salaryPer, ITPA);
-                yourGrossDividend += GrossDividend(partner.RIncome, partner.SpDiv, yourSalary, CTCredit, DivAll);
-                yourDividendAllowanceUsed += UsedDividendAllowance(yourGrossDividend, DivAll);
+                double partnerGrossDividend = GrossDividend(partner.RIncome, partner.SpDiv, yourSalary, CTCredit, DivAll);
+                yourGrossDividend += partnerGrossDividend;
+                yourDividendAllowanceUsed += UsedDividendAllowance(partnerGrossDividend, DivAll);
 
                 if (route == Route.Salary)
                     spouseGrossDividend += GrossDividendSpouse(partner.RIncome, partner.SpDiv, yourSalary, CTCredit, DivAll);
