@@ -153,13 +153,11 @@ namespace App.ITP.OSX {
             _partnerDeleteEnabled = partnerDeleteEnabled;
             _updateProvider = updateProvider;
             // This line reads project.Description, so project must not be null. The hint button is
-            // only ever hidden here, never shown again, so a later project that has a description
-            // hint keeps the button hidden.
+            // shown or hidden on the main thread, depending on whether this project has a
+            // description hint.
             this.DescriptionHint = project.Description.Hint;
-            if (this.DescriptionHint == null) {
-                this.btnDescriptionHint.Hidden = true;
-            }
             InvokeOnMainThread (() => {
+                this.btnDescriptionHint.Hidden = this.DescriptionHint == null;
                 PopulateView ();
                 // Assigned again here, even though PopulateProject also sets it, so the table
                 // source holds the current array before ReloadData.
@@ -175,11 +173,13 @@ namespace App.ITP.OSX {
                 _partnersTableSource.Editabled = _partnerEditEnabled;
                 _partnersTableSource.CanDelete = _partnerDeleteEnabled;
                 TablePartners.ReloadData ();
-                // Clamping to Length rather than Length - 1 allows an index one past the end. For
-                // example, with 2 partners and a stored index of 5, the result is 2, and row 2
-                // does not exist.
-                _selectedPartner = Math.Min (_project.Partners.Length, _selectedPartner);
-                TablePartners.SelectRow (_selectedPartner, true);
+                // The index is clamped to the last partner. For example, with 2 partners and a
+                // stored index of 5, the result is 1. With no partners no row is selected.
+                _selectedPartner = Math.Max (0, Math.Min (_project.Partners.Length - 1, _selectedPartner));
+                if (_project.Partners.Length > 0) {
+                    TablePartners.SelectRow (_selectedPartner, true);
+                    PopulatePartner ();
+                }
             });
         }
 
@@ -340,14 +340,17 @@ namespace App.ITP.OSX {
             partners.RemoveAt (selectedIndex);
             _project.Partners = partners.ToArray ();
             _partnersTableSource.Partners = _project.Partners;
+            if (selectedIndex < _selectedPartner) {
+                _selectedPartner--;
+            }
             _selectedPartner = Math.Min (_project.Partners.Length, _selectedPartner);
             if (selectFirsRow && _selectedPartner > 0) {
                 _selectedPartner--;
             }
             TablePartners.SelectRow (_selectedPartner, true);
-            // Saving writes the on-screen partner fields into the newly selected partner before
-            // the view is refreshed. The fields still hold the previous partner's values at that
-            // point.
+            // The partner panel is refreshed first, so saving writes the newly selected partner's
+            // own values back into it.
+            PopulatePartner ();
             PersistChanges ();
             TablePartners.ReloadData ();
         }
