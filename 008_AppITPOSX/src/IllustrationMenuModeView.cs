@@ -279,8 +279,9 @@ namespace App.ITP.OSX
 				{
 					menuCell.Populate (_panels[i].ButtonTitle, ImageByIndex (_panels[i].ButtonTitle), GetType().Assembly);
 					menuCell.Tag = i;
-					// This handler is added on every populate without being removed first. A
-					// second Begin would make one click call PanelSelected twice.
+					// The handler is detached and reattached on every populate, so a second Begin
+					// still makes one click call PanelSelected once.
+					menuCell.DidClicked -= OnViewPanelClicked;
 					menuCell.DidClicked += OnViewPanelClicked;
 				}
 			}
