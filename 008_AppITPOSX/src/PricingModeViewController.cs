@@ -191,7 +191,9 @@ namespace App.ITP.OSX
 				HideGoodwillSection ();
 			}
 
+			BtnOtherOption.Clicked -= BtnOtherOption_Clicked;
 			BtnOtherOption.Clicked += BtnOtherOption_Clicked;
+			BtnGoodWillService.Clicked -= BtnGoodWillService_Clicked;
 			BtnGoodWillService.Clicked += BtnGoodWillService_Clicked;
 
 			swSolicitor.On = _addSolicitor;
