@@ -436,13 +436,15 @@ namespace App.ITP.OSX
 		}
 
 		/// <summary>
-		/// Runs on a System.Timers thread pool thread, not the main thread, and sets the label's
-		/// Hidden from there.
+		/// Runs on a System.Timers thread pool thread, not the main thread, so the label's
+		/// Hidden is set from the main thread.
 		/// </summary>
 		void HideTooltip (object source, ElapsedEventArgs e)
 		{
-			lbSliderValue.Hidden = true;
-			StopTimer ();
+			InvokeOnMainThread (delegate {
+				lbSliderValue.Hidden = true;
+				StopTimer ();
+			});
 		}
 
 		void UpdateSliderTooltipPosition (int sliderValue)
