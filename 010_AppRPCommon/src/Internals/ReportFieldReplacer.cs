@@ -350,10 +350,10 @@ namespace App.RP.Common.Internals
                 new ReplacementField("<OutputsE58>", false, new ParaReplacementFieldSection("", Format(solM.LessDirectorSalary))),
                 new ReplacementField("<OutputsE59>", false, new ParaReplacementFieldSection("", Format(solM.LessEmployersNICWas))),
 
-                new ReplacementField("<OutputsE6>", false, new ParaReplacementFieldSection("", Format(solE.RevisedProfitChareableToCorporationTax))),
+                new ReplacementField("<OutputsE6>", false, new ParaReplacementFieldSection("", Format(solE.ExistingProfitChareableToCorporationTax))),
                 new ReplacementField("<OutputsE17>", false, new ParaReplacementFieldSection("", Format(solG.RevisedProfitChareableToCorporationTax))),
                 new ReplacementField("<OutputsE18>", false, new ParaReplacementFieldSection("", Format(solG.LessCorporationTax))),
-                new ReplacementField("<OutputsE30>", false, new ParaReplacementFieldSection("", Format(solI.RevisedProfitChareableToCorporationTax))),
+                new ReplacementField("<OutputsE30>", false, new ParaReplacementFieldSection("", Format(solI.ExistingProfitChareableToCorporationTax))),
                 new ReplacementField("<OutputsE32>", false, new ParaReplacementFieldSection("", Format(solI.LessCorporationTax))),
                 new ReplacementField("<OutputsE33>", false, new ParaReplacementFieldSection("", Format(solI.LessDividend))),
 
@@ -379,7 +379,7 @@ namespace App.RP.Common.Internals
 
                 new ReplacementField("<OutputsE87>", false, new ParaReplacementFieldSection("", Format(slCustom.ProfitBeforeDirectorSalary))),
                 new ReplacementField("<OutputsE88>", false, new ParaReplacementFieldSection("", Format(slCustom.LessDirectorSalary))),
-                new ReplacementField("<OutputsE89>", false, new ParaReplacementFieldSection("", Format(slCustom.LessEmployersNIC))),
+                new ReplacementField("<OutputsE89>", false, new ParaReplacementFieldSection("", Format(slCustom.LessEmployersNICWas))),
                 new ReplacementField("<OutputsE90>", false, new ParaReplacementFieldSection("", Format(slCustom.ExistingProfitChareableToCorporationTax))),
                 new ReplacementField("<OutputsE91>", false, new ParaReplacementFieldSection("", Format(slCustom.LessBonus))),
                 new ReplacementField("<OutputsE95>", false, new ParaReplacementFieldSection("", Format(slCustom.LessHedgeFundTrade))),
