@@ -68,19 +68,18 @@ namespace App.RP.Common.ModifyEntryDataMode
 			string warningMessage = string.Empty;
 			
 			double directorsShares = CalTotalDirectorPercent(_rpQuotePage.DataEntry);
-			// An exact floating-point comparison. Shares such as 33.3 three times total 99.9 and
-			// are rejected.
-			if (directorsShares != 100)
+			// Compared after rounding, so floating-point error alone does not reject a valid split.
+			// Shares such as 33.3 three times total 99.9 and are rejected.
+			if (Math.Round(directorsShares, 6) != 100)
 			{
 				warningMessage = string.Format("The directors you have entered are currently sharing {0}%. This should be 100%. Please correct. ", directorsShares);
 			}
 
-			// Profit that is positive but under 40,000 is reset to zero as well as warned about.
-			// The distribution check below then compares against zero.
+			// Profit that is positive but under 40,000 is warned about.
+			// The distribution check below compares against the entered profit.
 			if (_rpQuotePage.DataEntry.ProfitChargeableToCorporateTax < 40000d && _rpQuotePage.DataEntry.ProfitChargeableToCorporateTax > 0d)
 			{
 				warningMessage += "Profits under £40,000. Should this business be set up as a sole trader or partnership rather than a limited company? ";
-				_rpQuotePage.DataEntry.ProfitChargeableToCorporateTax = 0;
 			}
             
 			// Check that the amount to distribute does not exceed the profits
