@@ -205,14 +205,14 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1 {
     private void ReloadTaxSavingValues() {
       _tsDividend  = 0;
       _tsInterest  = 0;
+      _tsHedgeFund = 0;
       _tsCustom    = -1;
       if ( _solutions.Count >= 4 ) {
         _tsDividend = _solutions[2].PotentialTaxSaving;
         _tsInterest = _solutions[3].PotentialTaxSaving;
       }
       if ( _solutions.Count >= 5 ) {
-        // The hedge fund saving is not reset here, so with fewer than five solutions it keeps the
-        // previous call's value.
+        // The hedge fund saving is reset above, so with fewer than five solutions it stays 0.
         _tsHedgeFund = _solutions[4].PotentialTaxSaving;
       }
       if ( !_isYourSolutions && _customSolution != null ) {
