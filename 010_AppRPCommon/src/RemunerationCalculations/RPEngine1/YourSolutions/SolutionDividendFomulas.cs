@@ -335,6 +335,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1.YourSolutions
 
         internal double ETROE3()
         {
+            if (AFD3() == 0)
+            {
+                return 0;
+            }
             return (float) Math.Round(EIT3()/(AFD3()*10/9), 4);
         }
     }
