@@ -212,6 +212,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1.YourSolutions
         {
             // The total cost as a share of the trade amount. CTIDN2's result is subtracted from
             // that cost, so its value is the baseline for this rate.
+            if (AFD6() == 0)
+            {
+                return 0;
+            }
             return (float) Math.Round((CT6() + EIT6() + EOFFTP6() - CTIDN2() + TPPF6())/AFD6(), 4);
         }
 
