@@ -121,8 +121,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1.YourSolutions
 
         internal double ETROE4()
         {
-            // This division has no zero guard, unlike EPTR4.
-            return (float) Math.Round((CT4() + EIT4() - CTIDN2())/Convert.ToInt32(Page.Distribute), 4);
+            // With nothing distributed there is no extraction, so the rate is zero.
+            int distribute = Convert.ToInt32(Page.Distribute);
+            if (distribute == 0)
+            {
+                return 0;
+            }
+            return (float) Math.Round((CT4() + EIT4() - CTIDN2())/distribute, 4);
         }
 
 
