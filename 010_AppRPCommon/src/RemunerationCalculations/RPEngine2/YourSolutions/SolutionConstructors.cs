@@ -219,8 +219,8 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
                 double basicDividendAllowanceUsed = Math.Max(Math.Min(Page.DivAll, remainingBasicRateDividend), 0);
                 // The dividend allowance is used first in the basic band, then in the higher band,
                 // then in the additional band, and never more than DivAll in total.
-                double higherDividendAllowanceUsed = Math.Max(Math.Min(Page.DivAll - basicDividendAllowanceUsed, remainingHigherRateDividend - basicDividendAllowanceUsed), 0);
-                double additionalDividendAllowanceUsed = Math.Max(Math.Min(Page.DivAll - higherDividendAllowanceUsed - basicDividendAllowanceUsed, remainingAdditionalRateDividend - higherDividendAllowanceUsed - basicDividendAllowanceUsed), 0);
+                double higherDividendAllowanceUsed = Math.Max(Math.Min(Page.DivAll - basicDividendAllowanceUsed, remainingHigherRateDividend), 0);
+                double additionalDividendAllowanceUsed = Math.Max(Math.Min(Page.DivAll - higherDividendAllowanceUsed - basicDividendAllowanceUsed, remainingAdditionalRateDividend), 0);
 
                 //Income tax on grossed-up dividends due
                 double basicRateSaving = (float)Math.Round(Page.ITBasic * remainingBasicRateIncome, 0);
