@@ -247,7 +247,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                 {
                     if (bonusShare + director.SalaryAlreadyPaid <= Page.ERSlower)
                     {
-                        toberemoved = bonusShare + director.SalaryAlreadyPaid;
+                        toberemoved = bonusShare;
                     }
                     else
                     {
