@@ -92,8 +92,8 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
 
         internal int EOFFTP6()
         {
-            // Fees are only charged once the fund amount is above MinAlchemyCon; at or below that
-            // amount this returns zero.
+            // Fees are charged on the fund amount once it is above MinAlchemyCon; at or below that
+            // amount a net distribution returns the minimum fee already deducted from it.
             if (this.AvailableForDistribution6 > Page.MinAlchemyCon)
             {
                 if (Page.DataEntry.AchemyDirectIncludeFinance)
@@ -141,6 +141,12 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
             }
             else
             {
+                if (!Page.DataEntry.GrossDistribution && Convert.ToInt32(Page.ADirect) != 0)
+                {
+                    return (int) Math.Round((Page.DataEntry.AchemyDirectIncludeFinance
+                        ? Page.AlchemyCo + Page.AlchemyCoFin
+                        : Page.AlchemyCo)*Page.MinAlchemyCon, 0);
+                }
                 return 0;
             }
         }
