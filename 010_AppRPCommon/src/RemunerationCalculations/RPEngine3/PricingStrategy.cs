@@ -172,6 +172,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3
         {
             _tsDividend = 0;
             _tsInterest = 0;
+            _tsHedgeFund = 0;
             // -1 marks "no custom solution" for the min/max logic in both pricing paths.
             _tsCustom = -1;
 
@@ -181,8 +182,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3
                 _tsInterest = _solutions[3].PotentialTaxSaving;
             }
 
-            // The hedge fund saving is not reset here, so with fewer than 5 solutions it keeps the
-            // value from an earlier call on this instance.
+            // With fewer than 5 solutions, the hedge fund saving stays at 0.
             if (_solutions.Count >= 5)
             {
                 _tsHedgeFund = _solutions[4].PotentialTaxSaving;
