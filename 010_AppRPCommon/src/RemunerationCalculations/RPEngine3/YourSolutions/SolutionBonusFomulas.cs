@@ -126,7 +126,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                 {
                     if (dividend + director.SalaryAlreadyPaid <= Page.ERSlower)
                     {
-                        tmpDividend = dividend + director.SalaryAlreadyPaid;
+                        tmpDividend = dividend;
                     }
                     else
                     {
