@@ -191,8 +191,8 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions {
 				// The dividend allowance DivAll is used against the basic, then the higher, then
 				// the additional slice in turn. Each step takes only what the earlier steps left.
 				double D39 = Math.Max( Math.Min( Page.DivAll, D34 ), 0.0d );
-				double D40 = Math.Max( Math.Min( Page.DivAll - D39, D36 - D39 ), 0.0d );
-				double D41 = Math.Max( Math.Min( Page.DivAll - D40 - D39, D38 - D40 - D39 ), 0.0d );
+				double D40 = Math.Max( Math.Min( Page.DivAll - D39, D36 ), 0.0d );
+				double D41 = Math.Max( Math.Min( Page.DivAll - D40 - D39, D38 ), 0.0d );
 
 				double D44 = (float)Math.Round( Page.ITBasic * D33, 0 );
 
@@ -214,9 +214,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions {
 		}
 		internal double ETROE3() //Effective tax rate on extraction, including fees
 		{
-			// The dividend is grossed up with a fixed 10/9 instead of Page.CTCredit. When AFD3 is
-			// 0 the result is NaN or infinity, not 0.
-			return (float)Math.Round( EIT3() / (AFD3() * 10 / 9), 4 );
+			// The dividend is grossed up by 1/(1 - CTCredit). When AFD3 is 0 the result is 0.
+			if( AFD3() <= 0 )
+				return 0.0;
+			return (float)Math.Round( EIT3() / (AFD3() * (1.0 / (1.0 - Page.CTCredit))), 4 );
 		}
 	}
 }
