@@ -18,8 +18,16 @@ namespace App.JalvaVan.Common.Externals
         /// </summary>
         public void SyncSelectFlowToolRowOptionsToOptions(SelectFlowToolRowOption[] rowOptions)
         {
-            foreach (var o in Options) o.Selected = false;
+            ClearSelected(Options);
             SyncSelectFlowToolRowOptionsToOptions(rowOptions, Options);
+        }
+        private static void ClearSelected(OptionSetItemOption[] options)
+        {
+            foreach (var o in options)
+            {
+                o.Selected = false;
+                if (o.Items != null) ClearSelected(o.Items);
+            }
         }
         public string[] SelectedId
         {
