@@ -34,9 +34,8 @@ namespace App.JalvaVan.Common.Externals
 
         public override int GetHashCode()
         {
-            // Uses the base reference hash, so an equal pair may hash differently and a hash
-            // lookup may miss a match.
-            return base.GetHashCode();
+            // Uses the Id hash, so an equal pair hashes alike.
+            return Id?.GetHashCode() ?? 0;
         }
     }
 }
