@@ -36,9 +36,9 @@ namespace App.JalvaVan.Common.Externals
 
         public override int GetHashCode()
         {
-            // Uses the reference hash, which is inconsistent with the Id-based Equals when the
+            // Uses the Id hash, consistent with the Id-based Equals when the
             // object serves as a dictionary or set key.
-            return base.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
     }
 }
