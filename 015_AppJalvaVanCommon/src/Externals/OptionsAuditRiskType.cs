@@ -38,7 +38,7 @@ namespace App.JalvaVan.Common.Externals
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id?.GetHashCode() ?? 0;
         }
     }
 }
