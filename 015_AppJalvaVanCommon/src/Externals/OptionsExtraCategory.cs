@@ -35,7 +35,7 @@ namespace App.JalvaVan.Common.Externals
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id != null ? Id.GetHashCode() : 0;
         }
         /// <summary>
         /// Keeps a known Id. The GUID from the chained constructor is overwritten.
