@@ -147,7 +147,7 @@ namespace App.JalvaVan.Common.Externals
             {
                 finalPrice = ActualPrice();
                 if (!string.IsNullOrEmpty(salaryId) && GetExtraItemType() == ItemTypes.PayrollTable &&
-                    SelectedTableItemIds.Contains(salaryId))
+                    SelectedTableItemIds != null && SelectedTableItemIds.Contains(salaryId))
                     finalPrice *= (100 - FixedSalaryReductionPercentage) / 100d;
 
                 finalPrice *= (100 - DiscountPercentage) / 100d;
