@@ -38,7 +38,7 @@ namespace App.JalvaVan.Common.Externals
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id == null ? 0 : Id.GetHashCode();
         }
         /// <summary>
         /// Keeps a known Id. The fresh GUID set by the chained constructor is overwritten.
