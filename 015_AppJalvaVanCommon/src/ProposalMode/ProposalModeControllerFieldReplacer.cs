@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Globalization;
 using App.JalvaVan.Common.Pages;
 using Lib.Common.PDF;
 using App.JalvaVan.Common.ModifyYourBusinessProjectMode;
@@ -82,7 +83,7 @@ namespace App.JalvaVan.Common.ProposalMode
             // The total is formatted to two decimals and split on '.', so part [1] is always the
             // two fraction digits. For example, "7.05" gives "05", which parses to 5 and is worded
             // "Five".
-            var monthlyTotalParts = tuQuotePage.YourBusinessGetTotalMonthlyInvestmentWithSalesTax(companySettingsPage.SalesTaxRegistered, countryInfoPage.SalesTaxPercentage).ToString("0.00").Split(new[] { '.' });
+            var monthlyTotalParts = tuQuotePage.YourBusinessGetTotalMonthlyInvestmentWithSalesTax(companySettingsPage.SalesTaxRegistered, countryInfoPage.SalesTaxPercentage).ToString("0.00", CultureInfo.InvariantCulture).Split(new[] { '.' });
             // The total is worded as two separate numbers: the whole units, then the two-digit
             // fraction. For example, 123.45 becomes "One hundred and twenty-three. Forty-five."
             replacementFields.Add(new ReplacementField("<MonthlyTotalWorded>", false, new ReplacementFieldSection[] { new ParaReplacementFieldSection(null, NumberToWords(int.Parse(monthlyTotalParts[0])) + ". " + NumberToWords(int.Parse(monthlyTotalParts[1])) + ".") }));
