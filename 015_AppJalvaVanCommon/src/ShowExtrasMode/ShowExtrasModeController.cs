@@ -52,9 +52,9 @@ namespace App.JalvaVan.Common.ShowExtrasMode
         {
             int numberSelected = choices.Count(c => c.Selected);
 
-            // Nothing is written unless more than one choice is selected. With zero or one
+            // Nothing is written unless at least one choice is selected. With no
             // selection the quote options stay as they are and the mode simply completes.
-            if (numberSelected > 1)
+            if (numberSelected > 0)
             {
                 List<string> pressed = choices.Where(c => c.Selected).Select(c => c.Id).ToList();
 
