@@ -116,11 +116,12 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
         }
 
         /// <summary>
-        /// Created items get no change handler, unlike those built in the constructor.
+        /// Created items get the same change handler and state as those built in the constructor.
         /// </summary>
         public void AddNew() {
             var dtoItem = new Common.Externals.OptionsAccountingSystem() { Name = "New System" };
-            var vm = new AccountingSystemViewModel(dtoItem);
+            var vm = new AccountingSystemViewModel(dtoItem) { IsEnabled = IsEnabled, IsReadOnly = IsReadOnly };
+            vm.PropertyChanged += Weak.WeakHandlerForPropertyChanged(OnChildItemPropertyChanged);
             if(Items == null) {
                 Items = new AccountingSystemViewModel[] { vm };
             }
