@@ -320,7 +320,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 
         ToggleButtonFieldViewModel[] BuildBundledServiceLevelsFields(OptionsExtraItem model)
         {
-            if (Options.ExtraGroups == null) {
+            if (Options.ServiceLevelsCollections == null) {
                 return new ToggleButtonFieldViewModel[0];
             }
 
