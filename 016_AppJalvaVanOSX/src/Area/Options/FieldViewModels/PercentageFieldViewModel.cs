@@ -44,9 +44,9 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 		/// <value>The percentage value.</value>
 		public int PercentageValue {
 			get {
-				// Casting the boxed double straight to int throws; the stored value must be
-				// unboxed as double first.
-				return (int)Value;
+				// The stored value is a boxed double, so it is unboxed as double before the
+				// cast to int.
+				return (int)(double)Value;
 			}
 		}
 
