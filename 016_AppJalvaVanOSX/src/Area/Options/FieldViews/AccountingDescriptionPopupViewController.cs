@@ -75,8 +75,8 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
 
                 _source.ViewModel = value;
                 TableView.ReloadData();
-                // Reads value before its null check, so assigning null here fails.
-                HeaderView.RightHeaderButtonViewModels = value.HeaderButtons;
+                // Clears the right header buttons when no system is assigned.
+                HeaderView.RightHeaderButtonViewModels = value != null ? value.HeaderButtons : null;
                 Title = value != null ? value.Name : string.Empty;
 
                 if(_source.Items != null) {
