@@ -150,10 +150,15 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
 
                     case FPATextCol:
                         cellView = new OptTextFieldRectCellView() { Identifier = tableColumn.Identifier };
-                        // No setter and no validator are passed, and read-only is applied
+                        // No validator is passed, and read-only is applied
                         // afterwards from the row.
                         cellView.ViewModel = new OptFieldCellViewModel(itemModel.FPAText,
-                            null,
+                            value =>
+                            {
+                                var stringValue = Convert.ToString(value);
+                                itemModel.FPAText = stringValue;
+                                return stringValue;
+                            },
                             null,
                             readOnly: false)
                             {
