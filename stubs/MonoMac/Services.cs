@@ -55,6 +55,14 @@ namespace MonoMac.WebKit
 		public virtual void FinishedLoad(WebView sender, WebFrame forFrame)
 		{
 		}
+
+		public virtual void FailedProvisionalLoad(WebView sender, NSError error, WebFrame forFrame)
+		{
+		}
+
+		public virtual void FailedLoadWithError(WebView sender, NSError error, WebFrame forFrame)
+		{
+		}
 	}
 
 	public class WebPolicyDelegate : NSObject

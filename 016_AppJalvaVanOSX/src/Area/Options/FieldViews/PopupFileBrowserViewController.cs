@@ -114,7 +114,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
         {
             try
             {
-                // The loading overlay stays until FinishedLoad hides it.
+                // The loading overlay stays until the load finishes or fails.
                 LoadingHubView.Show(ref _loadingHubView, webview);
                 string url = this.WebView.MainFrameUrl;
                 if (string.IsNullOrEmpty(url))
@@ -174,6 +174,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
             }
             var parent = window.ContentView;
             var view = View;
+            WebView.FrameLoadDelegate = new MyWebFrameLoadDelegate(this);
             view.AutoresizingMask = ViewHelper.FillResizeMask();
             view.Frame = parent.Bounds;
             parent.AddSubview(view);
@@ -224,6 +225,26 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
             }
 
             public override void FinishedLoad(WebView sender, WebFrame forFrame)
+            {
+                var parent = Parent;
+                if ((parent == null) || (parent.Handle == IntPtr.Zero))
+                {
+                    return;
+                }
+                parent.OnWebViewFinishedLoad(sender);
+            }
+
+            public override void FailedProvisionalLoad(WebView sender, NSError error, WebFrame forFrame)
+            {
+                var parent = Parent;
+                if ((parent == null) || (parent.Handle == IntPtr.Zero))
+                {
+                    return;
+                }
+                parent.OnWebViewFinishedLoad(sender);
+            }
+
+            public override void FailedLoadWithError(WebView sender, NSError error, WebFrame forFrame)
             {
                 var parent = Parent;
                 if ((parent == null) || (parent.Handle == IntPtr.Zero))
