@@ -63,8 +63,8 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
             if ( ViewModel == null )
                 return;
 
-            // Unlike the other field views, a null label is passed straight through here.
-            TextFieldLabel.StringValue = ViewModel.Label;
+            // As in the other field views, a null label is shown as empty text.
+            TextFieldLabel.StringValue = ViewModel.Label ?? string.Empty;
             if ( ViewModel.Value != null ) {
                 TextFieldValue.StringValue = ViewModel.Value.Text ?? string.Empty;
             } else {
