@@ -382,12 +382,14 @@ namespace App.JalvaVan.OSX.Area.Options
 				serviceLevelsEditLevel
 			});
 
-			// ExtraGroups is dereferenced without a null check here, unlike
-			// BuildCategoryExtrasPages, so this page needs a non-null ExtraGroups array.
-			var gGoups = options.ExtraGroups.Where (g => g.RestrictCategories);
-			foreach (var g in gGoups) {
-				if (g.RestrictCategories)
-					fields.Add (new CategoryManagementFieldViewModel (g, controller, options, true, allowYourBusiness, editable));
+			// ExtraGroups is checked for null here, as in BuildCategoryExtrasPages, so a missing
+			// array adds no groups to this page.
+			if (options.ExtraGroups != null) {
+				var gGoups = options.ExtraGroups.Where (g => g.RestrictCategories);
+				foreach (var g in gGoups) {
+					if (g.RestrictCategories)
+						fields.Add (new CategoryManagementFieldViewModel (g, controller, options, true, allowYourBusiness, editable));
+				}
 			}
 			page.Fields = fields.ToArray ();
 
@@ -522,8 +524,8 @@ namespace App.JalvaVan.OSX.Area.Options
 				   // A short pause after generation before the popup is filled in; the result is
 				   // still applied even if loadFile returned quickly.
 				   await Task.Delay(200);
-				   // The tuple built by the page builders is (title, pdf), so Item1 here is the
-				   // title and Item2 the pdf path, the reverse of these variable names.
+				   // The controller's print methods return the pdf path and give the error text
+				   // through their out parameter, so Item1 is the pdf path and Item2 the error.
 				   pdfPath = t.Item1; 
 				   reportTitle = t.Item2;
 			} catch (Exception) {
