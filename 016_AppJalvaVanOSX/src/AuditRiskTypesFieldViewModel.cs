@@ -82,8 +82,10 @@ namespace App.JalvaVan.OSX
 		}
 
 		public void AddNew() {
-			// Adds an empty audit risk type to the end; the new item gets no change handler.
-			Items = ViewModelUtils.AddNew(Items, new AuditRiskTypeViewModel(new Common.Externals.OptionsAuditRiskType()));
+			// Adds an empty audit risk type to the end, with the same change handler and state as the others.
+			var newItem = new AuditRiskTypeViewModel(new Common.Externals.OptionsAuditRiskType()) { IsEnabled = IsEnabled, IsReadOnly = IsReadOnly };
+			newItem.PropertyChanged += Weak.WeakHandlerForPropertyChanged(OnChildItemPropertyChanged);
+			Items = ViewModelUtils.AddNew(Items, newItem);
 			UpdateOptions();
 		}
 
