@@ -290,7 +290,7 @@ namespace App.JalvaVan.OSX
 			this._pageCount = this._sets != null ? this._sets.Length + 1 : 1;
 			this.Title = this._project.Title;
 
-			var pageItems = this._sets.Select(s => new PageItem() {Title = s.Title, Enabled = s.Available}).ToList();
+			var pageItems = (this._sets ?? new Set[0]).Select(s => new PageItem() {Title = s.Title, Enabled = s.Available}).ToList();
 			// Quote Basics is always page 0 and always enabled. Set pages follow in array order.
 			pageItems.Insert(0, new PageItem() {Title = "Quote Basics", Enabled = true});
 
