@@ -273,9 +273,10 @@ namespace App.JalvaVan.OSX
 		[Action("OnButtonDiscountPercentClicked:")]
 		void OnButtonDiscountPercentClicked(NSButton sender)
 		{
-			// No SyncView here, so the value field's visibility is not refreshed after this click
-			// until another sync runs.
+			// SyncView runs here, so the value field's visibility is refreshed right after this
+			// click.
 			OfficeDiscountPercentageChecked = sender.State == NSCellStateValue.On;
+			SyncView();
 		}
 
 		[Action("OnButtonFinalFigureClicked:")]
