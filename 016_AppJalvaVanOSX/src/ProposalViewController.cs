@@ -72,9 +72,9 @@ namespace App.JalvaVan.OSX
 
 		private void WordEmail ()
 		{
-			// Both the Word and PDF actions depend on _pdfPath. The Word path is only set once the
-			// PDF has been generated.
-			if (!string.IsNullOrWhiteSpace (_pdfPath)) {
+			// The Word action depends on _wordPath, which is only set once the Word document has
+			// been generated.
+			if (!string.IsNullOrWhiteSpace (_wordPath)) {
 				PlatformUtils.SendDocumentWithEmail (Title, _wordPath);
 			}
 		}
@@ -160,6 +160,8 @@ namespace App.JalvaVan.OSX
 		private async void StartLoad (ProposalSignViewModel viewModel)
 		{	
 			SetAsLoading (true);
+			_pdfPath = null;
+			_wordPath = null;
 			string error = null;
 			try {
 				// Commas and dots are removed from the sort code and account number before they
