@@ -93,8 +93,9 @@ namespace App.JalvaVan.OSX
 		protected override void Populate(QuoteMenuPanelViewModel viewModel)
 		{
 			base.Populate(viewModel);
-			// Unlike the base method, this one reads viewModel before any null check, so a null
-			// view model fails here.
+			// Like the base method, this one returns early on a null view model.
+			if (viewModel == null)
+				return;
 			this.ButtonMoveUp.Enabled = viewModel.CanMoveUp;
 			this.ButtonMoveDown.Enabled = viewModel.CanMoveDown;
 		}
