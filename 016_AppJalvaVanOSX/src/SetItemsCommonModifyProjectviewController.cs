@@ -48,6 +48,7 @@ namespace App.JalvaVan.OSX
 		{
 			base.Intialize ();
 			ContentTableViewSource = new FieldsTableViewSource ();
+			SummaryTableViewSource = new FieldsTableViewSource ();
 		}
 
 		public override void AwakeFromNib ()
