@@ -102,10 +102,9 @@ namespace App.JalvaVan.OSX {
                 if (SelectedField == null) {
                     return false;
                 }
-                // Tag is cast directly, so a selected field whose Tag is not a SetItem throws
-                // here.
-                var setItem = (SetItem)SelectedField.Tag;
-                return setItem.Selected;
+                // A selected field whose Tag is not a SetItem cannot show a discount.
+                var setItem = SelectedField.Tag as SetItem;
+                return setItem != null && setItem.Selected;
             }
         }
 
