@@ -123,8 +123,8 @@ namespace Lib.Common.DocPicker
         }
 
         /// <summary>
-        /// async void: exceptions from the action are not returned to any caller, and the busy
-        /// indicator is cleared only by ShowFile.
+        /// async void: exceptions from the action are not returned to any caller; they clear the
+        /// busy indicator and are shown as a screen error.
         /// </summary>
         private async void CallAPI(Action action)
         {
@@ -132,7 +132,18 @@ namespace Lib.Common.DocPicker
             {
                 _uI.RunOnUIThread(() => _uI.ShowBusyIndicator(true));
                 // Runs the server call off the UI thread.
-                await Task.Run(action);
+                try
+                {
+                    await Task.Run(action);
+                }
+                catch (Exception ex)
+                {
+                    _uI.RunOnUIThread(() =>
+                    {
+                        _uI.ShowBusyIndicator(false);
+                        _uI.ShowScreenError(ex.Message);
+                    });
+                }
             }
         }
 
