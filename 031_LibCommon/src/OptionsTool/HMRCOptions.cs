@@ -760,23 +760,45 @@ namespace Lib.Common.OptionsTool
 
         /// <summary>
         /// Matches each row in newRows to an existing row by ID, the GUID given to each LabelRow.
-        /// If a row has no match, the slot becomes null and is skipped by the type test, so it is
-        /// never validated.
+        /// If a row has no match, it is skipped by the type test, so it is never validated or
+        /// copied.
         /// </summary>
         private void CheckAndSaveValues(LabelRow[] existingRows, LabelRow[] newRows)
         {
+            LabelRow[] matchedRows = new LabelRow[existingRows.Length];
             for (int i = 0; i < existingRows.Length; i++)
             {
-                // This replaces an element of the temporary array built by the getter, and that
-                // array is discarded afterwards.
-                existingRows[i] = newRows.FirstOrDefault((row) => row.ID == existingRows[i].ID);
+                // Finds the incoming row that carries the same ID as this instance's row.
+                matchedRows[i] = newRows.FirstOrDefault((row) => row.ID == existingRows[i].ID);
 
-                if (existingRows[i] is GenericLabelRow<double, string>)
+                if (matchedRows[i] is GenericLabelRow<double, string>)
                 {
-                    if (!this.CheckPercentage((GenericLabelRow<double, string>)existingRows[i]))
+                    if (!this.CheckPercentage((GenericLabelRow<double, string>)matchedRows[i]))
                     {
-                        throw new InvalidPercentageException(existingRows[i].Label + " contains invalid percentage!");
+                        throw new InvalidPercentageException(matchedRows[i].Label + " contains invalid percentage!");
                     }
+                }
+            }
+
+            // Copies the incoming values into this instance's own row objects.
+            for (int i = 0; i < existingRows.Length; i++)
+            {
+                if (matchedRows[i] is GenericLabelRow<double, string> && existingRows[i] is GenericLabelRow<double, string>)
+                {
+                    ((GenericLabelRow<double, string>)existingRows[i]).Value = ((GenericLabelRow<double, string>)matchedRows[i]).Value;
+                }
+                else if (matchedRows[i] is GenericLabelRow<DateTime> && existingRows[i] is GenericLabelRow<DateTime>)
+                {
+                    ((GenericLabelRow<DateTime>)existingRows[i]).Value = ((GenericLabelRow<DateTime>)matchedRows[i]).Value;
+                }
+            }
+
+            if (this.Years != null)
+            {
+                int index = Array.FindIndex(this.Years, (year) => year.Year == this.Year);
+                if (index >= 0)
+                {
+                    this.Years[index] = this.GetHMRCYear;
                 }
             }
         }
