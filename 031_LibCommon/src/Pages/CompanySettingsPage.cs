@@ -27,9 +27,8 @@ namespace Lib.Common.Pages
 
         public string BankName
         {
-            // When no bank name is stored, each read returns a fresh random GUID string, so two
-            // reads of an unset field never match.
-            get { return DefaultValue(GetField<StringField>(_bankNameFieldKey), f => f.Value, Guid.NewGuid().ToString()); }
+            // When no bank name is stored, each read returns an empty string.
+            get { return DefaultValue(GetField<StringField>(_bankNameFieldKey), f => f.Value, string.Empty); }
             set
             {
                 var field = new StringField {Key = _bankNameFieldKey, Value = value};
@@ -41,9 +40,8 @@ namespace Lib.Common.Pages
         {
             get
             {
-                // Same rule as BankName: an unset address reads as a new GUID string on every
-                // call.
-                return DefaultValue(GetField<StringField>(_bankAddressFieldKey), f => f.Value, Guid.NewGuid().ToString());
+                // An unset address reads as an empty string, as the bank name does.
+                return DefaultValue(GetField<StringField>(_bankAddressFieldKey), f => f.Value, string.Empty);
             }
             set
             {
@@ -56,7 +54,7 @@ namespace Lib.Common.Pages
         {
             get
             {
-                return DefaultValue(GetField<StringField>(_bankAccountNameFieldKey), f => f.Value, Guid.NewGuid().ToString());
+                return DefaultValue(GetField<StringField>(_bankAccountNameFieldKey), f => f.Value, string.Empty);
             }
             set
             {
@@ -70,7 +68,7 @@ namespace Lib.Common.Pages
             get
             {
                 // The sort code is kept as free text; nothing here checks its format or length.
-                return DefaultValue(GetField<StringField>(_bankSortCodeFieldKey), f => f.Value, Guid.NewGuid().ToString());
+                return DefaultValue(GetField<StringField>(_bankSortCodeFieldKey), f => f.Value, string.Empty);
             }
             set
             {
@@ -83,7 +81,7 @@ namespace Lib.Common.Pages
         {
             get
             {
-                return DefaultValue(GetField<StringField>(_bankAccountNumberFieldKey), f => f.Value, Guid.NewGuid().ToString());
+                return DefaultValue(GetField<StringField>(_bankAccountNumberFieldKey), f => f.Value, string.Empty);
             }
             set
             {
@@ -136,8 +134,8 @@ namespace Lib.Common.Pages
 
         /// <summary>
         /// Copies each value through the setters, so after the base copy any field the original
-        /// lacked is written with the value its getter returned, a new GUID for the bank strings or
-        /// true for the flags.
+        /// lacked is written with the value its getter returned, an empty string for the bank strings
+        /// or true for the flags.
         /// </summary>
         public CompanySettingsPage(CompanySettingsPage original)
             : base(original)
