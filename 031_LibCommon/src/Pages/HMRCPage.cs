@@ -186,7 +186,7 @@ namespace Lib.Common.Pages
                 FinalPay = new DateTime(2017, 1, 31),
             };
             
-            // Labelled "2016-17", but its dates repeat those of the 2015-16 entry.
+            // Labelled "2016-17", with dates for the 2016-17 tax year.
             HMRCYear hmrc2016 = new HMRCYear
             {
                 Year = "2016-17",
@@ -231,11 +231,11 @@ namespace Lib.Common.Pages
                 MileLim = 10000,
                 TaxDiff = 4000,
                 VAT = 0.20,
-                StartTaxYr = new DateTime(2015, 4, 6),
-                EndTaxYr = new DateTime(2016, 4, 5),
-                FirstPOA = new DateTime(2016, 1, 31),
-                SecondPOA = new DateTime(2016, 7, 31),
-                FinalPay = new DateTime(2017, 1, 31),
+                StartTaxYr = new DateTime(2016, 4, 6),
+                EndTaxYr = new DateTime(2017, 4, 5),
+                FirstPOA = new DateTime(2017, 1, 31),
+                SecondPOA = new DateTime(2017, 7, 31),
+                FinalPay = new DateTime(2018, 1, 31),
             };
             
             // Array order is the year order above; code that finds years by position depends on
