@@ -188,6 +188,7 @@ namespace App.JalvaVan.OSX
 					var height = tf.Height;
 
 					var optimizeFrame = new RectangleF ((int)left, (int)top, (int)width, (int)height);
+					lv.X = optimizeFrame.Left - this.LeftViewSpacing - leftViewSize.Width;
 					if (this.TextField.Frame != optimizeFrame) {
 						this.TextField.Frame = optimizeFrame;
 					}
