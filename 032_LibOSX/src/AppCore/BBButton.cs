@@ -24,6 +24,7 @@ namespace Lib.OSX.AppCore
 		public BBButton() : base()
 		{
 			Intialize ();
+			WantsLayer = true;
 		}
 
 		public BBButton (IntPtr handle) : base (handle)
