@@ -137,10 +137,16 @@ namespace Lib.OSX.AppCore
         public override void MouseDown(NSEvent theEvent)
         {
             // The base MouseDown runs first; the stored action and Clicked are raised after it,
-            // and only while the button is enabled.
+            // and only while the button is enabled and the press was released inside it.
             base.MouseDown(theEvent);
 
             if (!Enabled)
+            {
+                return;
+            }
+
+            var upEvent = NSApplication.SharedApplication.CurrentEvent;
+            if (upEvent != null && !Bounds.Contains(ConvertPointFromView(upEvent.LocationInWindow, null)))
             {
                 return;
             }

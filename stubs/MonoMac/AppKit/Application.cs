@@ -92,6 +92,11 @@ namespace MonoMac.AppKit
 
 		public NSApplicationDelegate Delegate { get; set; }
 
+		/// <summary>
+		/// The event being dispatched: a control's mouse tracking sets it (nothing else dispatches here).
+		/// </summary>
+		public virtual NSEvent CurrentEvent { get; internal set; }
+
 		public virtual bool Running { get; private set; }
 
 		/// <summary>

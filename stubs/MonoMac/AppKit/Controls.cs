@@ -287,11 +287,12 @@ namespace MonoMac.AppKit
 		}
 
 		/// <summary>
-		/// A press as AppKit's own tracking does it: the action stored in the control itself (not an
-		/// overriding Action/Target) is sent.
+		/// A press as AppKit's own tracking does it, released where it was pressed: the action stored
+		/// in the control itself (not an overriding Action/Target) is sent.
 		/// </summary>
 		public override void MouseDown(NSEvent theEvent)
 		{
+			NSApplication.SharedApplication.CurrentEvent = theEvent;
 			if (!Enabled)
 			{
 				return;
