@@ -87,15 +87,15 @@ namespace Lib.OSX.AppCore
 
             var context = NSGraphicsContext.CurrentContext.GraphicsPort;
             // Only the scaled modes clip; AspectFill produces a rectangle larger than the inset
-            // bounds, and the clip is the render rectangle itself, so the drawing stays within it.
+            // bounds, and the clip is the inset bounds, so the drawing stays within them.
             if (scaleMode != CAImageViewScaleMode.Center)
             {
                 context.SaveState();
-                context.ClipToRect(renderRect);
+                context.ClipToRect(bounds);
             }
 
-            // The whole image is drawn into the render rectangle; in Center mode that is the inset
-            // bounds, so the image is stretched to them.
+            // The whole image is drawn into the render rectangle; in Center mode that is the image's
+            // natural size centred on the inset bounds.
             Image.DrawInRect(renderRect, imageBouds, NSCompositingOperation.SourceOver, 1f);
             if (scaleMode != CAImageViewScaleMode.Center)
             {
@@ -112,7 +112,7 @@ namespace Lib.OSX.AppCore
         {
             if (scaleMode == CAImageViewScaleMode.Center)
             {
-                return bounds;
+                return new RectangleF(bounds.X + (bounds.Width - imageSize.Width) / 2f, bounds.Y + (bounds.Height - imageSize.Height) / 2f, imageSize.Width, imageSize.Height);
             }
 
             // A zero image width or height makes these ratios infinite or NaN.
