@@ -57,13 +57,14 @@ namespace Lib.OSX.AppCore
                 return;
             }
 
-            // Setting null removes the old root's view but keeps _rootViewController, so the
-            // getter still returns the old controller.
+            // Setting null removes the old root's view and clears _rootViewController, so the
+            // getter returns null.
             if (viewController == null)
             {
                 if (_rootViewController != null)
                 {
                     _rootViewController.RemoveAsRootWindowController();
+                    _rootViewController = null;
                 }
 
                 // otherwise do nothing
