@@ -62,8 +62,8 @@ namespace Lib.OSX
 			// A null TintColor leaves the switch's current tint in place instead of clearing it.
 			if(field.TintColor != null)
 				SwitchView.TintColor = field.TintColor;
-			LbLeft.StringValue = field.LabelLeft;
-			LbRight.StringValue = field.LabelRight;
+			LbLeft.StringValue = field.LabelLeft ?? string.Empty;
+			LbRight.StringValue = field.LabelRight ?? string.Empty;
 		}
 
 
@@ -83,9 +83,9 @@ namespace Lib.OSX
 				SwitchView.IsEnabled = ((BooleanToggleField)Field).BooleanEnable;
 
 			if(e.PropertyName == "LabelLeft")
-				LbLeft.StringValue = ((BooleanToggleField)Field).LabelLeft;
+				LbLeft.StringValue = ((BooleanToggleField)Field).LabelLeft ?? string.Empty;
 			if(e.PropertyName == "LabelRight")
-				LbRight.StringValue = ((BooleanToggleField)Field).LabelRight;
+				LbRight.StringValue = ((BooleanToggleField)Field).LabelRight ?? string.Empty;
 			
 		}
 
