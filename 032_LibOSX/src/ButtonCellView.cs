@@ -26,10 +26,10 @@ namespace Lib.OSX
                 _btnAdd.UpdateRoundBorder(TypedField.Title, TypedField.TintColor, 5f);
 
                 var wWidth = ControlUtils.CalculateSize(TypedField.Title).Width;
-                // Titles narrower than 225 points get the fixed 170-point width; wider ones use
+                // Titles narrower than 170 points get the fixed 170-point width; wider ones use
                 // their measured width. E.g. a 100-point title yields a 170-point button, a
                 // 240-point title a 240-point button.
-                if (wWidth < _widthLabel + 55)
+                if (wWidth < _widthLabel)
                     wWidth = _widthLabel;
 
                 // Left and right edges sit symmetrically around the content centre, so the button
