@@ -37,7 +37,7 @@ namespace Lib.OSX
 				keydown (this, this._keydownEventArgs.Setup (theEvent));
 			}
 
-			if (this._keydownEventArgs.Handled) {
+			if (keydown != null && this._keydownEventArgs.Handled) {
 				return;
 			}
 
