@@ -27,8 +27,9 @@ namespace Lib.OSX
 		public override void KeyDown (NSEvent theEvent)
 		{
 			var keydown = this.OnKeyDown;
+			var args = this._keydownEventArgs.Setup (theEvent);
 			if (keydown != null) {
-				keydown (this, this._keydownEventArgs.Setup (theEvent));
+				keydown (this, args);
 			}
 
 			// Setup resets Handled, so the base key handling is skipped only when a handler set it
