@@ -271,6 +271,8 @@ namespace Lib.OSX
 			if (System.IO.Path.GetExtension (filePath) != ".pdf") {
 				filePath = System.IO.Path.Combine (System.IO.Path.GetTempPath (), System.IO.Path.GetFileNameWithoutExtension (filePath) + ".pdf");
 				NSError error;
+				if (System.IO.File.Exists (filePath))
+					System.IO.File.Delete (filePath);
 				MonoMac.Foundation.NSFileManager.DefaultManager.Copy (_filePath, filePath, out error);
 			}
 			
