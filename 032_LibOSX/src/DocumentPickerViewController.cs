@@ -94,6 +94,7 @@ namespace Lib.OSX
 			view.AutoresizingMask = Lib.OSX.AppCore.ViewHelper.FillResizeMask();
 			view.Frame = parent.Bounds;
 			parent.AddSubview(view);
+			WebView.FrameLoadDelegate = new MyWebFrameLoadDelegate(this);
 			SyncView();
 		}
 
