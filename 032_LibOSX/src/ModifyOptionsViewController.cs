@@ -161,6 +161,9 @@ namespace Lib.OSX
 		/// </summary>
 		void HandleMenuSelected (int index)
 		{
+			if (index < 0) {
+				return;
+			}
 			this._selectedItem = index;
 			this.BeginChangingPage ();
 			this.ReloadSelectedPageData ();
