@@ -97,8 +97,8 @@ namespace Lib.OSX
                 Field = field;
             }
 
-            // One task source is created on the first show and shared by every later call.
-            if (_tcs == null) {
+            // One task source is shared by every call until a commit completes it; the next show starts a new one.
+            if (_tcs == null || _tcs.Task.IsCompleted) {
                 _tcs = new TaskCompletionSource<object> ();
             }
 
