@@ -31,7 +31,8 @@ namespace Lib.OSX
         #region Private Properties
 
         /// <summary>
-        /// Created on the first ShowAsync call only. Later calls return this same task.
+        /// Created on the first ShowAsync call and again after the previous one has completed.
+        /// Calls while it is pending return this same task.
         /// </summary>
         private TaskCompletionSource<string> _tcs;
         #endregion
@@ -110,7 +111,7 @@ namespace Lib.OSX
             targetView.AutoresizingMask = ViewHelper.FillResizeMask();
             windowContentView.AddSubview(targetView);
 
-            if (_tcs == null)
+            if (_tcs == null || _tcs.Task.IsCompleted)
             {
                 _tcs = new TaskCompletionSource<string>();
             }
