@@ -117,7 +117,7 @@ namespace Lib.OSX
         }
 
         /// <summary>
-        /// Cells are reused, so the selection checkbox is always reset to off; the accepted label
+        /// Cells are reused, so the selection checkbox is always set from IsTicked; the accepted label
         /// and proposal marker keep their previous values when their provider is null.
         /// </summary>
         public void Populate(SelectionItemViewModel<QuotePage> itemViewModel)
@@ -139,7 +139,7 @@ namespace Lib.OSX
                 CheckBoxIsProposalGenerated.Hidden = !val;
             }
             CheckboxSelected.Hidden = !_itemViewModel.IsEditing;
-            CheckboxSelected.State = NSCellStateValue.Off;
+            CheckboxSelected.State = _itemViewModel.IsTicked ? NSCellStateValue.On : NSCellStateValue.Off;
         }
 
         /// <summary>
