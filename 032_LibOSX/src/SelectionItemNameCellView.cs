@@ -142,6 +142,7 @@ namespace Lib.OSX
 			_viewModelGetterIsTicked = null;
 			_viewModelGetterIsEditing = null;
 			_viewModelSetterIsTicked = null;
+			this.ViewModel = null;
 		}
 		#endregion
 		
@@ -170,7 +171,7 @@ namespace Lib.OSX
 			}
 			if(e.PropertyName == "Details")
 			{
-				this.TextFieldName.StringValue = _viewModelGetterDetails() ?? string.Empty;
+				this.TextFieldName.StringValue = _viewModetGetterName() ?? string.Empty;
 			}
 			
 		}
