@@ -70,6 +70,9 @@ namespace Lib.OSX
                 {
                     view = new NSTableCellView();
                     view.Identifier = COLUMN_DETAILS_ID;
+                    view.TextField = new NSTextField(view.Bounds) { Editable = false };
+                    view.TextField.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
+                    view.AddSubview(view.TextField);
                 }
                 view.TextField.StringValue = item.Details;
                 // Details text is enabled for selectable items, and for every item while editing.
