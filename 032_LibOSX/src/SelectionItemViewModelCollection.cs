@@ -36,6 +36,11 @@ namespace Lib.OSX
 
 			_viewModels = new List<SelectionItemViewModel<TClass>> ();
 
+			if (resetFilter || _filterText == null) {
+				_filterText = null;
+				_showAll = true;
+			}
+
 			if (items == null) {
 				_filteredViewModels = new List<SelectionItemViewModel<TClass>> ();
 				return;
