@@ -355,9 +355,9 @@ namespace App.ITP.Common.ProposalMode
 
             list.Add(new ReplacementField("<TaxPayableIncludingSp>", false, new ParaReplacementFieldSection("", totalTaxPayableIncluding.FormatDoubleToCurrency(string.Empty))));
 
-            // Total Tax Payable of Spouse Including + Excluding Dividends
+            // Total Tax Payable of Spouse: Including less Excluding Dividends
 
-            var totalTaxPayableSpouse = (int)calculator.TotalTaxPayable(new double[] { totalTaxPayableSp, totalTaxPayableIncluding });
+            var totalTaxPayableSpouse = (int)calculator.TaxPayableForBusinessIncome(totalTaxPayableSp, totalTaxPayableIncluding);
 
             list.Add(new ReplacementField("<TaxPayableTotalSp>", false, new ParaReplacementFieldSection("", totalTaxPayableSpouse.FormatDoubleToCurrency(string.Empty))));
 
