@@ -136,8 +136,7 @@ namespace App.ITP.Common.TaxCalculations
             result.ClassINIC = classIEmployeesNIC + classIEmployersNIC;
             double totalTax = TotalTaxAndNIC(corporationTax, incomeTax, classIEmployeesNIC, classIEmployersNIC);
             result.TotalTax.Value = (int) Math.Round(totalTax, MidpointRounding.AwayFromZero);
-            // Employee NIC is not deducted on this route, unlike the adjusted route.
-            double netInPocket = NetInPocket(directorsRenumeration, dividends, incomeTax);
+            double netInPocket = NetInPocket(directorsRenumeration, dividends, incomeTax, classIEmployeesNIC);
             result.NetInPocket = (int) Math.Round(netInPocket, MidpointRounding.AwayFromZero);
             double leftInCompany = LeftInCompany(retainedProfit, corporationTax);
             result.LeftInCompany = (int) Math.Round(leftInCompany, MidpointRounding.AwayFromZero);
@@ -443,7 +442,7 @@ namespace App.ITP.Common.TaxCalculations
             double min = 0;
             // The part of the gain above the basic band is charged at HighCGT. The comparison
             // picks the smaller of the excess and the whole gain.
-            if (!enterprenuerReliefAvailable && (totalIncome + gainLiableToCapitalGains) > (options.ITPA + options.ITHighBand))
+            if (!enterprenuerReliefAvailable && (totalIncome + gainLiableToCapitalGains) > options.ITHighBand)
             {
                 if ((gainLiableToCapitalGains - options.ITHighBand + totalIncome) < gainLiableToCapitalGains)
                 {
