@@ -50,7 +50,7 @@ namespace App.ITP.Common.TaxCalculations
             result.ClassIV.Value = (int)Math.Round(taxCalcClassIV, MidpointRounding.AwayFromZero);
 
             result.TotalTax.Value = (int)Math.Round(TotalTaxAndNIC(taxCalc, taxCalcClassII, taxCalcClassIV), MidpointRounding.AwayFromZero);
-            var netInPocket = NetInPocket(taxableProfit, taxCalc, taxCalcClassII, taxCalcClassIV);
+            var netInPocket = taxableProfit - TotalTaxAndNIC(taxCalc, taxCalcClassII, taxCalcClassIV);
             result.NetInPocket = (int)Math.Round(netInPocket, MidpointRounding.AwayFromZero);
             result.Totals = (int)Math.Round(Totals(netInPocket, 0), MidpointRounding.AwayFromZero);
 
@@ -968,21 +968,17 @@ namespace App.ITP.Common.TaxCalculations
         }
 
         /// <summary>
-        /// Employer NIC on salary plus car benefit. It is charged only when Inco is true, and
-        /// otherwise returns 0 whatever the salary is.
+        /// Employer NIC on salary, plus the car benefit when Inco is true.
         /// </summary>
         public double ClassIAEmployersNIC(double salary, bool inco, double carBIK, HMRCYear options
             , double existingClassIEmployersNIC = 0)
         {
             var retVal = 0.0;
 
-            if (inco)
+            var salaryCarBik = salary + CarBenefitInKind(inco, carBIK);
+            if (salaryCarBik > options.ERSlower)
             {
-                var salaryCarBik = salary + CarBenefitInKind(true, carBIK);
-                if (salaryCarBik > options.ERSlower)
-                {
-                    retVal = ((salaryCarBik - options.ERSlower) * options.ERSrate) - existingClassIEmployersNIC;
-                }
+                retVal = ((salaryCarBik - options.ERSlower) * options.ERSrate) - existingClassIEmployersNIC;
             }
 
             return retVal;
@@ -1281,12 +1277,13 @@ namespace App.ITP.Common.TaxCalculations
                 yourGrossDividend += partnerGrossDividend;
                 yourDividendAllowanceUsed += UsedDividendAllowance(partnerGrossDividend, DivAll);
 
+                double partnerSpouseGrossDividend;
                 if (route == Route.Salary)
-                    spouseGrossDividend += GrossDividendSpouse(partner.RIncome, partner.SpDiv, yourSalary, CTCredit, DivAll);
+                    partnerSpouseGrossDividend = GrossDividendSpouse(partner.RIncome, partner.SpDiv, yourSalary, CTCredit, DivAll);
                 else
-                    spouseGrossDividend += GrossDividendSpouse(partner.RIncome, partner.SpDiv, 0, CTCredit, DivAll);
-
-                spouseDividendAllowanceUsed += UsedDividendAllowance(spouseGrossDividend, DivAll);
+                    partnerSpouseGrossDividend = GrossDividendSpouse(partner.RIncome, partner.SpDiv, 0, CTCredit, DivAll);
+                spouseGrossDividend += partnerSpouseGrossDividend;
+                spouseDividendAllowanceUsed += UsedDividendAllowance(partnerSpouseGrossDividend, DivAll);
             }
 
             return ((spouseGrossDividend * ((1 - CTCredit) / 1) + yourDividendAllowanceUsed)
