@@ -106,7 +106,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1.YourSolutions {
         double b = 0;
         if ( !Page.DataEntry.GrossDistribution ) {
           if ( h + x.SalaryAlreadyPaid <= Page.ERSlower ) {
-            g = h + x.SalaryAlreadyPaid;
+            g = h;
           } else {
             if ( x.SalaryAlreadyPaid <= Page.ERSlower ) {
               b = 0;
@@ -395,9 +395,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1.YourSolutions {
 
     internal double ETROE2() {
       double etr = 0;
+      // With nothing distributed there is no extraction, so the rate is zero.
+      if ( Page.Distribute == 0 ) return 0;
       if ( !Page.DataEntry.GrossDistribution ) {
-        // Total tax and NIC, less CTIDN2, over the gross paid. A zero denominator gives infinity
-        // or NaN, not an exception.
+        // Total tax and NIC, less CTIDN2, over the gross paid.
         etr = ( LEN2() + CT2() + Convert.ToInt32( EEN2() ) + EIT2() - CTIDN2() ) / GrossBonusTotal( Page.Distribute );
       } else {
         etr = ( LEN2() + CT2() + Convert.ToInt32( EEN2() ) + EIT2() - CTIDN2() ) / Page.Distribute;
