@@ -210,13 +210,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2
 
     /// <summary>
     /// Solutions are read by position: index 2 is dividend and index 3 is interest, which need at
-    /// least 4 entries, and index 4 is Alpha. If the list is too short these stay 0. _tsHedgeFund
-    /// is not reset, so a value from an earlier call can carry over.
+    /// least 4 entries, and index 4 is Alpha. If the list is too short these stay 0.
     /// </summary>
     private void ReloadTaxSavingValues()
     {
       _tsDividend = 0;
       _tsInterest = 0;
+      _tsHedgeFund = 0;
       _tsCustom = -1;
 
       if (_solutions.Count >= 4)

@@ -119,7 +119,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
           {
               if (x + director.SalaryAlreadyPaid <= Page.ERSlower)
               {
-                  td = (x + director.SalaryAlreadyPaid);
+                  td = x;
               }
               else
               {
@@ -492,11 +492,16 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
         internal double ETROE2()
     {
       double value = 0;
+      // With nothing distributed there is no extraction, so the rate is zero.
+      if (Page.Distribute == 0)
+      {
+          return 0;
+      }
 
       if (!Page.DataEntry.GrossDistribution)
       {
           // The numerator and divisor are the bonus route figures. The divisor is the gross bonus,
-          // or the distribution on the gross path, and a zero divisor gives a non-finite rate.
+          // or the distribution on the gross path.
           value = (LEN2() + CT2() + System.Convert.ToInt32(EEN2()) + EIT2() - CTIDN2())/GrossBonusTotal(Page.Distribute);
 
       }

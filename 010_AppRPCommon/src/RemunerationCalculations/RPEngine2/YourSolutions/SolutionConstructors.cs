@@ -243,6 +243,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
         {
             // The divisor grosses the dividend up by 10/9; this factor is fixed here rather than
             // taken from CTCredit.
+            if (AFD3() == 0)
+            {
+                return 0;
+            }
             return (float)Math.Round(EIT3() / (AFD3() * 10 / 9), 4);
         }
     }
@@ -480,8 +484,12 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
 
         internal double ETROE6()
         {
-            // Corporation tax saved (CTIDN2) is netted off against taxes and fees. If AFD6 is zero
-            // the division by zero in floating point gives infinity or NaN.
+            // Corporation tax saved (CTIDN2) is netted off against taxes and fees. With nothing
+            // traded the rate is zero.
+            if (AFD6() == 0)
+            {
+                return 0;
+            }
             return (float)Math.Round((CT6() + EIT6() + EOFFTP6() - CTIDN2() + TPPF6()) / AFD6(), 4);
         }
         public int AvailableForDistribution6
@@ -615,8 +623,11 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
         }
         internal double ETROE4()
         {
-            // A Distribute that rounds to zero makes this a division by zero, giving infinity or
-            // NaN.
+            // With nothing distributed there is no extraction, so the rate is zero.
+            if (Convert.ToInt32(Page.Distribute) == 0)
+            {
+                return 0;
+            }
             return (float)Math.Round((CT4() + EIT4() - CTIDN2()) / Convert.ToInt32(Page.Distribute), 4);
         }
         private double InterestOnLoanAccountsPerDirector(int z, int distibute)
