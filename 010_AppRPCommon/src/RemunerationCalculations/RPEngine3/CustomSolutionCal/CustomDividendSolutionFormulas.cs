@@ -162,12 +162,12 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                 // The dividend allowance is used up basic band first, then higher, then
                 // additional; each share is clamped at zero.
                 var overallAllowanceBasicRate = Math.Max(Math.Min(Page.DivAll, basicRateDividend), 0);
-                var overallAllowanceHigherRate = Math.Max(Math.Min(Page.DivAll - overallAllowanceBasicRate, higherRateDividend - overallAllowanceBasicRate),
+                var overallAllowanceHigherRate = Math.Max(Math.Min(Page.DivAll - overallAllowanceBasicRate, higherRateDividend),
                     0);
                 var overallAllowanceAdditional =
                     Math.Max(
                         Math.Min(Page.DivAll - overallAllowanceHigherRate - overallAllowanceBasicRate,
-                            normalRateDividend - overallAllowanceHigherRate - overallAllowanceBasicRate), 0);
+                            normalRateDividend), 0);
                 var incomeTaxBasicRate = (float)Math.Round(Page.ITBasic*thresholdBeforeTax, 0);
                 var incomeTaxBasicRateDividend = Math.Round(Page.BRDivs * (basicRateDividend - overallAllowanceBasicRate), 0);
                 var incomeTaxHigherRate = (float)Math.Round(Page.ITHigher * higherRateDividendBelowThreshold, 0);

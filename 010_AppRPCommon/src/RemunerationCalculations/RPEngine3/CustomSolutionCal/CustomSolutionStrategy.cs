@@ -98,9 +98,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
             double gross_Bonus = _bonusFormulas.GrossBonusTotal(page.Bonus);
             double gross_Interest = page.Interest;
             double gross_HedgeFund = _hedgeFundFormulas.CalAvailableForDistribution();
-            // Only the dividend is scaled by 10/9 here; for example a 9,000 dividend counts as
-            // 10,000 in this denominator.
-            double effectiveTaxRateOnExtractionIncludingFeesDenom = (gross_dividend*10d/9d) + gross_Bonus + gross_Interest +
+            // Only the dividend is grossed up here, by 1/(1 - CTCredit); for example with a credit
+            // of 0.1 a 9,000 dividend counts as 10,000 in this denominator.
+            double effectiveTaxRateOnExtractionIncludingFeesDenom = (gross_dividend/(1 - page.CTCredit)) + gross_Bonus + gross_Interest +
                                                                     gross_HedgeFund;
             // When every gross amount is zero the denominator is zero, and the double division
             // gives NaN or infinity instead of throwing.

@@ -502,11 +502,15 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
         internal double ETROE2()
         {
             var tmp = 0d;
+            // With nothing distributed there is no extraction, so the rate is zero.
+            if (Page.Distribute == 0)
+            {
+                return 0;
+            }
 
             if (!Page.DataEntry.GrossDistribution)
             {
-                // Both paths divide by the bonus paid, so a zero distribution or bonus makes the
-                // division by zero yield infinity or NaN rather than throw.
+                // Both paths divide by the bonus paid.
                 tmp = (LEN2() + CT2() + Convert.ToInt32(EEN2()) + EIT2() - CTIDN2()) / (GrossBonusTotal(this.Page.Distribute));
             }
             else

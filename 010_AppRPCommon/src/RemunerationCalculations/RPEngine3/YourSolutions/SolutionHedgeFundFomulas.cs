@@ -169,7 +169,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions {
 		}
 		internal double ETROE6() //effective tax rate on extraction, including fees  
 		{
-			// CTIDN2 is subtracted as a CT offset. When AFD6 is 0 this divides by zero.
+			// CTIDN2 is subtracted as a CT offset. When AFD6 is 0 the rate is 0.
+			if( AFD6() == 0 )
+				return 0.0;
 			return (float)Math.Round( ( CT6() + EIT6() + EOFFTP6() - CTIDN2() + TPPF6()) / AFD6(), 4 );
 		}
 		public int AvailableForDistribution6 {

@@ -84,8 +84,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions {
 		}
 		internal double ETROE4()
 		{
-			// When Distribute rounds to 0, integer conversion leaves a division by zero and the
-			// result is NaN or infinity.
+			// When Distribute rounds to 0 there is no extraction, so the rate is 0.
+			if( System.Convert.ToInt32( Page.Distribute ) == 0 )
+				return 0.0;
 			return (float)Math.Round( (CT4() + EIT4() - CTIDN2()) / System.Convert.ToInt32( Page.Distribute ), 4 );
 		}
 		private double InterestOnLoanAccountsPerDirector( int z,int distibute ) {
