@@ -64,8 +64,9 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
         }
         public void AddNew()
         {
-            Items = ViewModelUtils.AddNew(Items,
-                new BusinessTypeViewModel(new OptionsBusinessType()));
+            var item = new BusinessTypeViewModel(new OptionsBusinessType()) { IsEnabled = IsEnabled, IsReadOnly = IsReadOnly };
+            item.PropertyChanged += Lib.OSX.WeakSubscription.Weak.WeakHandlerForPropertyChanged(OnChildItemPropertyChanged);
+            Items = ViewModelUtils.AddNew(Items, item);
             // Items that AddNew, MoveUp, MoveDown and Remove return replace the array, and
             // UpdateOptions copies it back to the options.
             UpdateOptions();
