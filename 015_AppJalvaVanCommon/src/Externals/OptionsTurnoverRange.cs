@@ -36,7 +36,7 @@ namespace App.JalvaVan.Common.Externals
         }
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id == null ? 0 : Id.GetHashCode();
         }
     }
 }
