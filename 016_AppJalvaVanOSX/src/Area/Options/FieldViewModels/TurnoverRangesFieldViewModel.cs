@@ -65,9 +65,11 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 
 		public void AddNew ()
 		{
-			// New bands do not get the parent's IsEnabled and IsReadOnly, nor the property change
-			// handler set in the constructor.
-			Items = ViewModelUtils.AddNew (Items, new TurnoverRangeViewModel (new OptionsTurnoverRange ()));
+			// New bands get the parent's IsEnabled and IsReadOnly and the property change handler,
+			// as in the constructor.
+			var newItem = new TurnoverRangeViewModel (new OptionsTurnoverRange ()) { IsEnabled = IsEnabled, IsReadOnly = IsReadOnly };
+			newItem.PropertyChanged += Lib.OSX.WeakSubscription.Weak.WeakHandlerForPropertyChanged (OnChildItemPropertyChanged);
+			Items = ViewModelUtils.AddNew (Items, newItem);
 			UpdateOptions ();
 		}
 
