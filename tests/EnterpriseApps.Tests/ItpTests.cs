@@ -241,6 +241,55 @@ namespace EnterpriseApps.Tests
 			}
 		}
 
+		[Fact]
+		public void DeletingTheSelectedFirstPartnerLeavesTheOtherPartnersFigures()
+		{
+			var entry = Wait<DataEntryModeViewController>(EnterFigures(60, 40, 30000, null, null, 25000));
+			ProgramHost.Get<NSTableView>(entry, "TablePartners").SelectRow(0, false);
+			entry.DeletePartner(0);
+			ProgramHost.PumpUntil(() => false, 1);
+			Assert.Equal(25000, ProgramHost.Get<Project>(entry, "_project").Partners.Single().RequiredIncome.Value);
+		}
+
+		[Fact]
+		public void ARequiredIncomeTypedInTheSummaryIsTakenAsTyped()
+		{
+			var itp = EnterFigures(60, 40, 30000, null, null, 20000);
+			Press(Header(Wait<DataEntryModeViewController>(itp)), null, "Summary");
+			var summary = Wait<SummaryModeViewController>(itp);
+			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<object>(summary, "_summary") != null));
+			var stepper = ProgramHost.Get<CAStepper>(summary, "StepperRequireIncome");
+			foreach (var typed in new[] { "0", "40000" })
+			{
+				stepper.TextFieldValue.StringValue = typed;
+				stepper.TextFieldValue.TextDidEndEditing(null);
+				ProgramHost.PumpUntil(() => false, 1);
+			}
+			Assert.Equal(40000, ProgramHost.Get<SummaryInput>(summary, "_input").RequiredIncome);
+		}
+
+		[Theory]
+		[InlineData("2015-16")]
+		[InlineData("2016-17")]
+		public void ALossLeavesNoCashAndSalariesDividendsAndGainsBearAllTheirTax(string year)
+		{
+			ITaxCalculator calculator;
+			var hmrc = Year(year, out calculator);
+			var sole = new ClientPage { TradingEntity = "Sole Trader" };
+			var loss = new InternalProject { Turn = 50000, COS = 40000, Ohds = 20000, NetProfit = -10000, Partners = new[] { new InternalPartner { ProfitPer = 100 } } };
+			Assert.True(ProgramHost.Get<int>(calculator.CalculateDefaultRoute(loss, sole, hmrc), "NetInPocket") <= 0);
+
+			var project = new InternalProject { Turn = 152000, COS = 50000, Ohds = 30000, NetProfit = 72000, Partners = new[] { new InternalPartner { ProfitPer = 100, RIncome = 36000 } } };
+			var basis = calculator.CalculateDefaultRoute(project, sole, hmrc);
+			Assert.True(calculator.CalculateSalaryRoute(project, basis, hmrc, 50).ClassIERS.Value > 0);
+			var dividend = calculator.CalculateDividendRoute(project, basis, hmrc, 50);
+			var pocket = Math.Abs(dividend.DirectorsRemuneration.Value) + Math.Abs(dividend.Dividends.Value) - dividend.IncomeTax.Value - dividend.ClassIEES.Value;
+			Assert.InRange(ProgramHost.Get<int>(dividend, "NetInPocket"), pocket - 2, pocket + 2);
+
+			var gain = calculator.CapitalGainsTax(false, 20000, 20000, hmrc) / hmrc.CGTRate + calculator.HigherCapitalGains(false, 20000, 20000, hmrc) / hmrc.HighCGT;
+			Assert.Equal(20000, gain, 3);
+		}
+
 		[Theory]
 		[InlineData("2014-15")]
 		[InlineData("2015-16")]

@@ -173,6 +173,33 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
+		public void TheProposalIsFilledUnderACommaDecimalCulture()
+		{
+			var before = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try
+			{
+				TheProposalFillsTheUploadedTemplatesWithTheBankDetailsAndSignature();
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.DefaultThreadCurrentCulture = null;
+				System.Threading.Thread.CurrentThread.CurrentCulture = before;
+			}
+		}
+
+		[Fact]
+		public void TheInformationRequiredForABusinessTypeIsKeptInTheOptions()
+		{
+			var app = Open();
+			Click(Header(NewQuote(app)), ButtonTypeEnum.Settings);
+			var view = WaitFor<OptionsViewController>(app);
+			var cell = OptionsPage(view, "Business Types").OfType<OptTextFieldRectCellView>().First(c => c.Identifier == "FPAText");
+			Type(Field(cell, "TextField"), "Last year's accounts");
+			Assert.Equal("Last year's accounts", ProgramHost.Get<Options>(view, "_options").BusinessTypes[0].FPAText);
+		}
+
+		[Fact]
 		public void TheProposalFillsTheUploadedTemplatesWithTheBankDetailsAndSignature()
 		{
 			var app = Open();
@@ -238,6 +265,7 @@ namespace EnterpriseApps.Tests
 			ProgramHost.Get<NSButton>(business, "ButtonBottomRightNext").PerformClick(null);
 			var office = ProgramHost.Get<OfficeUsePanelViewController>(business, "_officeUseViewController");
 			ProgramHost.Get<NSButton>(office, button).PerformClick(null);
+			Assert.False(Field(office, "TextFieldValue").Hidden);
 			Type(Field(office, "TextFieldValue"), value);
 			ProgramHost.PumpUntil(() => false, 0.5);
 			Click(Header(business), ButtonTypeEnum.Back);

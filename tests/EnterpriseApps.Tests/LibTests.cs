@@ -270,6 +270,8 @@ namespace EnterpriseApps.Tests
 			ClickHeader(view, "Add");
 			ClickHeader(view, "Edit");
 			Tick(table.GetView(0, 3, true), "CheckboxSelected");
+			table.ReloadData();
+			Assert.Equal(NSCellStateValue.On, ProgramHost.Get<NSButton>(table.GetView(0, 3, true), "CheckboxSelected").State);
 			Assert.False(ProgramHost.Get<NSButton>(view, "ButtonDuplicateSelected").Hidden);
 			ProgramHost.Get<NSButton>(view, "ButtonDuplicateSelected").PerformClick(null);
 			Tick(table.GetView(0, 4, true), "CheckboxSelected");

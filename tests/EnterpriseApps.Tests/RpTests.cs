@@ -356,6 +356,22 @@ namespace EnterpriseApps.Tests
 			Assert.Same(entry, window.RootViewController);
 		}
 
+		[Fact]
+		public void AProfitUnder40000IsKeptAfterItsWarning()
+		{
+			var window = StartRp();
+			var entry = NewIllustration(window, "30000", "20000");
+			Output(() => Header(entry, "Your Solutions"));
+			var alerts = Output(() =>
+			{
+				Header(entry, "Your Solutions");
+				ProgramHost.PumpUntil(() => false, 0.5);
+			});
+
+			Assert.Contains("Profits under £40,000.", alerts);
+			Assert.DoesNotContain("You can't distribute more than the profits.", alerts);
+		}
+
 		#endregion
 
 		#region The rules, on the program's engines
@@ -455,6 +471,44 @@ namespace EnterpriseApps.Tests
 			Assert.Contains(second, prices[1].Title);
 			Assert.Contains(third, prices[2].Title);
 			Assert.All(prices, p => Assert.True(p.AmountInvestment > 0));
+		}
+
+		[Theory]
+		[InlineData(0)]
+		[InlineData(1)]
+		[InlineData(2)]
+		public void ABonusThatKeepsPayUnderTheEmployersThresholdBearsNoEmployersNIC(int taxYearIndex)
+		{
+			var page = Illustration(taxYearIndex, 300000, 2000, 10000000);
+			foreach (var director in page.DataEntry.Directors)
+				director.SalaryAlreadyPaid = 5000;
+
+			var solutions = Call<IList<Solution>>(Engine(taxYearIndex), "YourSolutionsFormulas", page);
+			Assert.Equal(0, solutions[1].LessEmployersNIC);
+		}
+
+		[Fact]
+		public void ADividendWithinTheDividendAllowanceBearsNoExtraTax()
+		{
+			var page = Illustration(2, 300000, 10000, 10000000);
+			foreach (var director in page.DataEntry.Directors)
+				director.SalaryAlreadyPaid = 41000;
+
+			var solutions = Call<IList<Solution>>(Engine(2), "YourSolutionsFormulas", page);
+			Assert.Equal(8000, solutions[2].LessDividend);
+			Assert.Equal(0, solutions[2].AdditionalPersonalTax);
+		}
+
+		[Theory]
+		[InlineData(0)]
+		[InlineData(1)]
+		[InlineData(2)]
+		public void NothingToDistributeGivesEveryRateAsANumber(int taxYearIndex)
+		{
+			var page = Illustration(taxYearIndex, 300000, 0, 10000000);
+
+			var solutions = Call<IList<Solution>>(Engine(taxYearIndex), "YourSolutionsFormulas", page);
+			Assert.All(solutions, s => Assert.Equal(0, s.EffectiveTaxRateOnExtractionIncludingFees));
 		}
 
 		#endregion
