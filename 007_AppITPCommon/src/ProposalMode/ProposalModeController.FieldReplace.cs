@@ -38,11 +38,11 @@ namespace App.ITP.Common.ProposalMode
 
             int incomeAllowanceAtLimit;
             int incomeAllowance;
-            int taxableBusinessIncome;
+            int taxPayableExcluding;
             // The helper fills the three out values, which the including workings below depend on,
             // so it must run first. incomeAllowanceAtLimit feeds the unused-band calls and
-            // taxableBusinessIncome feeds the final business-income figure.
-            fields.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out incomeAllowanceAtLimit, out incomeAllowance, out taxableBusinessIncome));
+            // taxPayableExcluding feeds the final tax figure for the business income.
+            fields.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out incomeAllowanceAtLimit, out incomeAllowance, out taxPayableExcluding));
 
             #endregion
 
@@ -157,9 +157,9 @@ namespace App.ITP.Common.ProposalMode
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxPayableTotalInc, string.Empty))));
 
             // This combines the tax from the excluding workings, returned through
-            // taxableBusinessIncome, with the including total. The result fills <TaxPayableTotal>,
+            // taxPayableExcluding, with the including total. The result fills <TaxPayableTotal>,
             // not <TaxPayableIncluding>.
-            int taxPayableForBusinessIncome = (int)calculator.TaxPayableForBusinessIncome(taxableBusinessIncome, taxPayableTotalInc);
+            int taxPayableForBusinessIncome = (int)calculator.TaxPayableForBusinessIncome(taxPayableExcluding, taxPayableTotalInc);
             fields.Add(new ReplacementField("<TaxPayableTotal>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxPayableForBusinessIncome, string.Empty))));
 

@@ -21,7 +21,7 @@ namespace App.ITP.Common.ProposalMode
 
             fieldsList.Add(new ReplacementField("<CurrencySymbol>", false, new ParaReplacementFieldSection("", countryInfoPage.CurrencySymbol)));
 
-            fieldsList.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out _, out int totalIncomeButWithWrongSalary, out int businessIncome));
+            fieldsList.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out _, out int totalIncomeButWithWrongSalary, out int taxPayableExcluding));
 
             // Rounding is half away from zero before the cast, so 2.5 prints as 3 and 3.5 as 4,
             // where the default banker's rounding would give 2 and 4. The whole figure is then
@@ -69,9 +69,9 @@ namespace App.ITP.Common.ProposalMode
             int taxPayableIncluding = (int)calculator.TotalTaxPayable(taxedAtITBasicInc, taxedAtITHigherInc, taxedAtITAddInc);
             fieldsList.Add(new ReplacementField("<TaxPayableIncluding>", false, new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxPayableIncluding))));
 
-            // The income tax already worked out is set against the business income taken from the
-            // shared helper. The result is the headline tax figure for this partner.
-            int taxPayableTotal = (int)calculator.TaxPayableForBusinessIncome(businessIncome, taxPayableIncluding);
+            // The tax payable excluding, taken from the shared helper, is taken off the tax payable
+            // including above. The result is the headline tax figure for this partner.
+            int taxPayableTotal = (int)calculator.TaxPayableForBusinessIncome(taxPayableExcluding, taxPayableIncluding);
             fieldsList.Add(new ReplacementField("<TaxPayableTotal>", false, new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxPayableTotal))));
 
             // Replace <ClassINICTotal>
