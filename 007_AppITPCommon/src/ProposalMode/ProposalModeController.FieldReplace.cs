@@ -36,13 +36,13 @@ namespace App.ITP.Common.ProposalMode
 
             #region TaxPayable_Excl
 
-            int incomeAllowanceAtLimit;
-            int incomeAllowance;
+            int otherIncome;
+            int totalIncome;
             int taxPayableExcluding;
             // The helper fills the three out values, which the including workings below depend on,
-            // so it must run first. incomeAllowanceAtLimit feeds the unused-band calls and
+            // so it must run first. otherIncome feeds the unused-band calls and
             // taxPayableExcluding feeds the final tax figure for the business income.
-            fields.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out incomeAllowanceAtLimit, out incomeAllowance, out taxPayableExcluding));
+            fields.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out otherIncome, out totalIncome, out taxPayableExcluding));
 
             #endregion
 
@@ -65,20 +65,20 @@ namespace App.ITP.Common.ProposalMode
             fields.Add(new ReplacementField("<GrossDividend>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(grossDividend, string.Empty))));
 
-            // incomeAllowance arrives from the excluding helper holding the figure it used, and
+            // totalIncome arrives from the excluding helper holding the figure it used, and
             // from here on it is the total income including salary, car benefit and gross
             // dividend. This must run after line 42 fills it and before the allowance below. For
             // example, 10000 plus 8000 salary, 2000 car benefit and 30000 dividend gives 50000.
-            incomeAllowance += salary + carBenefitInKind + grossDividend;
+            totalIncome += salary + carBenefitInKind + grossDividend;
 
             // The personal allowance is taken from the total income including salary, benefit and
             // dividend, so it can differ from the allowance in the excluding workings. The (int)
             // cast truncates toward zero, so 12570.9 becomes 12570.
-            int personalAllowanceInc = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, incomeAllowance);
+            int personalAllowanceInc = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, totalIncome);
             fields.Add(new ReplacementField("<PersonalAllowanceInc>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(personalAllowanceInc, string.Empty))));
 
-            int taxableIncomeInc = (int)calculator.TaxableIncome(incomeAllowance, personalAllowanceInc);
+            int taxableIncomeInc = (int)calculator.TaxableIncome(totalIncome, personalAllowanceInc);
             fields.Add(new ReplacementField("<TaxableIncomeInc>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxableIncomeInc, string.Empty))));
 
@@ -86,7 +86,7 @@ namespace App.ITP.Common.ProposalMode
             // total income and the dividend let the calculator split the band between income and
             // dividend.
             int taxableAtITBasicInc = (int)calculator.TaxedAt20Gross(grossDividend, taxableIncomeInc, 0, 
-                incomeAllowance, hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
+                totalIncome, hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
             fields.Add(new ReplacementField("<TaxableAtITBasicInc>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxableAtITBasicInc, string.Empty))));
             int taxedAtITBasicInc = (int)calculator.TaxedAtTotal(taxableAtITBasicInc, hmrc.ITBasic);
@@ -106,14 +106,14 @@ namespace App.ITP.Common.ProposalMode
             //start the dividend workings
             fields.Add(new ReplacementField("<CTDivs>", false,
                 new ParaReplacementFieldSection("", (hmrc.CTDivs * 100).ToString())));
-            int unBasicRateBeforeDiv = Convert.ToInt32(Math.Round(calculator.UnusedBasicRateBandsBeforeDiv(salary, carBenefitInKind, incomeAllowanceAtLimit, hmrc.ITHighBand, personalAllowanceInc, hmrc.DivAll, grossDividend), MidpointRounding.AwayFromZero));
-            int unHigherRateBeforeDiv = Convert.ToInt32(Math.Round(calculator.UnusedHigherRateBandsBeforeDiv(salary, carBenefitInKind, incomeAllowanceAtLimit, hmrc.ITAddBand, personalAllowanceInc, hmrc.DivAll, grossDividend), MidpointRounding.AwayFromZero));
+            int unBasicRateBeforeDiv = Convert.ToInt32(Math.Round(calculator.UnusedBasicRateBandsBeforeDiv(salary, carBenefitInKind, otherIncome, hmrc.ITHighBand, personalAllowanceInc, hmrc.DivAll, grossDividend), MidpointRounding.AwayFromZero));
+            int unHigherRateBeforeDiv = Convert.ToInt32(Math.Round(calculator.UnusedHigherRateBandsBeforeDiv(salary, carBenefitInKind, otherIncome, hmrc.ITAddBand, personalAllowanceInc, hmrc.DivAll, grossDividend), MidpointRounding.AwayFromZero));
             fields.Add(new ReplacementField("<BRDivs>", false,
                 new ParaReplacementFieldSection("", (hmrc.BRDivs * 100).ToString())));
             // This is the same call as the one above, but the value is kept as an unrounded double
             // and passed to DividendTaxedAt0. The rounded int above is used only for the 325 band.
-            double taxDueBRDivs = calculator.UnusedBasicRateBandsBeforeDiv(salary, carBenefitInKind, incomeAllowanceAtLimit, hmrc.ITHighBand, personalAllowanceInc, hmrc.DivAll, grossDividend);
-            int taxableAtBRDivs = (int)calculator.DividendTaxedAt0(grossDividend, taxableIncomeInc, taxableAtITBasicInc, hmrc.ITHighBand, taxDueBRDivs);
+            double unusedBasicRateBandsBeforeDiv = calculator.UnusedBasicRateBandsBeforeDiv(salary, carBenefitInKind, otherIncome, hmrc.ITHighBand, personalAllowanceInc, hmrc.DivAll, grossDividend);
+            int taxableAtBRDivs = (int)calculator.DividendTaxedAt0(grossDividend, taxableIncomeInc, taxableAtITBasicInc, hmrc.ITHighBand, unusedBasicRateBandsBeforeDiv);
             fields.Add(new ReplacementField("<TaxableAtBRDivs>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxableAtBRDivs, string.Empty))));
             int taxedAtBRDivs = (int)calculator.TaxedAtTotal(taxableAtBRDivs, hmrc.BRDivs);
@@ -182,13 +182,13 @@ namespace App.ITP.Common.ProposalMode
 
             #region SpouseWorkings
 
-            int taxPayableForBusinessIncomeSpouse;
-            int taxPayableTotalIncSpouse;
+            int otherIncomeSpouse;
+            int taxPayableExcludingSpouse;
             // The spouse excluding helper returns two totals through out parameters, and the
             // including helper on the next line needs both, so these two calls must stay in this
             // order.
-            fields.AddRange(GetWorkingsSecondPartSpouseTaxPayableExcludingReplacementFields(hmrc, calculator, selectedPartner, showPartnerName, out taxPayableForBusinessIncomeSpouse, out taxPayableTotalIncSpouse));
-            fields.AddRange(GetWorkingsSecondPartSpouseTaxPayableIncludingReplacementFields(hmrc, calculator, selectedPartner, taxPayableForBusinessIncomeSpouse, taxPayableTotalIncSpouse));
+            fields.AddRange(GetWorkingsSecondPartSpouseTaxPayableExcludingReplacementFields(hmrc, calculator, selectedPartner, showPartnerName, out otherIncomeSpouse, out taxPayableExcludingSpouse));
+            fields.AddRange(GetWorkingsSecondPartSpouseTaxPayableIncludingReplacementFields(hmrc, calculator, selectedPartner, otherIncomeSpouse, taxPayableExcludingSpouse));
 
             #endregion
 
@@ -232,7 +232,7 @@ namespace App.ITP.Common.ProposalMode
             int[] salary = new int[project.Partners.Length];
             int[] grossDividend = new int[project.Partners.Length];
             int[] carBenefitInKind = new int[project.Partners.Length];
-            int[] incomeAllowanceInc = new int[project.Partners.Length];
+            int[] totalIncomeInc = new int[project.Partners.Length];
             int[] personalAllowanceInc = new int[project.Partners.Length];
             int[] taxableIncomeInc = new int[project.Partners.Length];
             int[] unBasicRateBeforeDiv = new int[project.Partners.Length];
@@ -243,7 +243,7 @@ namespace App.ITP.Common.ProposalMode
             int[] taxedAt20Gross = new int[project.Partners.Length];
             int[] taxableAt40Gross = new int[project.Partners.Length];
             int[] taxedAt40Gross = new int[project.Partners.Length];
-            double[] taxableDividendBRDivs = new double[project.Partners.Length];
+            double[] unusedBasicRateBandsBeforeDiv = new double[project.Partners.Length];
             int[] taxableAt325 = new int[project.Partners.Length];
             int[] taxedAt325 = new int[project.Partners.Length];
             int[] taxableAt45 = new int[project.Partners.Length];
@@ -255,7 +255,7 @@ namespace App.ITP.Common.ProposalMode
             int[] classINIC = new int[project.Partners.Length];
             double[] classIANIC = new double[project.Partners.Length];
 
-            int[] presalary = new int[project.Partners.Length];
+            int[] spouseIncome = new int[project.Partners.Length];
 
             int[] standardIncomeAllowance = new int[project.Partners.Length];
             int[] standardTaxableIncome = new int[project.Partners.Length];
@@ -268,7 +268,7 @@ namespace App.ITP.Common.ProposalMode
             int[] standardTaxPayableExcludingDividends = new int[project.Partners.Length];
 
             int[] standardGrossDividend = new int[project.Partners.Length];
-            int[] standardIncomeAllowanceInc = new int[project.Partners.Length];
+            int[] standardTotalIncomeInc = new int[project.Partners.Length];
             int[] standardPersonalAllowanceInc = new int[project.Partners.Length];
             int[] standardTaxableIncomeInc = new int[project.Partners.Length];
             int[] standardUnBasicRateBeforeDiv = new int[project.Partners.Length];
@@ -310,11 +310,11 @@ namespace App.ITP.Common.ProposalMode
                     project.Partners[i].Inco, project.Partners[i].CarBik), MidpointRounding.AwayFromZero));
                 // The including total adds other income to salary, car benefit and gross dividend.
                 // For example, 5000 + 8000 + 2000 + 30000 gives 45000.
-                incomeAllowanceInc[i] = salary[i] + carBenefitInKind[i] + project.Partners[i].OIncome + grossDividend[i];
-                personalAllowanceInc[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, incomeAllowanceInc[i]);
-                taxableIncomeInc[i] = (int)calculator.TaxableIncome(incomeAllowanceInc[i], personalAllowanceInc[i]);
+                totalIncomeInc[i] = salary[i] + carBenefitInKind[i] + project.Partners[i].OIncome + grossDividend[i];
+                personalAllowanceInc[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, totalIncomeInc[i]);
+                taxableIncomeInc[i] = (int)calculator.TaxableIncome(totalIncomeInc[i], personalAllowanceInc[i]);
                 taxableAt20Gross[i] = (int)calculator.TaxedAt20Gross(grossDividend[i], taxableIncomeInc[i], 0,
-                    incomeAllowanceInc[i], hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
+                    totalIncomeInc[i], hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
                 taxedAt20Gross[i] = (int)calculator.TaxedAtTotal(taxableAt20Gross[i], hmrc.ITBasic);
                 taxableAt40Gross[i] = (int)calculator.TaxedAt40Gross(grossDividend[i], taxableIncomeInc[i], taxableAt20Gross[i], hmrc.ITHighBand, hmrc.ITAddBand);
                 taxedAt40Gross[i] = (int)calculator.TaxedAtTotal(taxableAt40Gross[i], hmrc.ITHigher);
@@ -322,9 +322,9 @@ namespace App.ITP.Common.ProposalMode
                     project.Partners[i].OIncome, hmrc.ITHighBand, personalAllowanceInc[i], hmrc.DivAll, grossDividend[i]), MidpointRounding.AwayFromZero));
                 unHigherRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedHigherRateBandsBeforeDiv(salary[i], carBenefitInKind[i], 
                     project.Partners[i].OIncome, hmrc.ITAddBand, personalAllowanceInc[i], hmrc.DivAll, grossDividend[i]), MidpointRounding.AwayFromZero));
-                taxableDividendBRDivs[i] = calculator.UnusedBasicRateBandsBeforeDiv(salary[i], carBenefitInKind[i],
+                unusedBasicRateBandsBeforeDiv[i] = calculator.UnusedBasicRateBandsBeforeDiv(salary[i], carBenefitInKind[i],
                    project.Partners[i].OIncome, hmrc.ITHighBand, personalAllowanceInc[i], hmrc.DivAll, grossDividend[i]);
-                taxableAtBRDivs[i] = (int)calculator.DividendTaxedAt0(grossDividend[i], taxableIncomeInc[i], taxableAt20Gross[i], hmrc.ITHighBand, taxableDividendBRDivs[i]);
+                taxableAtBRDivs[i] = (int)calculator.DividendTaxedAt0(grossDividend[i], taxableIncomeInc[i], taxableAt20Gross[i], hmrc.ITHighBand, unusedBasicRateBandsBeforeDiv[i]);
                 taxedAtBRDivs[i] = (int)calculator.TaxedAtTotal(taxableAtBRDivs[i], hmrc.BRDivs);
                 taxableAt325[i] = (int)calculator.DividendTaxedAt325(grossDividend[i], unBasicRateBeforeDiv[i], unHigherRateBeforeDiv[i]);
                 taxedAt325[i] = (int)calculator.TaxedAtDividendTotal(taxableAt325[i], hmrc.CTCredit, hmrc.CTDivs);
@@ -351,11 +351,11 @@ namespace App.ITP.Common.ProposalMode
                 cells.Add(new TableCell(FormatDoubleToCurrency(classIANIC[i], countryInfoPage.CurrencySymbol), false, TableReplacementFieldSectionCell.CellAlignment.left));
 
                 // The spouse figures are based on SpIncome alone, with no salary or car benefit.
-                presalary[i] = project.Partners[i].SpIncome;
+                spouseIncome[i] = project.Partners[i].SpIncome;
 
 
-                standardIncomeAllowance[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, presalary[i]);
-                standardTaxableIncome[i] = (int)calculator.TaxableIncome(presalary[i], standardIncomeAllowance[i]);
+                standardIncomeAllowance[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, spouseIncome[i]);
+                standardTaxableIncome[i] = (int)calculator.TaxableIncome(spouseIncome[i], standardIncomeAllowance[i]);
                 payCurrent20[i] = (int)calculator.TaxedAt20(standardTaxableIncome[i], 0, hmrc.ITHighBand);
                 standardTaxedAt20[i] = (int)calculator.TaxedAtTotal(payCurrent20[i], hmrc.ITBasic);
                 standardTaxable40[i] = (int)calculator.TaxedAt40(standardTaxableIncome[i], 0, payCurrent20[i], hmrc.ITHighBand, hmrc.ITAddBand);
@@ -368,18 +368,18 @@ namespace App.ITP.Common.ProposalMode
                 // split using the partner's RIncome and SpDiv.
                 standardGrossDividend[i] = Convert.ToInt32(Math.Round(calculator.GrossDividendSpouse(project.Partners[i].RIncome, project.Partners[i].SpDiv,
                     0, hmrc.CTCredit, hmrc.DivAll), MidpointRounding.AwayFromZero));
-                standardIncomeAllowanceInc[i] = standardGrossDividend[i] + presalary[i];
-                standardPersonalAllowanceInc[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, standardIncomeAllowanceInc[i]);
-                standardTaxableIncomeInc[i] = (int)calculator.TaxableIncome(standardIncomeAllowanceInc[i], standardPersonalAllowanceInc[i]);
+                standardTotalIncomeInc[i] = standardGrossDividend[i] + spouseIncome[i];
+                standardPersonalAllowanceInc[i] = (int)calculator.Allowance(hmrc.ITPA, hmrc.AllAdd, standardTotalIncomeInc[i]);
+                standardTaxableIncomeInc[i] = (int)calculator.TaxableIncome(standardTotalIncomeInc[i], standardPersonalAllowanceInc[i]);
                 // Salary and car benefit are passed as 0, and the spouse income goes in the slot
                 // other income uses for a partner.
                 standardUnBasicRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedBasicRateBandsBeforeDiv(0, 0,
-                    presalary[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]), MidpointRounding.AwayFromZero));
+                    spouseIncome[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]), MidpointRounding.AwayFromZero));
                 standardUnHigherRateBeforeDiv[i] = Convert.ToInt32(Math.Round(calculator.UnusedHigherRateBandsBeforeDiv(0, 0,
-                    presalary[i], hmrc.ITAddBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]), MidpointRounding.AwayFromZero));
+                    spouseIncome[i], hmrc.ITAddBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]), MidpointRounding.AwayFromZero));
 
                 standardTaxableAt20Gross[i] = (int)calculator.TaxedAt20Gross(standardGrossDividend[i], standardTaxableIncomeInc[i], 0,
-                    standardIncomeAllowanceInc[i], hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
+                    standardTotalIncomeInc[i], hmrc.ITHighBand, hmrc.ITPA, hmrc.DivAll);
 
                 standardTaxedAt20Gross[i] = (int)calculator.TaxedAtTotal(standardTaxableAt20Gross[i], hmrc.ITBasic);
                 standardTaxableAt40Gross[i] = (int)calculator.TaxedAt40Gross(standardGrossDividend[i], standardTaxableIncomeInc[i],
@@ -387,7 +387,7 @@ namespace App.ITP.Common.ProposalMode
                 standardTaxedAt40Gross[i] = (int)calculator.TaxedAtTotal(standardTaxableAt40Gross[i], hmrc.ITHigher);
                 standardTaxableBRDivs[i] = (int)calculator.DividendTaxedAt0(standardGrossDividend[i], standardTaxableIncomeInc[i],
                     standardTaxableAt20Gross[i], hmrc.ITHighBand, calculator.UnusedBasicRateBandsBeforeDiv(0, 0,
-                    presalary[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]));
+                    spouseIncome[i], hmrc.ITHighBand, standardPersonalAllowanceInc[i], hmrc.DivAll, standardGrossDividend[i]));
                 standardTaxedAtBRDivs[i] = (int)calculator.TaxedAtTotal(standardTaxableBRDivs[i], hmrc.BRDivs);
 
                 standardTaxable325[i] = (int)calculator.DividendTaxedAt325(standardGrossDividend[i],

@@ -21,7 +21,7 @@ namespace App.ITP.Common.ProposalMode
 
             fieldsList.Add(new ReplacementField("<CurrencySymbol>", false, new ParaReplacementFieldSection("", countryInfoPage.CurrencySymbol)));
 
-            fieldsList.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out _, out int totalIncomeButWithWrongSalary, out int taxPayableExcluding));
+            fieldsList.AddRange(GetWorkingsSecondPartTaxPayableExcludingReplacementFields(hmrc, countryInfoPage, calculator, selectedPartner, showPartnerName, out _, out int totalPersonalIncome, out int taxPayableExcluding));
 
             // Rounding is half away from zero before the cast, so 2.5 prints as 3 and 3.5 as 4,
             // where the default banker's rounding would give 2 and 4. The whole figure is then
@@ -35,7 +35,7 @@ namespace App.ITP.Common.ProposalMode
             // The total from the shared helper has this route's salary and car benefit added to it
             // here. These two figures have to be worked out above before this line, and everything
             // below uses this total rather than the helper's.
-            int totalIncome = totalIncomeButWithWrongSalary + salary + carBenifitInKind;
+            int totalIncome = totalPersonalIncome + salary + carBenifitInKind;
 
             // The allowance depends on total income, so it has to come after the total. The
             // explicit (int) casts from here on drop the fraction toward zero, so 123.99 becomes
