@@ -67,7 +67,7 @@ namespace App.ITP.Common.ProposalMode
 
             // totalIncome arrives from the excluding helper holding the figure it used, and
             // from here on it is the total income including salary, car benefit and gross
-            // dividend. This must run after line 42 fills it and before the allowance below. For
+            // dividend. This must run after the helper fills it and before the allowance below. For
             // example, 10000 plus 8000 salary, 2000 car benefit and 30000 dividend gives 50000.
             totalIncome += salary + carBenefitInKind + grossDividend;
 

@@ -225,9 +225,9 @@ namespace App.ITP.Common.ProposalMode
         #region Workings Second Part - Spouse - Tax Payable Including
 
         /// <summary>
-        /// Builds the spouse workings that include dividends, and adds the excluding total given in
-        /// totalTaxPayableSp to the grand total. That argument comes from the Excluding method's
-        /// out value, so the Excluding method must run first.
+        /// Builds the spouse workings that include dividends, and takes the excluding total given in
+        /// totalTaxPayableSp off the including total. That argument comes from the Excluding
+        /// method's out value, so the Excluding method must run first.
         /// </summary>
         private static ReplacementField[] GetWorkingsSecondPartSpouseTaxPayableIncludingReplacementFields(Lib.Common.Externals.HMRCYear hmrc, ITaxCalculator calculator, InternalPartner selectedPartner, int otherIncomeSp, int totalTaxPayableSp)
         {
@@ -263,7 +263,8 @@ namespace App.ITP.Common.ProposalMode
 
             double remainingBasicRateBandSpouse = calculator.UnusedBasicRateBandsBeforeDiv(0, 0, otherIncomeSp, hmrc.ITHighBand, personalAllowance, hmrc.DivAll, grossDividend);
             // The unused basic and higher band amounts are rounded before being given to
-            // DividendTaxedAt325. The call at 264 passes the unrounded basic value instead.
+            // DividendTaxedAt325. The call for BRDivs below passes the unrounded basic value
+            // instead.
             var amountNotUsedFromBasicRateBandSpouse = (int)Math.Round(remainingBasicRateBandSpouse, MidpointRounding.AwayFromZero);
 
             double remainingHigherRateBandSpouse = calculator.UnusedHigherRateBandsBeforeDiv(0, 0, otherIncomeSp, hmrc.ITAddBand, personalAllowance, hmrc.DivAll, grossDividend);
