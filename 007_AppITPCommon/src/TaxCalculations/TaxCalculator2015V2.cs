@@ -1140,7 +1140,7 @@ namespace App.ITP.Common.TaxCalculations
         {
             double grossDividend = 0;
             double usedDividendAllowance = 0;
-            double spouseTax = 0;
+            double spouseGrossDividend = 0;
             double spouseUsedDividendAllowance = 0;
 
             foreach (InternalPartner partner in partners)
@@ -1158,7 +1158,7 @@ namespace App.ITP.Common.TaxCalculations
                     spouseDividend = GrossDividendSpouse(partner.RIncome, partner.SpDiv, salary, CTCredit, DivAll);
                 else
                     spouseDividend = GrossDividendSpouse(partner.RIncome, partner.SpDiv, 0, CTCredit, DivAll);
-                spouseTax += spouseDividend;
+                spouseGrossDividend += spouseDividend;
                 // The spouse side is capped on each spouse's own dividend in the same way.
                 spouseUsedDividendAllowance += UsedDividendAllowance(spouseDividend, DivAll);
             }
@@ -1167,7 +1167,7 @@ namespace App.ITP.Common.TaxCalculations
             // gross figure is scaled back by (1 - CTCredit), so with CTCredit 0.1 a gross 10000
             // becomes 9000 of cash. The allowance totals are added on top. The allowance counters
             // are fed the per-partner and per-spouse amounts.
-            return (((spouseTax * ((1 - CTCredit) / 1)) + usedDividendAllowance) + (grossDividend * ((1 - CTCredit) / 1) + spouseUsedDividendAllowance)) * -1;
+            return (((spouseGrossDividend * ((1 - CTCredit) / 1)) + usedDividendAllowance) + (grossDividend * ((1 - CTCredit) / 1) + spouseUsedDividendAllowance)) * -1;
         }
 
         private double DRIncomeTax(IEnumerable<InternalPartner> partners, double salaryPer, HMRCYear options)
