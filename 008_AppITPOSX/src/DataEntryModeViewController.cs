@@ -330,9 +330,9 @@ namespace App.ITP.OSX {
         /// selected, 2 partners remain, Min(2, 2) = 2, and the step back gives row 1.
         /// </summary>
         public void DeletePartner (int selectedIndex) {
-            var selectFirsRow = false;
+            var deletedLastRow = false;
             if (selectedIndex == _project.Partners.Length - 1) {
-                selectFirsRow = true;
+                deletedLastRow = true;
             }
             // Partners is an array, so removal goes through a list and a new array is assigned
             // back.
@@ -344,7 +344,7 @@ namespace App.ITP.OSX {
                 _selectedPartner--;
             }
             _selectedPartner = Math.Min (_project.Partners.Length, _selectedPartner);
-            if (selectFirsRow && _selectedPartner > 0) {
+            if (deletedLastRow && _selectedPartner > 0) {
                 _selectedPartner--;
             }
             TablePartners.SelectRow (_selectedPartner, true);
