@@ -22,11 +22,11 @@ namespace App.ITP.Common.ProposalMode
             List<ReplacementField> replacementFields = new List<ReplacementField>();
 
             InternalProject project = illustrationPage.SelectedProject;
-            Result result = calculator.CalculateDefaultRoute(project, clientPage, hmrc);
+            Result defaultResult = calculator.CalculateDefaultRoute(project, clientPage, hmrc);
             // The adjusted route is worked out from the default route's result, so the order of
             // these two calls matters. The potential saving shown below comes from the adjusted
             // route alone.
-            Result result2 = calculator.CalculateAdjustedRoute(project, result, hmrc, illustrationPage.SummaryInput.SalaryPer);
+            Result adjustedResult = calculator.CalculateAdjustedRoute(project, defaultResult, hmrc, illustrationPage.SummaryInput.SalaryPer);
 
             // A long date with the month written as a word, for example 5 March 2024. This takes
             // the server's local time and month names from the current culture.
@@ -42,17 +42,17 @@ namespace App.ITP.Common.ProposalMode
             replacementFields.Add(new ReplacementField("<TaxYear>", false,
                 new ParaReplacementFieldSection("", hmrc.Year)));
 
-            double YRPot = result2.PotentialTaxSaving;
+            double YRPot = adjustedResult.PotentialTaxSaving;
             replacementFields.Add(new ReplacementField("<YRPotTaxSave>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(YRPot, countryInfoPage.CurrencySymbol))));
             // The ten-times figure scales the yearly saving, so a saving of 2,500 reads as 25,000.
             replacementFields.Add(new ReplacementField("<YRPotTaxSavex10>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(YRPot * 10, countryInfoPage.CurrencySymbol))));
 
-            double tempGW = calculator.GoodwillSavings(project.Partners, illustrationPage.Options.SelectedPlanningOption,
+            double goodwillSaving = calculator.GoodwillSavings(project.Partners, illustrationPage.Options.SelectedPlanningOption,
                 illustrationPage.Options.CompareGoodwillWithSalaryOrDividend, project.ERelief, project.GWill, hmrc);
 
-            string GWillSavings = FormatDoubleToCurrency(tempGW, countryInfoPage.CurrencySymbol);
+            string GWillSavings = FormatDoubleToCurrency(goodwillSaving, countryInfoPage.CurrencySymbol);
 
             string GWillValue = FormatDoubleToCurrency(project.GWill, countryInfoPage.CurrencySymbol);
             string GWillText = "";
@@ -87,13 +87,13 @@ namespace App.ITP.Common.ProposalMode
             replacementFields.Add(new ReplacementField("<ServiceLevelPrice>", false,
                 new ParaReplacementFieldSection("", FormatDoubleToCurrency(illustrationPage.SelectedServiceLevelPrice, countryInfoPage.CurrencySymbol))));
 
-            string temp;
+            string solicitorSupportText;
             if (illustrationPage.AddSolicitor)
-                temp = "with solicitors support";
+                solicitorSupportText = "with solicitors support";
             else
-                temp = "without solicitors support";
+                solicitorSupportText = "without solicitors support";
             replacementFields.Add(new ReplacementField("<ServiceLevelSol1>", false,
-                new ParaReplacementFieldSection("", temp)));
+                new ParaReplacementFieldSection("", solicitorSupportText)));
 
             replacementFields.Add(new ReplacementField("<ServiceLevelSol2>", false,
                 new ParaReplacementFieldSection("", illustrationPage.AddSolicitor ? " including the solicitors fees" : "")));
@@ -109,7 +109,7 @@ namespace App.ITP.Common.ProposalMode
             double GWillAdditionalInvestment = 0;
             if (project.GWill > 0)
             {
-                GWillAdditionalInvestment = calculator.GoodwillAdditionalInvestment(tempGW, illustrationPage.Options);
+                GWillAdditionalInvestment = calculator.GoodwillAdditionalInvestment(goodwillSaving, illustrationPage.Options);
             }
 
             // This field is left blank when there is no goodwill, even though the investment is
@@ -129,33 +129,33 @@ namespace App.ITP.Common.ProposalMode
             replacementFields.Add(new ReplacementField("<ContactName>", false,
                 new ParaReplacementFieldSection("", AI.UserName)));
 
-            string inc = "";
+            string legalFeesText = "";
             if (illustrationPage.AddSolicitor)
-                inc = "which includes " + FormatDoubleToCurrency(illustrationPage.SelectedServiceLevelLegalPrice, countryInfoPage.CurrencySymbol) + " legal fees∆";
+                legalFeesText = "which includes " + FormatDoubleToCurrency(illustrationPage.SelectedServiceLevelLegalPrice, countryInfoPage.CurrencySymbol) + " legal fees∆";
             replacementFields.Add(new ReplacementField("<ServiceLevelSolInc>", false,
-                new ParaReplacementFieldSection("", inc)));
+                new ParaReplacementFieldSection("", legalFeesText)));
 
-            string tempLeg = "";
+            string solicitorEngagementNote = "";
             if (illustrationPage.AddSolicitor)
-                tempLeg = "∆ The engagement will be direct with our solicitor and the fee is fixed";
+                solicitorEngagementNote = "∆ The engagement will be direct with our solicitor and the fee is fixed";
             replacementFields.Add(new ReplacementField("<ServiceLevelSol3>", false,
-                new ParaReplacementFieldSection("", tempLeg)));
+                new ParaReplacementFieldSection("", solicitorEngagementNote)));
 
-            string tb5;
+            string goodwillFeeText;
             if (project.GWill > 0)
             {
-                tb5 = "On top of this we identified that further savings could be made regarding the transfer of Goodwill to the new company.\r\n";
-                tb5 += "Obviously at this stage, it is impossible to say how much work will be required to achieve this result. We also cannot guarantee exactly how much tax we will be able to save you, if any.\r\n";
+                goodwillFeeText = "On top of this we identified that further savings could be made regarding the transfer of Goodwill to the new company.\r\n";
+                goodwillFeeText += "Obviously at this stage, it is impossible to say how much work will be required to achieve this result. We also cannot guarantee exactly how much tax we will be able to save you, if any.\r\n";
                 // The goodwill percentage is written without formatting, so the template text
                 // around it is what supplies the context. The fee shown here is the same goodwill
                 // additional investment that goes into the total price.
-                tb5 += "Although we could bill you based on the number of hours we spend on this project, I am sure that you don’t want any surprise bills. So in the spirit of our “No Surprises” fixed fee policy if we can save you " + GWillSavings + " your investment in our further services will be " + FormatDoubleToCurrency(GWillAdditionalInvestment, countryInfoPage.CurrencySymbol) + " plus VAT. If we are able to find even bigger tax savings as a result of our negotiations with H M Revenue & Customs we will invoice you " + illustrationPage.Options.GoodwillPercentages.ToString() + "% of the tax saved. And if we are unable to obtain this level of tax savings we will reduce our fee again to " + illustrationPage.Options.GoodwillPercentages.ToString() + "% of the tax saved.\r\n";
-                tb5 += "In other words, we promise that we will save you significantly more in tax than our fees regardless of how long we need to spend negotiating with H M Revenue & Customs.\r\n";
+                goodwillFeeText += "Although we could bill you based on the number of hours we spend on this project, I am sure that you don’t want any surprise bills. So in the spirit of our “No Surprises” fixed fee policy if we can save you " + GWillSavings + " your investment in our further services will be " + FormatDoubleToCurrency(GWillAdditionalInvestment, countryInfoPage.CurrencySymbol) + " plus VAT. If we are able to find even bigger tax savings as a result of our negotiations with H M Revenue & Customs we will invoice you " + illustrationPage.Options.GoodwillPercentages.ToString() + "% of the tax saved. And if we are unable to obtain this level of tax savings we will reduce our fee again to " + illustrationPage.Options.GoodwillPercentages.ToString() + "% of the tax saved.\r\n";
+                goodwillFeeText += "In other words, we promise that we will save you significantly more in tax than our fees regardless of how long we need to spend negotiating with H M Revenue & Customs.\r\n";
 
                 // The section is given a heading only when there is goodwill. With no goodwill,
                 // the empty section drops both the heading and the body.
                 replacementFields.Add(new ReplacementField("<GWText2>", false,
-                        new ParaReplacementFieldSection("Further Savings", tb5)));
+                        new ParaReplacementFieldSection("Further Savings", goodwillFeeText)));
             }
             else
                 replacementFields.Add(new ReplacementField("<GWText2>", false,
@@ -163,17 +163,17 @@ namespace App.ITP.Common.ProposalMode
 
             // The default wording applies to selling goodwill and to advanced planning. Only the
             // deferral option gets its own wording, and having no goodwill overrides both.
-            string tb2 = "Saving you additional tax on Goodwill";
+            string goodwillSummaryLine = "Saving you additional tax on Goodwill";
             if (project.GWill > 0)
             {
                 if (illustrationPage.Options.SelectedPlanningOption == PlanningOptionsOnGoodwill.DeferGainToRealiseInAFutureSale)
-                    tb2 = "Delaying tax on Goodwill into the future";
+                    goodwillSummaryLine = "Delaying tax on Goodwill into the future";
             }
             else
-                tb2 = "Not Applicable";
+                goodwillSummaryLine = "Not Applicable";
 
             replacementFields.Add(new ReplacementField("<GWText3>", false,
-                new ParaReplacementFieldSection("", tb2)));
+                new ParaReplacementFieldSection("", goodwillSummaryLine)));
 
             // The VAT rate is held as a fraction, so 0.2 shows as 20. Only the number is written
             // out, with no percent sign.
@@ -298,13 +298,13 @@ namespace App.ITP.Common.ProposalMode
 
             // This repeats the goodwill calculation from the proposal, so the monthly total
             // follows the same goodwill fee that the proposal adds to its total.
-            double tempGW = calculator.GoodwillSavings(project.Partners, illustrationPage.Options.SelectedPlanningOption,
+            double goodwillSaving = calculator.GoodwillSavings(project.Partners, illustrationPage.Options.SelectedPlanningOption,
                 illustrationPage.Options.CompareGoodwillWithSalaryOrDividend, project.ERelief, project.GWill, hmrc);
 
             double GWillAdditionalInvestment = 0;
             if (project.GWill > 0)
             {
-                GWillAdditionalInvestment = calculator.GoodwillAdditionalInvestment(tempGW, illustrationPage.Options);
+                GWillAdditionalInvestment = calculator.GoodwillAdditionalInvestment(goodwillSaving, illustrationPage.Options);
             }
 
             // Rounds to whole currency units away from zero, so 149.5 becomes 150 and 149.4
