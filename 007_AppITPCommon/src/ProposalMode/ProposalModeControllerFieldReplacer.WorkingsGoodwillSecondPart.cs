@@ -300,11 +300,11 @@ namespace App.ITP.Common.ProposalMode
             // where the figure used for the 32.5% portion passes 0. It is kept unrounded and only
             // feeds the BRDivs portion, so the two unused-band values can differ.
             var unused = calculator.UnusedBasicRateBandsBeforeDiv(totalIncome,benefitInKind , 0, hmrc.ITHighBand, personalAllowanceDividend, hmrc.DivAll,goodwillTakenAsCashDividend);
-            int taxableAt33Div = (int)calculator.DividendTaxedAt0(goodwillTakenAsCashDividend, taxableIncomeDividend, taxedAt20Div, hmrc.ITHighBand, unused);
+            int taxableAtBRDivs = (int)calculator.DividendTaxedAt0(goodwillTakenAsCashDividend, taxableIncomeDividend, taxedAt20Div, hmrc.ITHighBand, unused);
             ret.Add(new ReplacementField("<TaxableAtBRDivs>", false
-                , new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxableAt33Div))));
+                , new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxableAtBRDivs))));
 
-            int taxedAtBRDivs = (int)calculator.TaxedAtTotal(taxableAt33Div, hmrc.BRDivs);
+            int taxedAtBRDivs = (int)calculator.TaxedAtTotal(taxableAtBRDivs, hmrc.BRDivs);
             ret.Add(new ReplacementField("<TaxedAtBRDivs>", false
                 , new ParaReplacementFieldSection("", FormatDoubleToCurrency(taxedAtBRDivs))));
 
@@ -341,7 +341,7 @@ namespace App.ITP.Common.ProposalMode
 
             // The ARDivs amount depends on the BRDivs and CTDivs portions worked out above, so
             // those must be calculated first.
-            int taxedAt375Div = (int)calculator.DividendTaxedAt375(goodwillTakenAsCashDividend, taxableIncomeDividend, taxableAt33Div, taxedAt325Div, hmrc.ITAddBand);
+            int taxedAt375Div = (int)calculator.DividendTaxedAt375(goodwillTakenAsCashDividend, taxableIncomeDividend, taxableAtBRDivs, taxedAt325Div, hmrc.ITAddBand);
             //ARDivs -> Higher rate of tax on dividends for income tax - e.g. 38.1%.
             ret.Add(new ReplacementField("<ARDivs>", false
                 , new ParaReplacementFieldSection("", (hmrc.ARDivs*100d).ToString())));
