@@ -30,9 +30,9 @@ namespace App.ITP.Common.Externals
             {
                 // SetTime changes only when the value actually flips, so setting the same value
                 // twice leaves it alone.
-                bool flag = this._selected != value;
+                bool changed = this._selected != value;
                 this._selected = value;
-                if (flag)
+                if (changed)
                 {
                     this.SetTime = DateTime.Now;
                 }
@@ -58,13 +58,13 @@ namespace App.ITP.Common.Externals
             this.GetDocument = document;
             // For example, a saving of 12,345 at 8% gives 987.6, which rounds to 990. If the
             // minimum charge is 1,000, the price becomes 1,000.
-            float num = (float)Math.Round(savedAmount * (percentage / 100.0) / 10.0) * 10f;
-            if (num < minimumCharge)
+            float price = (float)Math.Round(savedAmount * (percentage / 100.0) / 10.0) * 10f;
+            if (price < minimumCharge)
             {
                 this.Price = (float)minimumCharge;
                 return;
             }
-            this.Price = num;
+            this.Price = price;
         }
 
         internal ServiceLevel(string name, bool selected, float savedAmount, double minimumCharge, double percentage, bool addSolicitor, double legalMinimumCharge, double legalPercentage, DocumentHelper.DocumentFunction<string> document)

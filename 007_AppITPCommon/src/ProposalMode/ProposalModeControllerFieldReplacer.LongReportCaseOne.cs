@@ -95,8 +95,8 @@ namespace App.ITP.Common.ProposalMode {
             // Same GoodwillSavings call as the one feeding goodwillSavingsString, but rounded half
             // away from zero, so <GWText2> shows a whole-unit figure while <GWText1> shows the
             // unrounded one.
-            int gs1 = (int)Math.Round(calculator.GoodwillSavings(p.Partners, illustrationPage.Options.SelectedPlanningOption, illustrationPage.Options.CompareGoodwillWithSalaryOrDividend, p.ERelief, p.GWill, hmrc), MidpointRounding.AwayFromZero);
-            string gs1String = FormatDoubleToCurrency(gs1, countryInfoPage.CurrencySymbol);
+            int goodwillSaving = (int)Math.Round(calculator.GoodwillSavings(p.Partners, illustrationPage.Options.SelectedPlanningOption, illustrationPage.Options.CompareGoodwillWithSalaryOrDividend, p.ERelief, p.GWill, hmrc), MidpointRounding.AwayFromZero);
+            string goodwillSavingText = FormatDoubleToCurrency(goodwillSaving, countryInfoPage.CurrencySymbol);
 
             // For positive goodwill, <GWText2> holds numbered paragraphs 2.7 onward for the chosen
             // option, and <GWText3>/<GWText4> hold paragraphs 5.5 and 6.5; without goodwill all
@@ -109,7 +109,7 @@ namespace App.ITP.Common.ProposalMode {
                         // The first section of each option carries the "Goodwill" heading; later
                         // sections pass an empty heading so the heading appears once.
                         sections.Add(new ParaReplacementFieldSection("Goodwill", "2.7        As well as the potential annual tax savings from transferring the business into a limited company there is a one off opportunity to make further significant tax savings.\r\n"));
-                        sections.Add(new ParaReplacementFieldSection("", "2.8        Based upon our initial estimate of the value of your goodwill the tax savings could be in the order of " + gs1String + ".\r\n"));
+                        sections.Add(new ParaReplacementFieldSection("", "2.8        Based upon our initial estimate of the value of your goodwill the tax savings could be in the order of " + goodwillSavingText + ".\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.9        The exact savings will depend upon the final value of goodwill agreed with HM Revenue & Customs.\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.10       You can effectively sell your current business to the new company and allow the company to pay you over a period of time, as and when it has the cash available.\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.11       This means that we can take advantage now of the current value that you have built up in the business, rather than wait until you sell or retire.\r\n"));
@@ -123,7 +123,7 @@ namespace App.ITP.Common.ProposalMode {
                         break;
                     case IllustrationOptions.PlanningOptionsOnGoodwill.DeferGainToRealiseInAFutureSale:
                         sections.Add(new ParaReplacementFieldSection("Goodwill", "2.7        As well as the potential annual tax savings from transferring the business into a limited company there is a one off opportunity to make further significant tax savings.\r\n"));
-                        sections.Add(new ParaReplacementFieldSection("", "2.8        Based upon our initial estimate of the value of your goodwill the Capital Gains Tax that can be delayed is " + gs1String + ".\r\n"));
+                        sections.Add(new ParaReplacementFieldSection("", "2.8        Based upon our initial estimate of the value of your goodwill the Capital Gains Tax that can be delayed is " + goodwillSavingText + ".\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.9        You can effectively transfer your current business to the new company and roll over the taxable gain into the new company shares or within the new business.\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.10       There are a number of conditions that must be met in order for gains to be rolled over.\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.11       There are a number of options, each with their own implications and we will cover these as part of our process.\r\n"));
@@ -134,7 +134,7 @@ namespace App.ITP.Common.ProposalMode {
                         break;
                     case IllustrationOptions.PlanningOptionsOnGoodwill.AdvancedPlanning:
                         sections.Add(new ParaReplacementFieldSection("Goodwill", "2.7        As well as the potential annual tax savings from transferring the business into a limited company there is a one off opportunity to make further significant tax savings.\r\n"));
-                        sections.Add(new ParaReplacementFieldSection("", "2.8        Based upon our initial estimate of the value of your goodwill the tax saving that can be achieved with further planning could be up to " + gs1String + ".\r\n"));
+                        sections.Add(new ParaReplacementFieldSection("", "2.8        Based upon our initial estimate of the value of your goodwill the tax saving that can be achieved with further planning could be up to " + goodwillSavingText + ".\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.9        The exact saving will depend upon on number of issues, including the final value of Goodwill agreed with HM Revenue & Customs, the decisions taken, and the tax rates prevailing at the time.\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.10       This means that we can take advantage now of the current value of " + goodwillValue + ", that you have built up in the business, rather than wait until you sell or retire.\r\n"));
                         sections.Add(new ParaReplacementFieldSection("", "2.11       The type of planning undertaken and decisions made will impact on how and when you benefit from this value and we are happy to talk through these.\r\n"));

@@ -218,7 +218,7 @@ namespace App.ITP.Common.ProposalMode
 
             // Owner count taken over all partners. It is passed into each partner's goodwill gain,
             // so every partner's gain depends on the whole partners list.
-            int c = calculator.NumberOfBusinessOwners(project.Partners);
+            int numberOfBusinessOwners = calculator.NumberOfBusinessOwners(project.Partners);
 
             // All working arrays have one slot per partner. If there are no partners, every array
             // is empty and every Sum below is 0.
@@ -306,7 +306,7 @@ namespace App.ITP.Common.ProposalMode
             {
                 // Casting to int truncates toward zero rather than rounding. All later steps, and
                 // the <GWBonus> total, use this truncated gain.
-                WUnroundedGWGain[i] = (int)calculator.TaxableGainOnGoodwillTransferred(project.Partners[i], c, project.GWill);
+                WUnroundedGWGain[i] = (int)calculator.TaxableGainOnGoodwillTransferred(project.Partners[i], numberOfBusinessOwners, project.GWill);
 
                 WGainLessExempt[i] = (int)calculator.LessAnnualExemption(hmrc.Aexempt, WUnroundedGWGain[i]);
 
