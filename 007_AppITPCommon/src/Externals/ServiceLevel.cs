@@ -75,7 +75,7 @@ namespace App.ITP.Common.Externals
             if (addSolicitor)
             {
                 this.SolicitorPrice = (float)Math.Round(savedAmount * (legalPercentage / 100.0) / 10.0) * 10f;
-                if ((double)this.SolicitorPrice < legalMinimumCharge)
+                if (this.SolicitorPrice < legalMinimumCharge)
                 {
                     this.SolicitorPrice = (float)legalMinimumCharge;
                 }
