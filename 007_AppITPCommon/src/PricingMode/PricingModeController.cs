@@ -45,9 +45,9 @@ namespace App.ITP.Common.PricingMode
         {
             // The same project choice drives the tax results, the goodwill figures and the profit
             // and income shown, so all of them stay consistent.
-            var modifiedProject = _illustrationPage.SummaryInput.UseModifiedData ? _illustrationPage.ModifiedProject : _illustrationPage.Project;
-            _defaultResult = TaxCalculator.CalculateDefaultRoute(modifiedProject, _clientPage, _illustrationPage.HMRC);
-            _yourRouteresult = TaxCalculator.CalculateAdjustedRoute(modifiedProject, _defaultResult, _illustrationPage.HMRC, _illustrationPage.SummaryInput.SalaryPer);
+            var project = _illustrationPage.SummaryInput.UseModifiedData ? _illustrationPage.ModifiedProject : _illustrationPage.Project;
+            _defaultResult = TaxCalculator.CalculateDefaultRoute(project, _clientPage, _illustrationPage.HMRC);
+            _yourRouteresult = TaxCalculator.CalculateAdjustedRoute(project, _defaultResult, _illustrationPage.HMRC, _illustrationPage.SummaryInput.SalaryPer);
             // Saving is default tax minus adjusted tax, e.g. 30000 - 22000 = 8000; every tier
             // price is built from this value, so it must be set before GetServiceLevels runs.
             _savedAmount = _defaultResult.TotalTax.Value - _yourRouteresult.TotalTax.Value;
@@ -56,18 +56,18 @@ namespace App.ITP.Common.PricingMode
             var profit = _illustrationPage.SummaryInput.UseModifiedData ? _illustrationPage.SummaryInput.TaxableProfit : _illustrationPage.Project.NetProfit;
             var requiredIncome = _illustrationPage.SummaryInput.UseModifiedData ? _illustrationPage.SummaryInput.RequiredIncome : _illustrationPage.Project.PartnersTotalRequiredIncome;
 
-            var originalGoodwill = modifiedProject.GWill;
+            var originalGoodwill = project.GWill;
             // Goodwill pricing is shown only for a positive goodwill value; zero or negative hides
             // it.
             bool showGoodwillPricing = originalGoodwill > 0;
 
-            double goodwillCurrentPrice = TaxCalculator.GoodwillSavings(modifiedProject.Partners, _illustrationPage.Options.SelectedPlanningOption,
-                _illustrationPage.Options.CompareGoodwillWithSalaryOrDividend, modifiedProject.ERelief, modifiedProject.GWill, _illustrationPage.HMRC);
-            double goodwillNewPrice = TaxCalculator.GoodwillAdditionalInvestment(goodwillCurrentPrice, _illustrationPage.Options);
+            double goodwillSaving = TaxCalculator.GoodwillSavings(project.Partners, _illustrationPage.Options.SelectedPlanningOption,
+                _illustrationPage.Options.CompareGoodwillWithSalaryOrDividend, project.ERelief, project.GWill, _illustrationPage.HMRC);
+            double goodwillAdditionalInvestment = TaxCalculator.GoodwillAdditionalInvestment(goodwillSaving, _illustrationPage.Options);
             // Passing null as the previous levels makes GetServiceLevels restore the selection
             // from the saved tier name.
             UI.Begin("Pricing - " + _clientPage.UITitle + " - " + _illustrationPage.UIIllustrationDate, _countryInfo.CurrencySymbol, GetServiceLevels(_illustrationPage.AddSolicitor, null), _illustrationPage.AddSolicitor,
-                profit, requiredIncome, _savedAmount, showGoodwillPricing, originalGoodwill, goodwillCurrentPrice, goodwillNewPrice, _illustrationPage.Options.SelectedPlanningOption, !_illustrationPage.ReadOnly,
+                profit, requiredIncome, _savedAmount, showGoodwillPricing, originalGoodwill, goodwillSaving, goodwillAdditionalInvestment, _illustrationPage.Options.SelectedPlanningOption, !_illustrationPage.ReadOnly,
                 ServiceLevelUpdater);
 
 
