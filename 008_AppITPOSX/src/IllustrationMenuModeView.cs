@@ -277,7 +277,7 @@ namespace App.ITP.OSX
 
 				if(menuCell != null)
 				{
-					menuCell.Populate (_panels[i].ButtonTitle, ImageByIndex (_panels[i].ButtonTitle), GetType().Assembly);
+					menuCell.Populate (_panels[i].ButtonTitle, ImageByTitle (_panels[i].ButtonTitle), GetType().Assembly);
 					menuCell.Tag = i;
 					// The handler is detached and reattached on every populate, so a second Begin
 					// still makes one click call PanelSelected once.
@@ -364,7 +364,7 @@ namespace App.ITP.OSX
 		/// The resource name is built from the panel title, so "Quote" becomes
 		/// "App.ITP.OSX.Resources.Quote.png". A title must match an embedded image name exactly.
 		/// </summary>
-		private string ImageByIndex (string title)
+		private string ImageByTitle (string title)
 		{
 			return "App.ITP.OSX.Resources." + title + ".png";
 		}
