@@ -250,7 +250,7 @@ namespace App.ITP.Common.TaxCalculations
         double ClassIEmployersNIC(double rincome, HMRCYear options, double goodwillSalary = 0, double existingIncomeClassINIC = 0);
 
         /// <summary>
-        /// Class 1A NIC on the car benefit applies only when the car flag inco is set.
+        /// Employer NIC on salary, plus the car benefit only when the car flag inco is set.
         /// </summary>
         double ClassIAEmployersNIC(double salary, bool inco, double carBIK, HMRCYear options, double existingClassIEmployersNIC = 0);
 
