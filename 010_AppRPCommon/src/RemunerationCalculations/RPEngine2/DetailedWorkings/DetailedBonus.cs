@@ -130,10 +130,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
         /// </summary>
         private ReplacementField[] CreateDirectorFields(Director director, int index, out double e54, out double e56, out double e58)
         {
-            // Mainly for returning result for summary section, nothing else
-            double totalPensionSACs = 0;
-            // Must run before e54 is computed, since it supplies totalPensionSACs.
-            List<ReplacementField> before = GenerateBeforeTaxFields(director, out totalPensionSACs);
+            // The income tax on salary and other income before the bonus
+            double taxBeforeBonus = 0;
+            // Must run before e54 is computed, since it supplies taxBeforeBonus.
+            List<ReplacementField> before = GenerateBeforeTaxFields(director, out taxBeforeBonus);
 
             // The gross bonus
             double c11 = _formulas.GrossBonus(director, Page.Distribute);
@@ -180,9 +180,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
             // Which leaves c54, Additional PDF of income tax
 
             double total = d66;
-            // Pension salary sacrifice amounts from the before-tax section reduce the extra income
-            // tax shown, so e54 can go below d66 and even below zero.
-            e54 = total - totalPensionSACs;
+            // The tax already due on salary and other income before the bonus is taken off, so e54
+            // is only the extra income tax the bonus causes.
+            e54 = total - taxBeforeBonus;
 
             // Additional employees NIC
             e56 = _formulas.CalExtraEmployeeNIC(director);
