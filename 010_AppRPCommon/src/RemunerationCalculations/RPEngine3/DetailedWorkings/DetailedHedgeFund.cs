@@ -147,9 +147,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 		private ReplacementField[] CreateDirectorFields(Director director, int index
 			, out double personalTaxOnAlphaIndexTrades, out double extraIncomeTax, out double netAmountTheyReceive)
 		{
-			double personalAllowanceAmount = 0.0;
+			double taxBeforeHedgeFund = 0.0;
 
-			List<ReplacementField> fields = GenerateBeforeTaxFields(director, out personalAllowanceAmount);
+			List<ReplacementField> fields = GenerateBeforeTaxFields(director, out taxBeforeHedgeFund);
 
 
 			string sectionTitle = (index == 0) ? "Personal tax liabilities on Alpha Index trades" : "";
@@ -261,9 +261,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			double thirdPartyPersonalfees = CalThirdPartyPersonalFee(director, availableDistribution);
 
-			// Tax already charged in the earlier figures, through personalAllowanceAmount, is
+			// Tax already charged in the earlier figures, through taxBeforeHedgeFund, is
 			// subtracted here, so this shows only the extra tax this distribution causes.
-			double E54 = netTotal - personalAllowanceAmount;
+			double E54 = netTotal - taxBeforeHedgeFund;
 
 			personalTaxOnAlphaIndexTrades = E54;
 

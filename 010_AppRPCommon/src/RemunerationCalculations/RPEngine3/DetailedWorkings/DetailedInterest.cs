@@ -144,9 +144,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 		private ReplacementField[] CreateDirectorFields(Director director, int index
 			, out double personalTaxOnInterest, out double netAmountTheyReceive)
 		{
-			double personalAllowanceAmount = 0.0;
+			double taxBeforeInterest = 0.0;
 
-			List<ReplacementField> fields = GenerateBeforeTaxFields(director, out personalAllowanceAmount);
+			List<ReplacementField> fields = GenerateBeforeTaxFields(director, out taxBeforeInterest);
 
 
 
@@ -249,9 +249,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			netTotal = basicTaxAmount + higherTaxAmount + addTaxAmount;
 
-			// Only the extra tax above what personalAllowanceAmount already covers is counted
+			// Only the extra tax above what taxBeforeInterest already covers is counted
 			// against this interest.
-			double E54 = netTotal - personalAllowanceAmount;
+			double E54 = netTotal - taxBeforeInterest;
 
 			personalTaxOnInterest = E54;
 
