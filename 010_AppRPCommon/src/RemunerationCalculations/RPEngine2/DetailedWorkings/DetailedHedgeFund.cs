@@ -32,13 +32,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
             foreach(Director d in Page.DataEntry.Directors)
             {
                 double extraTaxLiabilities = 0;
-                double extraTaxIncome = 0;
+                double thirdPartyFee = 0;
                 double netPersonal = 0;
-                ReplacementField[] directorFields = CreateDirectorFields(d, count, out extraTaxLiabilities, out extraTaxIncome, out netPersonal);
+                ReplacementField[] directorFields = CreateDirectorFields(d, count, out extraTaxLiabilities, out thirdPartyFee, out netPersonal);
                 result[1 + count] = directorFields;
                 // Order matters: CreateSummaryFields reads index 0 as extra tax, 1 as third-party
                 // fee and 2 as net received.
-                sumArr[count] = new double[] { extraTaxLiabilities, extraTaxIncome, netPersonal };
+                sumArr[count] = new double[] { extraTaxLiabilities, thirdPartyFee, netPersonal };
                 count++;
             }
 

@@ -37,16 +37,16 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			foreach (Director director in Page.DataEntry.Directors)
 			{
-				double personalTaxOnAlphaIndexTrades, extraIncomeTax, netAmountTheyReceive;
+				double personalTaxOnAlphaIndexTrades, thirdPartyFees, netAmountTheyReceive;
 
 				ReplacementField[] fields = CreateDirectorFields(director, count
-					, out personalTaxOnAlphaIndexTrades, out extraIncomeTax, out netAmountTheyReceive);
+					, out personalTaxOnAlphaIndexTrades, out thirdPartyFees, out netAmountTheyReceive);
 
 				datas[1 + count] = fields;
 
 				// Summary rows keep the order tax, fees, net receipt; CreateSummaryFields reads
 				// them back by that position.
-				summaries[count] = new double[] { personalTaxOnAlphaIndexTrades, extraIncomeTax, netAmountTheyReceive };
+				summaries[count] = new double[] { personalTaxOnAlphaIndexTrades, thirdPartyFees, netAmountTheyReceive };
 
 				count++;
 			}
@@ -145,7 +145,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 
 		private ReplacementField[] CreateDirectorFields(Director director, int index
-			, out double personalTaxOnAlphaIndexTrades, out double extraIncomeTax, out double netAmountTheyReceive)
+			, out double personalTaxOnAlphaIndexTrades, out double thirdPartyFees, out double netAmountTheyReceive)
 		{
 			double taxBeforeHedgeFund = 0.0;
 
@@ -267,7 +267,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			personalTaxOnAlphaIndexTrades = E54;
 
-			extraIncomeTax = thirdPartyPersonalfees;
+			thirdPartyFees = thirdPartyPersonalfees;
 
 			// The net receipt is the owner's share, not grossAmount, less the extra tax and the
 			// fees.
@@ -322,7 +322,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 
 			double totalpersonalTaxOnAlphaIndexTrades = 0.0;
-			double toalextraIncomeTax = 0.0;
+			double totalThirdPartyFees = 0.0;
 			double totalnetAmountTheyReceive = 0.0;
 
 			for (int i = 0; i < Page.DataEntry.Directors.Length; i++)
@@ -338,7 +338,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 						double personalTaxOnAlphaIndexTrades = summaries[i][0];
 
-						double extraIncomeTax = summaries[i][1];
+						double thirdPartyFees = summaries[i][1];
 
 						double netAmountTheyReceive = summaries[i][2];
 
@@ -346,14 +346,14 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 						table[i + 1, 1] = new TableReplacementFieldSectionCell(Format(personalTaxOnAlphaIndexTrades), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
 
-						table[i + 1, 2] = new TableReplacementFieldSectionCell(Format(extraIncomeTax), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
+						table[i + 1, 2] = new TableReplacementFieldSectionCell(Format(thirdPartyFees), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
 
 						table[i + 1, 3] = new TableReplacementFieldSectionCell(Format(netAmountTheyReceive), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
 
 
 						totalpersonalTaxOnAlphaIndexTrades += personalTaxOnAlphaIndexTrades;
 
-						toalextraIncomeTax += extraIncomeTax;
+						totalThirdPartyFees += thirdPartyFees;
 
 						totalnetAmountTheyReceive += netAmountTheyReceive;
 					}
@@ -364,7 +364,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			table[Page.Directors + 1, 1] = new TableReplacementFieldSectionCell(Format(totalpersonalTaxOnAlphaIndexTrades), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
 
-			table[Page.Directors + 1, 2] = new TableReplacementFieldSectionCell(Format(toalextraIncomeTax), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
+			table[Page.Directors + 1, 2] = new TableReplacementFieldSectionCell(Format(totalThirdPartyFees), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
 
 			table[Page.Directors + 1, 3] = new TableReplacementFieldSectionCell(Format(totalnetAmountTheyReceive), true, TableReplacementFieldSectionCell.CellAlignment.Center, TintColor);
 
