@@ -54,21 +54,20 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
 
         private ReplacementField[] CreateMasterFields()
         {
-            // The bonus for the year (for all directors)
+            // Profit before the directors' salaries
             double f13e6 = _formulas.PBDS1();
-            // less: Net addition to DLAs in the accounting year
+            // less: Salaries already paid to all directors
             double f13e7 = -_formulas.LDS1();
-            // less: Net addition to Employees Loans in the accounting year
+            // less: Employer's NIC already paid on those salaries
             double f13e8 = -_formulas.LENW1();
             // sum part one
             double f13e9 = f13e6 + f13e7 + f13e8;
-            // less: Director Loans before the year
+            // less: The bonus (for all directors)
             double f13e11 = -_formulas.LB2(-1);
-            // less: Employees Loans before the year
+            // less: Employer's NIC on the bonus
             double f13e12 = -_formulas.LEN2();
-            // Profit left for corporation tax after loans are taken out: bonus less the year's
-            // loan additions and the loans brought forward. The LB2 argument -1 is passed as it
-            // stands.
+            // Profit left for corporation tax after the salaries, the bonus and the employer's NIC
+            // on both are taken out. The LB2 argument -1 totals every director.
             double f13e13 = f13e9 + f13e11 + f13e12;
 
             // Working out CT
