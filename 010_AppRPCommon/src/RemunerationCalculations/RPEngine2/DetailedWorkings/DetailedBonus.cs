@@ -71,24 +71,24 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
             double f13e13 = f13e9 + f13e11 + f13e12;
 
             // Working out CT
-            double bonusTaxSmall = Math.Min(f13e13, Page.CTProfitSmall);
+            double profitSmall = Math.Min(f13e13, Page.CTProfitSmall);
             // Marginal band is the slice of profit between CTProfitSmall and CTProfitBig, clamped
             // to zero below and to the band width above. Example with limits 50000 and 250000:
             // profit 300000 gives 50000 small, 200000 marginal and 50000 high. The three slices
             // always add back to f13e13 when it is non-negative.
-            double bonusTaxMR = Math.Min(Math.Max(f13e13 - Page.CTProfitSmall, 0), Page.CTProfitBig - Page.CTProfitSmall);
-            // Negative or zero profit leaves both upper slices at zero, but bonusTaxSmall keeps
+            double profitMR = Math.Min(Math.Max(f13e13 - Page.CTProfitSmall, 0), Page.CTProfitBig - Page.CTProfitSmall);
+            // Negative or zero profit leaves both upper slices at zero, but profitSmall keeps
             // the negative value, so the small-rate liability can come out negative.
-            double bonusTaxHigh = Math.Max(f13e13 - Page.CTProfitBig, 0);
-            double f13i10 = bonusTaxSmall + bonusTaxMR + bonusTaxHigh;
+            double profitHigh = Math.Max(f13e13 - Page.CTProfitBig, 0);
+            double f13i10 = profitSmall + profitMR + profitHigh;
 
             double ctSmallrate = Page.CTSmall;
             double mrRate = Page.MRTaxRate;
             double ctFullRate = Page.CTFull;
 
-            double smallLiability = bonusTaxSmall * ctSmallrate;
-            double mrLiability = bonusTaxMR * mrRate;
-            double highLiability = bonusTaxHigh * ctFullRate;
+            double smallLiability = profitSmall * ctSmallrate;
+            double mrLiability = profitMR * mrRate;
+            double highLiability = profitHigh * ctFullRate;
             double l15 = smallLiability + mrLiability + highLiability;
             // summary fields
             double f13e15 = -l15;
@@ -109,9 +109,9 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
                 new ReplacementField("<Formulas13E15>", false, new ParaReplacementFieldSection("", Format(f13e15)) ),
                 new ReplacementField("<Formulas13E16>", false, new ParaReplacementFieldSection("", Format(f13e16)) ),
                 new ReplacementField("<currency>", false, new ParaReplacementFieldSection("", CurrencySymbol) ),
-                new ReplacementField("<Formulas13I6>", false, new ParaReplacementFieldSection("", Format(bonusTaxSmall)) ),
-                new ReplacementField("<Formulas13I7>", false, new ParaReplacementFieldSection("", Format(bonusTaxMR)) ),
-                new ReplacementField("<Formulas13I8>", false, new ParaReplacementFieldSection("", Format(bonusTaxHigh)) ),
+                new ReplacementField("<Formulas13I6>", false, new ParaReplacementFieldSection("", Format(profitSmall)) ),
+                new ReplacementField("<Formulas13I7>", false, new ParaReplacementFieldSection("", Format(profitMR)) ),
+                new ReplacementField("<Formulas13I8>", false, new ParaReplacementFieldSection("", Format(profitHigh)) ),
                 new ReplacementField("<Formulas13I10>", false, new ParaReplacementFieldSection("", Format(f13i10)) ),
                 new ReplacementField("<Formulas13K6>", false, new ParaReplacementFieldSection("", FormatPercent(ctSmallrate)) ),
                 new ReplacementField("<Formulas13K7>", false, new ParaReplacementFieldSection("", FormatPercent(mrRate)) ),
