@@ -272,7 +272,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine1.DetailedWorkings
 			table[0, 3] = new TableReplacementFieldSectionCell("Net amount personally receive", true, TableReplacementFieldSectionCell.CellAlignment.Right);
 			// Only the figure cells and the totals row are tinted; the director name cells are
 			// not.
-			Color tintColor = new Color(80, 129, 63, 1);
+			Color tintColor = TintColor;
 
 			double grandIncome = 0;
 			double grandContribution = 0;

@@ -224,7 +224,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.DetailedWorkings
             summary[0, 3] = new TableReplacementFieldSectionCell("Net amount personally receive", true, TableReplacementFieldSectionCell.CellAlignment.Centre);
 
             // Color for total cells
-            Color c = new Color(80, 129, 63, 1);
+            Color c = TintColor;
             double totalTax = 0;
             double totalNICs = 0;
             double totalNeats = 0;

@@ -200,7 +200,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
             table[0, 2] = new TableReplacementFieldSectionCell("Extra employees NIC", true, TableReplacementFieldSectionCell.CellAlignment.Right);
             table[0, 3] = new TableReplacementFieldSectionCell("Net amount personally receive", true, TableReplacementFieldSectionCell.CellAlignment.Right);
 
-            Color backgroundColor = new Color(80, 129, 63, 1);
+            Color backgroundColor = TintColor;
             double totalBonus = 0;
             double totalExtraTax = 0;
             double totalNet = 0;
