@@ -111,7 +111,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
       foreach (Director director in Page.DataEntry.Directors)
       {
           double td = 0;
-          double x = (double)(director.GetPercentageOfShares() * pd);
+          double x = director.GetPercentageOfShares() * pd;
 
           double y = 0;
 

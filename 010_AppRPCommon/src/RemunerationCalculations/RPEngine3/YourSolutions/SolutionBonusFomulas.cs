@@ -120,7 +120,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
             {
                 //Gross bonus
                 double tmpDividend = 0;
-                double dividend = director.GetPercentageOfShares() * (double)distibute;
+                double dividend = director.GetPercentageOfShares() * distibute;
                 double extraERNIC = 0;
                 if (!Page.DataEntry.GrossDistribution)
                 {
@@ -239,7 +239,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                 //add bonus
                 double distibute = this.Page.Distribute;
                 double fSalaryEE = 0;
-                double dividend = director.GetPercentageOfShares() * (double)distibute;
+                double dividend = director.GetPercentageOfShares() * distibute;
                 double extraERNIC = 0;
                 if (!Page.DataEntry.GrossDistribution)
                 {
@@ -356,7 +356,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
             //add bonus
             double distibute = this.Page.Distribute;
             double fSalaryEE = 0;
-            double dividend = director.GetPercentageOfShares() * (double)distibute;
+            double dividend = director.GetPercentageOfShares() * distibute;
             double extraERNIC = 0;
             if (!Page.DataEntry.GrossDistribution)
             {
@@ -471,7 +471,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
 
         internal double GrossBonus(Externals.Director director, double distibute)
         {
-            double dividend = director.GetPercentageOfShares() * (double)distibute;
+            double dividend = director.GetPercentageOfShares() * distibute;
             if (Page.DataEntry.GrossDistribution)
             {
                 return dividend;
