@@ -119,14 +119,14 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
             foreach (var director in this.Page.DataEntry.Directors)
             {
                 //Gross bonus
-                double tmpDividend = 0;
-                double dividend = director.GetPercentageOfShares() * distibute;
+                double grossBonus = 0;
+                double share = director.GetPercentageOfShares() * distibute;
                 double extraERNIC = 0;
                 if (!Page.DataEntry.GrossDistribution)
                 {
-                    if (dividend + director.SalaryAlreadyPaid <= Page.ERSlower)
+                    if (share + director.SalaryAlreadyPaid <= Page.ERSlower)
                     {
-                        tmpDividend = dividend;
+                        grossBonus = share;
                     }
                     else
                     {
@@ -140,12 +140,12 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                         }
                         // Uses the same gross-up as LB2 but without rounding, so the two results
                         // can differ by about a pound.
-                        tmpDividend = (dividend + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower - director.SalaryAlreadyPaid;
+                        grossBonus = (share + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower - director.SalaryAlreadyPaid;
                     }
                 }
                 else
                 {
-                    tmpDividend = dividend;
+                    grossBonus = share;
                     if (director.SalaryAlreadyPaid <= Page.ERSlower)
                     {
                         extraERNIC = 0;
@@ -157,7 +157,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                 }
 
                 double tmpNand = 0;
-                tmpNand = director.SalaryAlreadyPaid + tmpDividend;
+                tmpNand = director.SalaryAlreadyPaid + grossBonus;
                 if (tmpNand <= Page.ERSlower)
                 {
                     tmp -= (Convert.ToInt32(extraERNIC));
@@ -239,13 +239,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                 //add bonus
                 double distibute = this.Page.Distribute;
                 double fSalaryEE = 0;
-                double dividend = director.GetPercentageOfShares() * distibute;
+                double share = director.GetPercentageOfShares() * distibute;
                 double extraERNIC = 0;
                 if (!Page.DataEntry.GrossDistribution)
                 {
-                    if (dividend + director.SalaryAlreadyPaid <= Page.ERSlower)
+                    if (share + director.SalaryAlreadyPaid <= Page.ERSlower)
                     {
-                        fSalaryEE = dividend + director.SalaryAlreadyPaid;
+                        fSalaryEE = share + director.SalaryAlreadyPaid;
                     }
                     else
                     {
@@ -258,12 +258,12 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                             extraERNIC = (director.SalaryAlreadyPaid - Page.ERSlower) * Page.ERSrate;
                         }
 
-                        fSalaryEE = (dividend + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower;
+                        fSalaryEE = (share + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower;
                     }
                 }
                 else
                 {
-                    fSalaryEE = dividend;
+                    fSalaryEE = share;
                 }
 
                 double tmpNand = 1;
@@ -356,13 +356,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
             //add bonus
             double distibute = this.Page.Distribute;
             double fSalaryEE = 0;
-            double dividend = director.GetPercentageOfShares() * distibute;
+            double share = director.GetPercentageOfShares() * distibute;
             double extraERNIC = 0;
             if (!Page.DataEntry.GrossDistribution)
             {
-                if (dividend + director.SalaryAlreadyPaid <= Page.ERSlower)
+                if (share + director.SalaryAlreadyPaid <= Page.ERSlower)
                 {
-                    fSalaryEE = dividend + director.SalaryAlreadyPaid;
+                    fSalaryEE = share + director.SalaryAlreadyPaid;
                 }
                 else
                 {
@@ -374,12 +374,12 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                     {
                         extraERNIC = (director.SalaryAlreadyPaid - Page.ERSlower) * Page.ERSrate;
                     }
-                    fSalaryEE = (dividend + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower;
+                    fSalaryEE = (share + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower;
                 }
             }
             else
             {
-                fSalaryEE = dividend;
+                fSalaryEE = share;
             }
 
             double tmp1 = 1;
@@ -471,13 +471,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
 
         internal double GrossBonus(Externals.Director director, double distibute)
         {
-            double dividend = director.GetPercentageOfShares() * distibute;
+            double share = director.GetPercentageOfShares() * distibute;
             if (Page.DataEntry.GrossDistribution)
             {
-                return dividend;
+                return share;
             }
 
-            double tmpDividend = 0;
+            double grossBonus = 0;
             double extraERNIC = 0;
             if (director.SalaryAlreadyPaid <= Page.ERSlower)
             {
@@ -488,15 +488,15 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions
                 extraERNIC = (director.SalaryAlreadyPaid - Page.ERSlower) * Page.ERSrate;
             }
             // Below the threshold no employer NIC applies, so the whole share is bonus.
-            if (dividend + director.SalaryAlreadyPaid <= Page.ERSlower)
+            if (share + director.SalaryAlreadyPaid <= Page.ERSlower)
             {
-                tmpDividend = dividend;
+                grossBonus = share;
             }
             else
             {
-                tmpDividend = (dividend + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower - director.SalaryAlreadyPaid;
+                grossBonus = (share + director.SalaryAlreadyPaid + extraERNIC - Page.ERSlower) / (1 + Page.ERSrate) + Page.ERSlower - director.SalaryAlreadyPaid;
             }
-            return tmpDividend;
+            return grossBonus;
         }
 
         internal double ETROE2()
