@@ -49,25 +49,25 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
         internal double NAR2()
         {
             // net amount received
-            double notOTE = Page.Bonus;
+            double bonus = Page.Bonus;
             // A zero or negative bonus gives no net amount, whatever else the page holds.
-            if (notOTE <= 0)
+            if (bonus <= 0)
             {
                 return 0;
             }
-            double additioananRequired = 0;
+            double netAmount = 0;
 
             if (!Page.DataEntry.GrossDistribution)
             {
                 // Employee NIC is rounded to whole pounds with Convert.ToInt32, which rounds
                 // halves to even; income tax is not rounded here.
-                additioananRequired = (GrossBonusTotal(notOTE) - Convert.ToInt32(this.EEN2()) - this.EIT2());
+                netAmount = (GrossBonusTotal(bonus) - Convert.ToInt32(this.EEN2()) - this.EIT2());
             }
             else
             {
-                additioananRequired = (notOTE - Convert.ToInt32(this.EEN2()) - this.EIT2());
+                netAmount = (bonus - Convert.ToInt32(this.EEN2()) - this.EIT2());
             }
-            return additioananRequired;
+            return netAmount;
         }
 
         /// <summary>
@@ -161,14 +161,14 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
         internal double LB2(int zval = -1)
         {
             double lessBonus = 0;
-            int notota = (int) Math.Round(Page.Bonus);
+            int bonus = (int) Math.Round(Page.Bonus);
             int counter = -1;
             foreach (Director director in Page.DataEntry.Directors)
             {
                 counter++;
                 double toberemoved = 0;
 
-                double bonusShare = director.GetPercentageOfShares()*notota;
+                double bonusShare = director.GetPercentageOfShares()*bonus;
 
                 if (!Page.DataEntry.GrossDistribution)
                 {
@@ -236,13 +236,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
         internal int LEN2()
         {
             int lessEmployersNIC = 0;
-            double notota = Page.Bonus;
+            double bonus = Page.Bonus;
             foreach (Director director in Page.DataEntry.Directors)
             {
                 double toberemoved = 0;
 
                 double erSalaryFormula = 0;
-                double bonusShare = director.GetPercentageOfShares()*notota;
+                double bonusShare = director.GetPercentageOfShares()*bonus;
                 if (!Page.DataEntry.GrossDistribution)
                 {
                     if (bonusShare + director.SalaryAlreadyPaid <= Page.ERSlower)
@@ -279,18 +279,18 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                 }
 
 
-                double lessAmountOfDammageCaused = 0;
-                lessAmountOfDammageCaused = director.SalaryAlreadyPaid + toberemoved;
+                double totalPay = 0;
+                totalPay = director.SalaryAlreadyPaid + toberemoved;
                 // When salary plus bonus is still at or under the threshold the NIC on salary is
                 // taken off; that is zero here, since the salary is then also under the threshold.
-                if (lessAmountOfDammageCaused <= Page.ERSlower)
+                if (totalPay <= Page.ERSlower)
                 {
                     lessEmployersNIC -= Convert.ToInt32(erSalaryFormula);
                 }
                 else
                 {
                     lessEmployersNIC +=
-                        Convert.ToInt32((lessAmountOfDammageCaused - Page.ERSlower)*Page.ERSrate - erSalaryFormula);
+                        Convert.ToInt32((totalPay - Page.ERSlower)*Page.ERSrate - erSalaryFormula);
                 }
             }
             return lessEmployersNIC;
@@ -338,19 +338,19 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                     }
                 }
 
-                double notOTE = Page.Bonus;
+                double bonus = Page.Bonus;
                 double bonusShare;
-                double amountToBeDeducted = 0;
-                bonusShare = director.GetPercentageOfShares()*notOTE;
+                double totalPay = 0;
+                bonusShare = director.GetPercentageOfShares()*bonus;
 
                 double erSalaryFormula = 0;
                 if (!Page.DataEntry.GrossDistribution)
                 {
                     if (bonusShare + director.SalaryAlreadyPaid <= Page.ERSlower)
                     {
-                        // In the net case the salary is already in amountToBeDeducted; in the
+                        // In the net case the salary is already in totalPay; in the
                         // gross case it is added further down.
-                        amountToBeDeducted = bonusShare + director.SalaryAlreadyPaid;
+                        totalPay = bonusShare + director.SalaryAlreadyPaid;
                     }
                     else
                     {
@@ -364,13 +364,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                             erSalaryFormula = (director.SalaryAlreadyPaid - Page.ERSlower)*Page.ERSrate;
                         }
 
-                        amountToBeDeducted = ((bonusShare + director.SalaryAlreadyPaid + erSalaryFormula -
+                        totalPay = ((bonusShare + director.SalaryAlreadyPaid + erSalaryFormula -
                                                        Page.ERSlower)/(1 + Page.ERSrate)) + Page.ERSlower;
                     }
                 }
                 else
                 {
-                    amountToBeDeducted = bonusShare;
+                    totalPay = bonusShare;
                 }
 
                 double grossSalary = 1;
@@ -379,22 +379,22 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                 // Only the gross branch leaves out salary, so it is added here to get the total
                 // pay.
                 if (Page.DataEntry.GrossDistribution)
-                    amountToBeDeducted += grossSalary;
+                    totalPay += grossSalary;
 
                 int employeesNationalInsurance2 = 0;
 
-                if (amountToBeDeducted <= Page.EESprimary)
+                if (totalPay <= Page.EESprimary)
                 {
                     employeesNationalInsurance2 = 0;
                 }
                 else
                 {
-                    if (amountToBeDeducted <= Page.EESupper)
+                    if (totalPay <= Page.EESupper)
                     {
                         employeesNationalInsurance2 =
                             (int)
                             Math.Round(
-                                (amountToBeDeducted - Page.EESprimary)*Page.EESrate, 0);
+                                (totalPay - Page.EESprimary)*Page.EESrate, 0);
                     }
                     else
                     {
@@ -402,7 +402,7 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.CustomSolutionCal
                             (int)
                             Math.Round(
                                 (Page.EESupper - Page.EESprimary)*Page.EESrate +
-                                (amountToBeDeducted - Page.EESupper)*
+                                (totalPay - Page.EESupper)*
                                 Page.EEShigher, 0);
                     }
                 }
