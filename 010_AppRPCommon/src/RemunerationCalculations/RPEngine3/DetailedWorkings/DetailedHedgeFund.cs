@@ -160,15 +160,13 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			double grossAmount = availableDistribution * Page.PerContractVal;
 
-			double salary = director.SalaryAlreadyPaid + director.OtherTaxableIncome + grossAmount;
-
 			double taxableIncome = 0.0;
 
 			double netTotal = 0.0;
 
 			int round = 2;
 
-			double taxableIncomeTotal = salary;
+			double taxableIncomeTotal = director.SalaryAlreadyPaid + director.OtherTaxableIncome + grossAmount;
 
 
 

@@ -158,13 +158,11 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.DetailedWorkings
 
 			int round = 2;
 
-			double salary = director.SalaryAlreadyPaid + director.OtherTaxableIncome + availableDistribution;
-
 			double taxableIncome = 0.0;
 
 			double netTotal = 0.0;
 
-			double taxableIncomeTotal = salary;
+			double taxableIncomeTotal = director.SalaryAlreadyPaid + director.OtherTaxableIncome + availableDistribution;
 
 
 
