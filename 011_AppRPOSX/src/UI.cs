@@ -259,12 +259,11 @@ namespace App.RP.OSX
 			var teamplateSelectionPopup = new PopupListSelectorViewController();
 			teamplateSelectionPopup.Title = title;
 			teamplateSelectionPopup.Items = customOptions;
-			var popup = teamplateSelectionPopup;
-			popup.SetHeaderColor(Resources.Colors.APP_TINT);
+			teamplateSelectionPopup.SetHeaderColor(Resources.Colors.APP_TINT);
 
 			// Needs a root view controller whose view is in a window, so a mode must have been
 			// entered first.
-			var result = await popup.ShowAsync(_mainWindowController.RootViewController.View.Window);
+			var result = await teamplateSelectionPopup.ShowAsync(_mainWindowController.RootViewController.View.Window);
 
 			// A null result, taken here as the popup being dismissed without a choice, skips the
 			// callback.
