@@ -280,7 +280,7 @@ namespace App.RP.Common.Internals
             _lbInterestThirdDocumentID = new Lib.Common.OptionsTool.LabelRow { Label = "Working - Interest Third Template", AssociatedDocumentID = _quoteOptions.InterestThirdDocumentID, Enabled = _editable }; 
             // The row holds true when PaymentType is 0. CalQuoteOptions maps true back to 0 and
             // false to 1, so the pair round-trips.
-            _lbPaymentType = new Lib.Common.OptionsTool.GenericLabelRow<bool, string, string>("Payment Type", _quoteOptions.PaymentType == 0, "Standing Order", "Direct Debit") { Enabled = _editable };
+            _lbPaymentType = new Lib.Common.OptionsTool.GenericLabelRow<bool, string, string>("Payment Type", _quoteOptions.PaymentType == PaymentTypeId.DirectDebit, "Standing Order", "Direct Debit") { Enabled = _editable };
             _lbDirectDebitDocumentID = new Lib.Common.OptionsTool.LabelRow { Label = "Direct Debit Template", AssociatedDocumentID = _quoteOptions.DirectDebitDocumentID, Enabled = _editable };
             _lbStandingOrderDocumentID = new Lib.Common.OptionsTool.LabelRow { Label = "Standing Order Template", AssociatedDocumentID = _quoteOptions.StandingOrderDocumentID, Enabled = _editable };
             
@@ -515,7 +515,7 @@ namespace App.RP.Common.Internals
             qo.InterestThirdDocumentID = _lbInterestThirdDocumentID.AssociatedDocumentID.Value;
             qo.DirectDebitDocumentID = _lbDirectDebitDocumentID.AssociatedDocumentID.Value;
             qo.StandingOrderDocumentID = _lbStandingOrderDocumentID.AssociatedDocumentID.Value;
-            qo.PaymentType = _lbPaymentType.Value ? 0 : 1;
+            qo.PaymentType = _lbPaymentType.Value ? PaymentTypeId.DirectDebit : PaymentTypeId.StandingOrder;
             // Categories are rebuilt from the edited sections, so Order values follow the
             // on-screen position, not the values that were loaded.
             qo.OptionsExtraCategories = ConvertOptionExtraCategories(_pageOptionalExtras);
