@@ -105,21 +105,21 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
 
         public double CalAllowance(Director director)
         {
-            double currentAllowance = CalDividendGross(director);
-            double currentAllowanceIncome = Math.Round(director.SalaryAlreadyPaid + director.OtherTaxableIncome + currentAllowance, 0);
+            double dividendGross = CalDividendGross(director);
+            double incomeWithDividend = Math.Round(director.SalaryAlreadyPaid + director.OtherTaxableIncome + dividendGross, 0);
 
             double i;
             // Below AllAdd the full allowance applies; above it the allowance falls by 1 for every
             // 2 of income until it reaches zero.
-            if (currentAllowanceIncome < Page.AllAdd)
+            if (incomeWithDividend < Page.AllAdd)
             {
                 i = Page.ITPA;
             }
             else
             {
-                if ((currentAllowanceIncome - Page.AllAdd) / 2 < Page.ITPA)
+                if ((incomeWithDividend - Page.AllAdd) / 2 < Page.ITPA)
                 {
-                    i = Page.ITPA - (currentAllowanceIncome - Page.AllAdd) / 2;
+                    i = Page.ITPA - (incomeWithDividend - Page.AllAdd) / 2;
                 }
                 else
                 {
@@ -138,10 +138,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine2.YourSolutions
             foreach (Director director in Page.DataEntry.Directors)
             {
                 double totalDividendGross = CalDividendGross(director);
-                double taxBand = CalAllowance(director);
+                double allowance = CalAllowance(director);
                 // Basic-band room left after salary, other income and the allowance, floored at
                 // zero.
-                double unusedBasicRateAllowance = (Page.ITHighBand - (director.SalaryAlreadyPaid + director.OtherTaxableIncome + taxBand));
+                double unusedBasicRateAllowance = (Page.ITHighBand - (director.SalaryAlreadyPaid + director.OtherTaxableIncome + allowance));
                 if (unusedBasicRateAllowance < 0) unusedBasicRateAllowance = 0;
 
                 double unusedHigherRateAllowance = 0;
