@@ -121,10 +121,10 @@ namespace App.RP.Common.RemunerationCalculations.RPEngine3.YourSolutions {
 			double total = 0.0;
 			foreach( Director director in Page.DataEntry.Directors ) {
 				double grossDividend = CalDividendGross( director );
-				double unusedBasicRateAllowance = CalAllowance( director );
+				double allowance = CalAllowance( director );
 				// Basic-band room left after salary and other income, never below zero. Because
 				// the allowance is negative, it widens the room.
-				double D69 = Page.ITHighBand - (director.SalaryAlreadyPaid + director.OtherTaxableIncome + unusedBasicRateAllowance);
+				double D69 = Page.ITHighBand - (director.SalaryAlreadyPaid + director.OtherTaxableIncome + allowance);
 				if( D69 < 0 ) //max
 					D69 = 0.0;
 				double unusedHigherRateAllowance = 0.0;//MIN(D70;I11)
