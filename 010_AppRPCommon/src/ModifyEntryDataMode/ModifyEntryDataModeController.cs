@@ -35,11 +35,11 @@ namespace App.RP.Common.ModifyEntryDataMode
 		
 		public override void Execute()
 		{
-			var translations = new DataEntry(_rpQuotePage.DataEntry);
+			var dataEntry = new DataEntry(_rpQuotePage.DataEntry);
 		    // Anything that is not a sole trader is treated as a partnership for the UI.
 		    bool isPartnership = !_isSoleTrader;
             string reportTitle = _isSoleTrader ? "Sole Trader" : "Partners";
-			UI.Begin("Data Entry", _rpQuotePage.QuoteNotAccepted, _countryInfoPage.CurrencySymbol, isPartnership, reportTitle, translations, UpdateProvider);
+			UI.Begin("Data Entry", _rpQuotePage.QuoteNotAccepted, _countryInfoPage.CurrencySymbol, isPartnership, reportTitle, dataEntry, UpdateProvider);
 		}
 		
 		private DataEntry UpdateProvider(DataEntry dataEntry)

@@ -233,8 +233,8 @@ namespace App.RP.Common.ModifyOptionsMode
 
 			if (path != null)
 			{
-				bool allSalaryCitizens;
-				IList<PriceOption> priceOptions = Calculator.Pricing(RPQuotePage, true, out allSalaryCitizens);
+				bool largeCompany;
+				IList<PriceOption> priceOptions = Calculator.Pricing(RPQuotePage, true, out largeCompany);
 				var fields = ReportFieldReplacer.YourSolutionsReplacementFields(_clientPage, AI, RPQuotePage, priceOptions, Calculator.GetCachedYourSolutions());
 				return _pdfTool.CreateDocument(title, new[] { new TemplateDocument(path, fields) }, false);
 			}
@@ -256,8 +256,8 @@ namespace App.RP.Common.ModifyOptionsMode
 
 			if (path != null)
 			{
-				bool allSalaryCitizens;
-				IList<PriceOption> priceOptions = Calculator.Pricing(RPQuotePage, true, out allSalaryCitizens);
+				bool largeCompany;
+				IList<PriceOption> priceOptions = Calculator.Pricing(RPQuotePage, true, out largeCompany);
 				var fields = ReportFieldReplacer.CustomSolutionReplacementFields(_clientPage, AI, RPQuotePage, priceOptions, Calculator.GetCachedYourSolutions(), Calculator.GetCustomSolutionStrategy().SolutionFormulas(RPQuotePage), Calculator.GetCustomSolutionStrategy().CachedNetAmounts);
 				return _pdfTool.CreateDocument(title, new[] { new TemplateDocument(path, fields) }, false);
 			}
