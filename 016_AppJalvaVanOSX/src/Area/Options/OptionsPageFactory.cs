@@ -446,9 +446,9 @@ namespace App.JalvaVan.OSX.Area.Options
 				new OptFieldViewModel[] {
 					new ConfirmActionFieldViewModel ("Please click below to print the price lists: ", () => 
 						ShowPrintOverlay("Print Price Lists", () => {
-						var pdf = default (string);
-						var title = controller.PrintPriceLists(out pdf);
-						return new Tuple<string, string> (title, pdf);
+						var error = default (string);
+						var pdf = controller.PrintPriceLists(out error);
+						return new Tuple<string, string> (pdf, error);
 					}))
 				});
 		}
@@ -459,9 +459,9 @@ namespace App.JalvaVan.OSX.Area.Options
 				new OptFieldViewModel[] {
 					new ConfirmActionFieldViewModel ("Please click below to print the workings: ", 
 						() => ShowPrintOverlay("Print Workings", () => {
-							var pdf = default (string);
-							var title = controller.PrintWorkings(out pdf);
-							return new Tuple<string, string>(title, pdf);
+							var error = default (string);
+							var pdf = controller.PrintWorkings(out error);
+							return new Tuple<string, string>(pdf, error);
 						}))
 				});
 		}
@@ -472,9 +472,9 @@ namespace App.JalvaVan.OSX.Area.Options
 				new OptFieldViewModel[] {
 					new ConfirmActionFieldViewModel ("Please click below to print the proposal: ",
 						() => ShowPrintOverlay("Print Proposal", () => {
-							var pdf = default (string);
-							var title = controller.PrintProposal(out pdf);
-							return new Tuple<string, string>(title, pdf);
+							var error = default (string);
+							var pdf = controller.PrintProposal(out error);
+							return new Tuple<string, string>(pdf, error);
 						}))
 				});
 		}
@@ -515,7 +515,7 @@ namespace App.JalvaVan.OSX.Area.Options
 			view.Show (mainWindow);
 		
 			var pdfPath = (string) null;
-			var reportTitle = (string) null;
+			var errorText = (string) null;
 			try { 
 				   // loadFile runs on a thread-pool thread, so the controller's print methods must
 				   // not touch AppKit; the continuation returns to the UI context because AppKit
@@ -527,16 +527,16 @@ namespace App.JalvaVan.OSX.Area.Options
 				   // The controller's print methods return the pdf path and give the error text
 				   // through their out parameter, so Item1 is the pdf path and Item2 the error.
 				   pdfPath = t.Item1; 
-				   reportTitle = t.Item2;
+				   errorText = t.Item2;
 			} catch (Exception) {
-				// Any failure in generation leaves pdfPath null and shows the error title instead
-				// of the report title.
-				reportTitle = Resources.Strings.TITLE_PDF_GENERATE_ERROR;
+				// Any failure in generation leaves pdfPath null and shows the generic error text
+				// instead of the controller's.
+				errorText = Resources.Strings.TITLE_PDF_GENERATE_ERROR;
 			}
 			// The popup may have been closed while generating; only a popup still showing is
 			// filled in.
 			if(view.IsShowwing ())
-				view.Setup (pdfPath, reportTitle);
+				view.Setup (pdfPath, errorText);
 		}
 
 		/// <summary>
