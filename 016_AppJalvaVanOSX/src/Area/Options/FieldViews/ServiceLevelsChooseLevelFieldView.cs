@@ -55,7 +55,8 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                 }
 
                 // SelectedIndex is reset to 0 first and then set from the first item marked
-                // Selected. With items present but none marked, FindIndex gives -1.
+                // Selected. With items present but none marked, FindIndex gives -1, which the
+                // manager's SelectedIndex clamps to 0.
                 ViewModel.SelectedIndex = 0;
                 if ( ViewModel.Items != null ) {
                     ViewModel.SelectedIndex = Array.FindIndex (ViewModel.Items, t => t.Selected);
@@ -64,7 +65,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                 TableView.Source = _source;
                 TableView.ColumnAutoresizingStyle = NSTableViewColumnAutoresizingStyle.Uniform;
                 TableView.ReloadData ();
-                // This selects the row found above, which is -1 when no item was marked Selected.
+                // This selects the row found above, which is 0 when no item was marked Selected.
                 TableView.SelectRow (ViewModel.SelectedIndex, byExtendingSelection: false);
             } finally {
                 _source.EnableSelectionChanged = true;
