@@ -27,8 +27,8 @@ namespace App.JalvaVan.Common.Externals
         public override bool Equals(object obj)
         {
             if (ReferenceEquals(null, obj) || GetType() != obj.GetType()) return false;
-            var orderItem = (OptionsAccountingDescription)obj;
-            var equals = orderItem.Id == Id;
+            var description = (OptionsAccountingDescription)obj;
+            var equals = description.Id == Id;
             return equals;
         }
 

@@ -29,8 +29,8 @@ namespace App.JalvaVan.Common.Externals
         public override bool Equals(object obj)
         {
             if (ReferenceEquals(null, obj) || GetType() != obj.GetType()) return false;
-            var orderItem = (OptionsAccountingSystem)obj;
-            var equals = orderItem.Id == Id;
+            var system = (OptionsAccountingSystem)obj;
+            var equals = system.Id == Id;
             return equals;
         }
 

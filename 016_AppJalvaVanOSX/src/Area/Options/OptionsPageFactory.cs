@@ -167,7 +167,7 @@ namespace App.JalvaVan.OSX.Area.Options
 				soTemplateDocument
 			});
 
-			OptFieldViewModel bankName, branchName, accountName, sortCode, accountNumber;
+			OptFieldViewModel bankName, branchAddress, accountName, sortCode, accountNumber;
 			if (canEditCompanyOptions) {
 				// Sales tax registration follows company-edit rights, so it is set for both
 				// branches before the editable check below.
@@ -178,9 +178,9 @@ namespace App.JalvaVan.OSX.Area.Options
 					options.GeneralBankName = obankName;
 					return value;
 				}, null, false, int.MaxValue);
-				branchName = new TextEditFieldViewModel ("Address of Branch", options.GeneralBankAddress, value => {
-					var obranchName = (string)value;
-					options.GeneralBankAddress = obranchName;
+				branchAddress = new TextEditFieldViewModel ("Address of Branch", options.GeneralBankAddress, value => {
+					var obranchAddress = (string)value;
+					options.GeneralBankAddress = obranchAddress;
 					return value;
 				}, null, false, int.MaxValue);
 				accountName = new TextEditFieldViewModel ("Account Name", options.GeneralBankAccountName, value => {
@@ -196,15 +196,15 @@ namespace App.JalvaVan.OSX.Area.Options
 					return value;
 				}, ConvertUtils.CanConvertToInt, true, 6);
 				accountNumber = new TextEditFieldViewModel ("Account Number", options.GeneralBankAccountNumber, value => {
-					var oaccountName = (string)value;
-					options.GeneralBankAccountNumber = oaccountName;
+					var oaccountNumber = (string)value;
+					options.GeneralBankAccountNumber = oaccountNumber;
 					return value;
 				}, ConvertUtils.CanConvertToInt, true, 8);
 			} else {
 				isSalesTaxRegistered.IsEnabled = false;
 
 				bankName = new ReadOnlyFieldViewModel ("Name of Bank", options.GeneralBankName);
-				branchName = new ReadOnlyFieldViewModel ("Address of Branch", options.GeneralBankAddress);
+				branchAddress = new ReadOnlyFieldViewModel ("Address of Branch", options.GeneralBankAddress);
 				accountName = new ReadOnlyFieldViewModel ("Account Name", options.GeneralBankAccountName);
 				sortCode = new ReadOnlyFieldViewModel ("Sort Code", options.GeneralBankSortCode);
 				accountNumber = new ReadOnlyFieldViewModel ("Account Number", options.GeneralBankAccountNumber);
@@ -213,7 +213,7 @@ namespace App.JalvaVan.OSX.Area.Options
 			fields.AddRange (new OptFieldViewModel[] {
 				new CategoryLabelFieldViewModel ("Bank Details"),
 				bankName,
-				branchName,
+				branchAddress,
 				new CategoryLabelFieldViewModel ("Bank Account Details"),
 				accountName,
 				sortCode,
