@@ -28,8 +28,7 @@ namespace App.JalvaVan.Common.Externals
         {
             if (ReferenceEquals(null, obj) || GetType() != obj.GetType()) return false;
             var description = (OptionsAccountingDescription)obj;
-            var equals = description.Id == Id;
-            return equals;
+            return description.Id == Id;
         }
 
         public override int GetHashCode()

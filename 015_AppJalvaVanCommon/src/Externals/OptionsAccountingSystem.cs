@@ -30,8 +30,7 @@ namespace App.JalvaVan.Common.Externals
         {
             if (ReferenceEquals(null, obj) || GetType() != obj.GetType()) return false;
             var system = (OptionsAccountingSystem)obj;
-            var equals = system.Id == Id;
-            return equals;
+            return system.Id == Id;
         }
 
         public override int GetHashCode()
