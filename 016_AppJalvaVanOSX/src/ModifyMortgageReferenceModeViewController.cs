@@ -232,8 +232,8 @@ namespace App.JalvaVan.OSX
 	
 		void UpdateLoanTextFields ()
 		{
-			TextFieldLoadAmount.StringValue = DisplayUtils.FormatPrice ((double)_project.AmountBorrowed);
-			TextFieldValueAmount.StringValue = DisplayUtils.FormatPrice ((double)_project.ValueOfProperty);
+			TextFieldLoadAmount.StringValue = DisplayUtils.FormatPrice (_project.AmountBorrowed);
+			TextFieldValueAmount.StringValue = DisplayUtils.FormatPrice (_project.ValueOfProperty);
 			double loanToValueRate = _project.LoanToValue ();
 			
 			// "N1" gives one decimal, so a rate of 75 shows as "75.0%".
