@@ -1021,7 +1021,7 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
         private string VerifyPhase1RestrictedCategoryExtraGroupExtraItemsNotAllowedToAddOrDeleteExtraItems(Options options)
         {
             // With "your business" allowed, restricted categories may gain or lose items.
-            string title = null;
+            string message = null;
             if (!_allowYourBusiness)
             {
                 OptionsExtraCategory extraCategoryLocation = null;
@@ -1033,14 +1033,14 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
                         break;
                     }
                 }
-                title = extraCategoryLocation != null ? $"You cannot add or delete items within '{extraCategoryLocation.Title}' because it is restricted." : null;
+                message = extraCategoryLocation != null ? $"You cannot add or delete items within '{extraCategoryLocation.Title}' because it is restricted." : null;
             }
-            return title;
+            return message;
         }
         //
         private string VerifyPhase1RestrictedCategoryExtraGroupExtraItemsNotAllowedToChangeType(Options options)
         {
-            string title = null;
+            string message = null;
             if (!_allowYourBusiness)
             {
                 OptionsExtraItem extraItemLocation = null;
@@ -1052,9 +1052,9 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
                         break;
                     }
                 }
-                title = extraItemLocation != null ? $"You cannot change the type of '{extraItemLocation.Name}' because it is restricted." : null;
+                message = extraItemLocation != null ? $"You cannot change the type of '{extraItemLocation.Name}' because it is restricted." : null;
             }
-            return title;
+            return message;
         }
         //
         private string VerifyPhase1RestrictedCategoryExtraGroupNotAllowedToBeDefault(Options options)
@@ -1091,7 +1091,7 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
         //
         private string VerifyPhase1RestrictedServiceLevelCollectionsNotAllowedToAddOrDeleteServiceLevels(Options options)
         {
-            string title = null;
+            string message = null;
             if (!_allowYourBusiness)
             {
                 OptionsServiceLevelCollection serviceLevelCollectionLocation = null;
@@ -1103,9 +1103,9 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
                         break;
                     }
                 }
-                title = serviceLevelCollectionLocation != null ? $"You cannot add or delete service levels within '{serviceLevelCollectionLocation.Name}' because it is restricted." : null;
+                message = serviceLevelCollectionLocation != null ? $"You cannot add or delete service levels within '{serviceLevelCollectionLocation.Name}' because it is restricted." : null;
             }
-            return title;
+            return message;
         }
         //
         private string VerifyPhase1RestrictedServiceLevelCollectionsCannotBeEmpty(Options options)
@@ -1191,9 +1191,9 @@ namespace App.JalvaVan.Common.ModifyOptionsMode
         //
         private string VerifyPhase2CannotDeleteSelectedTurnoverRange(Options options)
         {
-            bool turnoverRange = false;
-            if (_tuQuotePage != null && !string.IsNullOrEmpty(_tuQuotePage.YourBusinessTurnoverRangeId)) turnoverRange = ReturnRemainingObjects(_original.TurnoverRanges.ToList(), options.TurnoverRanges.ToList()).Any(r => r.Id == _tuQuotePage.YourBusinessTurnoverRangeId);
-            return turnoverRange ? "You cannot delete a turnover range that is selected within the quote." : null;
+            bool selectedTurnoverRangeDeleted = false;
+            if (_tuQuotePage != null && !string.IsNullOrEmpty(_tuQuotePage.YourBusinessTurnoverRangeId)) selectedTurnoverRangeDeleted = ReturnRemainingObjects(_original.TurnoverRanges.ToList(), options.TurnoverRanges.ToList()).Any(r => r.Id == _tuQuotePage.YourBusinessTurnoverRangeId);
+            return selectedTurnoverRangeDeleted ? "You cannot delete a turnover range that is selected within the quote." : null;
         }
         //
         private string VerifyPhase2CannotDeleteExtraItemIfSelectedOrBundled(Options options)
