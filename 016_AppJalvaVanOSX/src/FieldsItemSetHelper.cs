@@ -102,9 +102,8 @@ namespace App.JalvaVan.OSX
 			var textItem = item as TextSetItem;
 			if (textItem != null)
 			{
-				// Text items become entry fields, despite the name of the overload that builds
-				// them.
-				return CreateFieldForDateItem(textItem);
+				// Text items become entry fields.
+				return CreateFieldForTextItem(textItem);
 			}
 
 			return null;
@@ -188,15 +187,15 @@ namespace App.JalvaVan.OSX
 				{
 					return;
 				}
-				var bfield = (DateField)sender;
+				var dfield = (DateField)sender;
 				// Value is read without a null check, so raising DateTime with a null value throws
 				// here.
-				dateItem.Date = bfield.DateTime.Value;
+				dateItem.Date = dfield.DateTime.Value;
 			};
 			return field;
 		}
 
-		private static ViewModelField CreateFieldForDateItem(TextSetItem textItem)
+		private static ViewModelField CreateFieldForTextItem(TextSetItem textItem)
 		{
 			var field = new EntryField
 			{
@@ -212,8 +211,8 @@ namespace App.JalvaVan.OSX
 				{
 					return;
 				}
-				var bfield = (EntryField)sender;
-				textItem.Text = bfield.Value;
+				var efield = (EntryField)sender;
+				textItem.Text = efield.Value;
 			};
 			return field;
 		}

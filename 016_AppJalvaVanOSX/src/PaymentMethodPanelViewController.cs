@@ -42,8 +42,8 @@ namespace App.JalvaVan.OSX
         void TableViewSelectionDidChange (object sender, EventArgs e) {
             // Row 0 maps to Monthly and any other row, including -1 for no selection, maps to
             // UpFront.
-            var selectionDidChange = (PaymentMethod) (TableView.SelectedRow == 0 ? 0 : 1);
-            _selectionDidChangedAction (selectionDidChange);
+            var paymentMethod = (PaymentMethod) (TableView.SelectedRow == 0 ? 0 : 1);
+            _selectionDidChangedAction (paymentMethod);
         }
 
         public void Populate (PaymentMethod paymentMethod, bool editable) {
