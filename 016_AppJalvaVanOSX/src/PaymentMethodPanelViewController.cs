@@ -42,7 +42,7 @@ namespace App.JalvaVan.OSX
         void TableViewSelectionDidChange (object sender, EventArgs e) {
             // Row 0 maps to Monthly and any other row, including -1 for no selection, maps to
             // UpFront.
-            var paymentMethod = (PaymentMethod) (TableView.SelectedRow == 0 ? 0 : 1);
+            var paymentMethod = TableView.SelectedRow == 0 ? PaymentMethod.Monthly : PaymentMethod.UpFront;
             _selectionDidChangedAction (paymentMethod);
         }
 
