@@ -62,9 +62,9 @@ namespace App.JalvaVan.Common.ModifyMortgageReferenceMode
 
             }
 
-            var betweenDays = _tuQuotePage.QuoteOptions.InvestmentMonths;
+            var months = _tuQuotePage.QuoteOptions.InvestmentMonths;
             // Pluralises the month count, e.g. 1 gives "1 month" and 12 gives "12 months".
-            var note = "Your investment will be over " + betweenDays.ToString() + " month" + (betweenDays == 1 ? "" : "s");
+            var note = "Your investment will be over " + months.ToString() + " month" + (months == 1 ? "" : "s");
 
             // Editing is enabled only while the quote has not been accepted. The sales tax suffix
             // shows only for registered clients.

@@ -176,7 +176,7 @@ namespace App.JalvaVan.Common.ModifyYourTaxMode
 			// leaves the user's item choices alone.
 			if (!String.IsNullOrEmpty(this._yourTaxInternal.SelectedServiceLevelId) && this._yourTaxInternal.SelectedServiceLevelId != originalSelectedServiceLevelId)
 			{
-				bool oneOffDiscount = this._yourTaxInternal.ServiceLevels.Single(l => l.Id == this._yourTaxInternal.SelectedServiceLevelId).AllowItemSelection;
+				bool allowItemSelection = this._yourTaxInternal.ServiceLevels.Single(l => l.Id == this._yourTaxInternal.SelectedServiceLevelId).AllowItemSelection;
 				var setItems = new List<SetItem>();
 				foreach (SetItem setItem in yourTax.YourTaxSets.Where(s => this._yourTaxInternal.ExtraCategories.Where(c => !c.RestrictBundling).Select(c => c.Id).Contains(s.Id)).SelectMany(s => s.Items))
 				{
@@ -193,7 +193,7 @@ namespace App.JalvaVan.Common.ModifyYourTaxMode
 						if (bundledInServiceLevelIds.Contains(this._yourTaxInternal.SelectedServiceLevelId))
 						{
 							setItem.Selected = true;
-							setItem.Format = oneOffDiscount ? SetItem.SetItemFormat.Enabled : SetItem.SetItemFormat.Disabled;
+							setItem.Format = allowItemSelection ? SetItem.SetItemFormat.Enabled : SetItem.SetItemFormat.Disabled;
 							// Boolean items, numbers other than zero and options with a chosen id
 							// already carry a value. The remaining bundled items are queued so the
 							// UI can ask for a choice.

@@ -223,12 +223,12 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels {
 
 		void DoAdd () {
 			// Create view model
-			var newOptionsExtraCategory = CreateViewModel (new OptionsExtraCategory {
+			var newCategoryGroup = CreateViewModel (new OptionsExtraCategory {
 				Title = "New Category"
 			});
 
 			// Insert in category groups
-			CategoryGroups = CategoryGroups.AddNew (newOptionsExtraCategory);
+			CategoryGroups = CategoryGroups.AddNew (newCategoryGroup);
 			UpdateOptions ();
 		}
 		void MoveItemUp (CategoryGroupViewModel item) {
