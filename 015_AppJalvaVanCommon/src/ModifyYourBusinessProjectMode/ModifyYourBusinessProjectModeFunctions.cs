@@ -183,14 +183,14 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
 
         /// <summary>
         /// Base price before office discounts and the monthly surcharge. It is 0 when the first
-        /// section is incomplete, or when office use state 3 applies with discounts allowed, since
-        /// CalculatePriceFinal then uses the office value directly.
+        /// section is incomplete, or when office use state FinalFigure applies with discounts
+        /// allowed, since CalculatePriceFinal then uses the office value directly.
         /// </summary>
         private static double CalculatePriceBase(TUQuotePage tuQuotePage, string salaryId, bool allowDiscount)
         {
             var price = 0D;
             if (tuQuotePage.YourBusinessCheckFirstSectionComplete() &&
-                (tuQuotePage.YourBusinessOfficeUseState != 3 || !allowDiscount))
+                (tuQuotePage.YourBusinessOfficeUseState != (int)YourBusinessProject.OfficeUseStates.FinalFigure || !allowDiscount))
             {
                 var tradingEntity = tuQuotePage.YourBusinessGetTradingEntity(tuQuotePage.YourBusinessGetServiceLevel().ZeroBaseFigure);
                 var businessType =
@@ -274,16 +274,16 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
             var price = calculatePriceBaseResult;
             if (tuQuotePage.YourBusinessCheckFirstSectionComplete())
             {
-                if (tuQuotePage.YourBusinessOfficeUseState != 3 || !allowDiscount)
+                if (tuQuotePage.YourBusinessOfficeUseState != (int)YourBusinessProject.OfficeUseStates.FinalFigure || !allowDiscount)
                 {
-                    if (tuQuotePage.YourBusinessOfficeUseState == 1 && allowDiscount)
+                    if (tuQuotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.FixedDiscount && allowDiscount)
                     {
-                        // State 1 subtracts a fixed amount, which can take the price below zero.
+                        // FixedDiscount subtracts a fixed amount, which can take the price below zero.
                         price -= tuQuotePage.YourBusinessOfficeUseValue;
                     }
-                    else if (tuQuotePage.YourBusinessOfficeUseState == 2 && allowDiscount)
+                    else if (tuQuotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.Discount && allowDiscount)
                     {
-                        // State 2 subtracts a percentage, e.g. 1000 with 15 gives 850.
+                        // Discount subtracts a percentage, e.g. 1000 with 15 gives 850.
                         price *= (double) (100 - tuQuotePage.YourBusinessOfficeUseValue)/100;
                     }
                     if (monthlyNotUpfront)
@@ -295,7 +295,7 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
                 }
                 else
                 {
-                    // State 3 with discounts allowed replaces the price with the office value,
+                    // FinalFigure with discounts allowed replaces the price with the office value,
                     // still spread over months below.
                     price = tuQuotePage.YourBusinessOfficeUseValue;
                 }

@@ -407,24 +407,24 @@ namespace App.JalvaVan.Common.ProposalMode
                     cells.Add(new TableCell(currencySymbol + runningSum.ToString("0.00")));
                 }
 
-                // The office-use state picks the final adjustment: 3 replaces the sum outright, 1
-                // subtracts a fixed amount, and 2 applies a percentage reduction. Any other value
-                // leaves the sum unchanged.
-                if (tuQuotePage.YourBusinessOfficeUseState == 3)
+                // The office-use state picks the final adjustment: FinalFigure replaces the sum
+                // outright, FixedDiscount subtracts a fixed amount, and Discount applies a
+                // percentage reduction. Any other value leaves the sum unchanged.
+                if (tuQuotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.FinalFigure)
                 {
                     runningSum = tuQuotePage.YourBusinessOfficeUseValue;
                     cells.Add(new TableCell("Office Use Final Figure"));
                     cells.Add(new TableCell(_notApplicable));
                     cells.Add(new TableCell(currencySymbol + runningSum.ToString("0.00")));
                 }
-                else if (tuQuotePage.YourBusinessOfficeUseState == 1)
+                else if (tuQuotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.FixedDiscount)
                 {
                     runningSum -= tuQuotePage.YourBusinessOfficeUseValue;
                     cells.Add(new TableCell("Office Use Fixed Discount"));
                     cells.Add(new TableCell(currencySymbol + tuQuotePage.YourBusinessOfficeUseValue.ToString("0.00")));
                     cells.Add(new TableCell(currencySymbol + runningSum.ToString("0.00")));
                 }
-                else if (tuQuotePage.YourBusinessOfficeUseState == 2)
+                else if (tuQuotePage.YourBusinessOfficeUseState == (int)YourBusinessProject.OfficeUseStates.Discount)
                 {
                     // The percentage reduction here uses the office-use value directly as a
                     // percentage of the running sum.
