@@ -303,7 +303,7 @@ namespace App.JalvaVan.Common.ModifyYourBusinessProjectMode
                 {
                     // The monthly figure divides by the investment months, e.g. 892.5 over 12
                     // gives 74.375.
-                    price /= (double) tuQuotePage.QuoteOptions.InvestmentMonths;
+                    price /= tuQuotePage.QuoteOptions.InvestmentMonths;
                 }
             }
             return price;

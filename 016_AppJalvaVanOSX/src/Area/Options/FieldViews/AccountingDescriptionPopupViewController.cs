@@ -227,7 +227,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
                             // text that converts to an integer reaches this conversion.
                             var result = Convert.ToInt32(value);
                             itemModel.PriceModifier = result;
-                            return (object)result;
+                            return result;
                         }, 
                             ConvertUtils.CanConvertToInt,
                             false,

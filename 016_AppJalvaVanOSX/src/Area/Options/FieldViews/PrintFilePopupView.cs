@@ -138,7 +138,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
 		{
 			if (window.ContentView == null)
 				return;
-			var container = window.ContentView as NSView;
+			var container = window.ContentView;
 			if (container == null)
 				return;
 			// The popup fills the whole content view and resizes with it.
