@@ -501,21 +501,21 @@ namespace App.JalvaVan.OSX
 				return;
 			}
 
-			var viewModelFields1 = FieldsItemSetHelper.CreateField (this._project.BusinessType);
-			viewModelFields1 .Title = "Business Type";
+			var businessTypeField = FieldsItemSetHelper.CreateField (this._project.BusinessType);
+			businessTypeField .Title = "Business Type";
 
-			var viewModelFields2 = FieldsItemSetHelper.CreateField (this._project.AuditRiskType);
-			viewModelFields2.Title = "Audit Risk Type";
+			var auditRiskTypeField = FieldsItemSetHelper.CreateField (this._project.AuditRiskType);
+			auditRiskTypeField.Title = "Audit Risk Type";
 
-			var viewModelFields3 = FieldsItemSetHelper.CreateField (this._project.AccountingSystem);
-			viewModelFields3.Title = "Accounting System";
+			var accountingSystemField = FieldsItemSetHelper.CreateField (this._project.AccountingSystem);
+			accountingSystemField.Title = "Accounting System";
 
-			var viewModelFields4 = FieldsItemSetHelper.CreateField (this._project.TurnoverRange);
-			viewModelFields4.Title = "Turnover Range";
+			var turnoverRangeField = FieldsItemSetHelper.CreateField (this._project.TurnoverRange);
+			turnoverRangeField.Title = "Turnover Range";
 
-			var viewModelFields5 = FieldsItemSetHelper.CreateField (this._project.Description);
+			var descriptionField = FieldsItemSetHelper.CreateField (this._project.Description);
 
-			var viewModelFields6 = FieldsItemSetHelper.CreateField (this._project.YearEnd);
+			var yearEndField = FieldsItemSetHelper.CreateField (this._project.YearEnd);
 
 			List<ViewModelField> viewModelFields;
 
@@ -523,16 +523,16 @@ namespace App.JalvaVan.OSX
 			// then the four typed choices, then service levels.
 			viewModelFields = new List<ViewModelField> {
 				new HeaderField {Title = "Quote Basics"}, 
-				viewModelFields5,
+				descriptionField,
 				new StringField{ Title = "Trading Entity", Value = this._project.TradingEntity }, 
-				viewModelFields6, 
+				yearEndField, 
 				new StringField{ Title = "SIC 2007", Value = this._project.SIC2007 }
 			};
 
-			viewModelFields.Add (viewModelFields1);
-			viewModelFields.Add (viewModelFields2);
-			viewModelFields.Add (viewModelFields3);
-			viewModelFields.Add (viewModelFields4);
+			viewModelFields.Add (businessTypeField);
+			viewModelFields.Add (auditRiskTypeField);
+			viewModelFields.Add (accountingSystemField);
+			viewModelFields.Add (turnoverRangeField);
 
 			viewModelFields.Add (new SectionField{ Title = "Service Levels" }); 
 

@@ -233,16 +233,16 @@ namespace App.JalvaVan.OSX {
 
         protected override ViewModelField[] GetFirstPageFields() {
             // The first set must exist, because its fields start the first page.
-            var fields1 = FieldsItemSetHelper.CreateFields(_project.YourTaxSets[0]);
-            var fields2 = FieldsItemSetHelper.CreateFields(_project.ServiceLevels);
+            var firstSetFields = FieldsItemSetHelper.CreateFields(_project.YourTaxSets[0]);
+            var serviceLevelFields = FieldsItemSetHelper.CreateFields(_project.ServiceLevels);
             var tmps = new List<ViewModelField>();
-            var fieldDs = FieldsItemSetHelper.CreateField(_project.Description);
-            tmps.AddRange(fields1);
+            var descriptionField = FieldsItemSetHelper.CreateField(_project.Description);
+            tmps.AddRange(firstSetFields);
             // The description is inserted at index 1, just after the first field of the set. This
             // assumes that first field is its section header.
-            tmps.Insert(1, fieldDs);
+            tmps.Insert(1, descriptionField);
             tmps.Add(new SectionField() { Title = "Service Levels" });
-            tmps.AddRange(fields2);
+            tmps.AddRange(serviceLevelFields);
             return tmps.ToArray();
         }
 
