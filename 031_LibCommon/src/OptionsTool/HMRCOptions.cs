@@ -95,8 +95,8 @@ namespace Lib.Common.OptionsTool
             this.CTMargFrac.Enabled = enabled;
             this.CTCredit.Enabled = enabled;
             // This overrides the constructor's disabling of MRTaxRate. When editing is on,
-            // MRTaxRate becomes editable and is copied back by assignment through
-            // CheckAndSaveValues, but Update never reads it and GetHMRCYear never writes it.
+            // MRTaxRate becomes editable and CheckAndSaveValues copies an incoming value into it,
+            // but Update never reads it and GetHMRCYear never writes it.
             this.MRTaxRate.Enabled = enabled;
             this.EESprimary.Enabled = enabled;
             this.EESupper.Enabled = enabled;
@@ -449,7 +449,8 @@ namespace Lib.Common.OptionsTool
                 return options;
             }
             // Validates rows that match by ID and throws InvalidPercentageException if any
-            // percentage row falls outside 0–100. The properties themselves are not reassigned.
+            // percentage row falls outside 0–100; otherwise copies their values into the rows the
+            // properties hold, which are not themselves reassigned.
             set
             {
                 CheckAndSaveValues(this.GeneralOptionsList, value);
