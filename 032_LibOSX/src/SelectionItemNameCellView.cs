@@ -17,7 +17,6 @@ namespace Lib.OSX
 	{
 		private Func<object> _viewModelGetterSelectionItem;
 		private Func<string> _viewModetGetterName;
-		private Func<string> _viewModelGetterDetails;
         private Func<bool> _viewModelGetterIsEditing;
 		private Func<bool> _viewModelGetterIsTicked;
         private Func<bool> _viewModelGetterSelectable;
@@ -68,7 +67,6 @@ namespace Lib.OSX
 			
 			_viewModelGetterSelectionItem = () => viewModel.SelectionItem;
 			_viewModetGetterName = () => viewModel.Name;
-			_viewModelGetterDetails = () => viewModel.Details;
 			_viewModelGetterIsTicked = () => viewModel.IsTicked;
 			_viewModelGetterIsEditing = () => viewModel.IsEditing;
 			_viewModelSetterIsTicked = (value) => viewModel.IsTicked = value;
@@ -138,7 +136,6 @@ namespace Lib.OSX
 			
 			_viewModelGetterSelectionItem = null;
 			_viewModetGetterName = null;
-			_viewModelGetterDetails = null;
 			_viewModelGetterIsTicked = null;
 			_viewModelGetterIsEditing = null;
 			_viewModelSetterIsTicked = null;
