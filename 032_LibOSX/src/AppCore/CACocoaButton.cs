@@ -153,7 +153,7 @@ namespace Lib.OSX.AppCore
 
             if (_action != null && _target != null)
             {
-                // The stored action is sent to the stored target on mouse-down, not on mouse-up.
+                // The stored action is sent to the stored target once the press is released inside the button.
                 _target.PerformSelector(_action, this, 0);
             }
 
