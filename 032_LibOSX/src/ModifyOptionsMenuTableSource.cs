@@ -81,7 +81,7 @@ namespace Lib.OSX
             var title = menuItemTuple.Item1;
             var menuItem = menuItemTuple.Item2;
             var identifier = MenuItemRowView.CellID;
-            var itemView = tableView.MakeView(identifier, this) as NSView;
+            var itemView = tableView.MakeView(identifier, this);
             if (itemView == null) {
                 itemView = new MenuItemRowView();
             }
@@ -99,7 +99,7 @@ namespace Lib.OSX
             ThreadHelper.EnsureInvokeOnMainThread(() => {
                 // Only a row view that already exists is fetched. Rows not on screen are skipped
                 // and pick up their state in GetViewForItem.
-                var itemView = tableView.GetView(0, index, false) as NSView;
+                var itemView = tableView.GetView(0, index, false);
                 if (itemView != null) {
                     var itemCell = itemView as MenuItemRowView;
                     itemCell.IsSelected = selected;

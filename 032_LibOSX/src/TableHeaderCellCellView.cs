@@ -56,7 +56,7 @@ namespace Lib.OSX
 				ContentView.AddConstraint(NSLayoutConstraint.Create(lbl, NSLayoutAttribute.CenterY, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.CenterY, 1f, 0));
 				// The right edge uses a multiplier of (i+1)/count; with 4 titles label 0 ends at
 				// 25% and label 3 at 100% of the width.
-				ContentView.AddConstraint(NSLayoutConstraint.Create(lbl, NSLayoutAttribute.Right, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Right, (float)(i + 1) * (1f/(float)count), 0));
+				ContentView.AddConstraint(NSLayoutConstraint.Create(lbl, NSLayoutAttribute.Right, NSLayoutRelation.Equal, ContentView, NSLayoutAttribute.Right, (i + 1) * (1f/count), 0));
 
 				if (last != null)
 				{

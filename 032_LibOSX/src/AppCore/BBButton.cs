@@ -93,7 +93,7 @@ namespace Lib.OSX.AppCore
 				_titleColor = value;
 				// Rebuilds the attributed title so the new colour applies; it uses the current
 				// title, so setting the title later rebuilds it again.
-				AttributedTitle = new NSAttributedString (Title, Font, value, (NSColor)null, (NSColor)null, (NSColor)null, (NSColor)null, NSUnderlineStyle.None, NSUnderlineStyle.None, _paragraphStyle, 0.0f, (NSShadow)null, (NSUrl)null, false, (NSTextAttachment)null, NSLigatureType.Default, 0.0f, 0.0f, 0.0f, 0.0f, (NSCursor)null, (string)null, 0, (NSGlyphInfo)null, (NSArray)null, false, NSTextLayoutOrientation.Horizontal, (NSTextAlternatives)null, NSSpellingState.None);
+				AttributedTitle = new NSAttributedString (Title, Font, value, null, null, null, null, NSUnderlineStyle.None, NSUnderlineStyle.None, _paragraphStyle, 0.0f, null, null, false, null, NSLigatureType.Default, 0.0f, 0.0f, 0.0f, 0.0f, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, NSSpellingState.None);
 			}
 		}
 
@@ -103,7 +103,7 @@ namespace Lib.OSX.AppCore
 				base.Title = value;
 				// Setting the plain title would drop the colour and centred alignment, so the
 				// attributed title is rebuilt with them.
-				AttributedTitle = new NSAttributedString (Title, Font, TitleColor, (NSColor)null, (NSColor)null, (NSColor)null, (NSColor)null, NSUnderlineStyle.None, NSUnderlineStyle.None, _paragraphStyle, 0.0f, (NSShadow)null, (NSUrl)null, false, (NSTextAttachment)null, NSLigatureType.Default, 0.0f, 0.0f, 0.0f, 0.0f, (NSCursor)null, (string)null, 0, (NSGlyphInfo)null, (NSArray)null, false, NSTextLayoutOrientation.Horizontal, (NSTextAlternatives)null, NSSpellingState.None);
+				AttributedTitle = new NSAttributedString (Title, Font, TitleColor, null, null, null, null, NSUnderlineStyle.None, NSUnderlineStyle.None, _paragraphStyle, 0.0f, null, null, false, null, NSLigatureType.Default, 0.0f, 0.0f, 0.0f, 0.0f, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, NSSpellingState.None);
 			}
 			get{ return base.Title; }
 		}
