@@ -42,10 +42,10 @@ namespace Lib.OSX
             alert.AddButton("Ok");
             if (window == null)
             {
-                var result = alert.RunModal();
+                alert.RunModal();
             }
             else {
-                var result = alert.RunSheetModal(window);
+                alert.RunSheetModal(window);
             }
         }
         
@@ -60,10 +60,10 @@ namespace Lib.OSX
             alert.AlertStyle = NSAlertStyle.Critical;
             if (window == null)
             {
-                var result = alert.RunModal();
+                alert.RunModal();
             }
             else {
-                var result = alert.RunSheetModal(window);
+                alert.RunSheetModal(window);
             }
             
             if(callbackOk != null)

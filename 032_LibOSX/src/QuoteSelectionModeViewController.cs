@@ -308,9 +308,7 @@ namespace Lib.OSX {
 		/// </summary>
 		void ICATableViewExtendsDelegate.DidClickedRow (CATableView table, int row)
 		{
-			var itemViewModel = (SelectionItemViewModel<QuotePage>) null;
-			
-			itemViewModel = _groupTableSource.GetQuoteItemViewModel(row);			
+			var itemViewModel = _groupTableSource.GetQuoteItemViewModel(row);			
 			if(itemViewModel == null || itemViewModel.SelectionItem == null)
 			{
 				return;

@@ -376,15 +376,13 @@ namespace Lib.OSX.PDF
 
         private static Document RtfStringToDocument(string rtf)
         {
-            Document document = null;
             // The RTF text is encoded as UTF-8 bytes so Document can detect the format from the
             // stream.
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(rtf);
 
             using (MemoryStream stream = new MemoryStream(bytes))
             {
-                document = new Document(stream);
-                return document;
+                return new Document(stream);
             }
         }
 

@@ -222,14 +222,12 @@ namespace App.Dashboard.OSX
 				}
 			}
 
-			var appsIconLocations = defaultAppsIconLocations;
-
 			//Adding AppViews to the CenterView
-			for (var i = 0; i < appsIconLocations.Length; i++) {
+			for (var i = 0; i < defaultAppsIconLocations.Length; i++) {
 				var appInfoItem = appInfo [i];
 				// Saved locations are used as the bottom-left origin of a 100x100 view, not as its
 				// centre.
-				AppView tempView = new AppView (new RectangleF (appsIconLocations [i].X, appsIconLocations [i].Y, 100, 100), appInfoItem);
+				AppView tempView = new AppView (new RectangleF (defaultAppsIconLocations [i].X, defaultAppsIconLocations [i].Y, 100, 100), appInfoItem);
 				tempView.Controller = this;
 				_centerView.addAppview (tempView);
 			}
