@@ -16,9 +16,8 @@ namespace App.SSTW.OSX
 		#region Public Methods
 		public AF.Common.IImage GetApplicationIcon(bool disabled)
 		{
-			// Both names must match resources embedded in this assembly; they repeat the
-			// DARHBOARD_SB_ICON constants in Resources.Images.
-			NSImage app_icon = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load(disabled ? Resources.Images.RESOURCE_PREFIX + "SSTW-256-Unavailable.png" : Resources.Images.RESOURCE_PREFIX + "SSTW-256.png", typeof(UI).Assembly);
+			// Both names must match resources embedded in this assembly.
+			NSImage app_icon = Lib.OSX.ImageLoaderManger.ResourceImageLoader.Load(disabled ? Resources.Images.DARHBOARD_SB_ICON_DISABLE : Resources.Images.DARHBOARD_SB_ICON, typeof(UI).Assembly);
 			
 			return new Lib.OSX.OSXImage(app_icon);
 		}
