@@ -37,7 +37,6 @@ namespace DORNEVAN.OSX
             // assembly's default namespace and file name.
             license.SetLicense(GetType().Assembly.GetManifestResourceStream("AF.OSX.Aspose.Words.lic"));
 
-            //https://bugzilla.xamarin.com/show_bug.cgi?id=17553
             NSApplication.CheckForIllegalCrossThreadCalls = false;
 
             // Register the AppCore assembly
