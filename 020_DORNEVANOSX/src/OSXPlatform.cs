@@ -68,8 +68,7 @@ namespace DORNEVAN.OSX
         {
             // Discovery runs on the main thread because creating each module's UI type may create
             // AppKit objects.
-            var applications = ThreadHelper.EnsureResultOnMainThread(PlatformGetApplicationsImpl);
-            return applications;
+            return ThreadHelper.EnsureResultOnMainThread(PlatformGetApplicationsImpl);
         }
 
         /// <summary>
@@ -185,8 +184,7 @@ namespace DORNEVAN.OSX
 
         public bool FileExists(string path)
         {
-            var exists = File.Exists(TransformPath(path, true));            
-            return exists;
+            return File.Exists(TransformPath(path, true));
         }
 
         public string[] FileEnumerate(string path)
@@ -400,8 +398,7 @@ namespace DORNEVAN.OSX
 
         public string FilePath(string path)
         {
-            var filename = TransformPath(path, true);
-            return filename;
+            return TransformPath(path, true);
         }
 
         /// <summary>
@@ -579,8 +576,7 @@ namespace DORNEVAN.OSX
             {
                 throw new ArgumentException("Path is outside the data folder.", "path");
             }
-            var t = combined + (addExtension ? ".pag" : "");
-            return t;
+            return combined + (addExtension ? ".pag" : "");
         }
 
         private static bool IsWithinFolder(string baseFolder, string candidate)

@@ -234,7 +234,7 @@ namespace Lib.OSX
 		/// </summary>
 		protected NSControlCommand CreateTextFieldControlCommand(WeakReference<BaseFieldView> wThiz)
 		{
-			var cmd1 = new NSControlCommand(
+			return new NSControlCommand(
 				(control, textView, commandSelector) =>
 				{
 					BaseFieldView thiz = null;
@@ -244,7 +244,6 @@ namespace Lib.OSX
 					}
 					return false;
 				});
-			return cmd1;
 		}
 
 		private bool HandleControlCommand(NSControl control, NSTextView textView, Selector commandSelector)

@@ -31,8 +31,7 @@ namespace Lib.OSX
 		public static string FormatPrice (double value)
 		{
 			// The current culture decides the separators; 1234.5 gives "1,234.50" under en-US.
-			var tx = string.Format ("{0:#,0.00}", value);
-			return tx;
+			return string.Format ("{0:#,0.00}", value);
 		}
 
 		public static double ParsePrice (string str, double defaultValue)

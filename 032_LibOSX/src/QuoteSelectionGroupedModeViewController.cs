@@ -280,8 +280,7 @@ namespace Lib.OSX
         public SelectionItemViewModel<QuotePage> GetQuoteItemViewModel(int row)
         {
             var entry = _data[row];
-            var itemViewModel = entry as SelectionItemViewModel<QuotePage>;
-            return itemViewModel;
+            return entry as SelectionItemViewModel<QuotePage>;
         }
     }
 }

@@ -88,8 +88,7 @@ namespace Lib.OSX
             if (ViewModels == null || ViewModels.Count <= row)
                 return null;
 
-            SelectionItemViewModel<TClass> item = ViewModels[row];
-            return item;
+            return ViewModels[row];
         }
 
         public bool ShouldRowsSelected(NSTableView tableView, NSIndexSet proposedSelectionIndexes)

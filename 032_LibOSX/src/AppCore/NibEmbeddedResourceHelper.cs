@@ -43,9 +43,7 @@ namespace Lib.OSX.AppCore
 				}
 			}
 
-			var nib = new NSNib(data, bundle);
-
-			return nib;
+			return new NSNib(data, bundle);
 		}
 
 		private static Stream GetNibManifestResourceStream(Assembly assembly, string nibName)
