@@ -93,10 +93,10 @@ namespace App.Dashboard.OSX
 			_containerView = new ContainerView (frame);
 			_containerView.AutoresizingMask = ViewHelper.FillResizeMask ();
 
-			// CreateTableView and CreateWebView read _containerView.Bounds, so they must run after
+			// CreateCenterView and CreateWebView read _containerView.Bounds, so they must run after
 			// CreateWindow has given it the content size.
 			CreateWindow ();
-			CreateTableView ();
+			CreateCenterView ();
 			CreateWebView ();
 
 			// The window object survives being closed, so a later ShowWindow can show it again.
@@ -120,7 +120,7 @@ namespace App.Dashboard.OSX
 			Window.Title = "GARMETRO Apps";
 		}
 
-		private void CreateTableView ()
+		private void CreateCenterView ()
 		{
 			// The icon area leaves room for the web panel. A 1024-wide content area gives 768.
 			_centerView = new CenterView (new RectangleF (new PointF (0, 0),
@@ -198,18 +198,18 @@ namespace App.Dashboard.OSX
 				oldView.RemoveFromSuperview ();
 			}
 
-			var defaultAppsIconLocations = _app
+			var appsIconLocations = _app
 				.Select (a => _dashboard.GetIconLocation (a.Application))
 				.ToArray ();
 
 			// If any icon location is missing, place all app icons evenly on a circle.
-			if (defaultAppsIconLocations.Any (l => l == null)) {
+			if (appsIconLocations.Any (l => l == null)) {
 				// A single missing location causes every icon to be re-laid and saved, so existing
 				// saved positions are overwritten. With 4 apps the sector is π/2 and the first
 				// icon sits at (564, 252).
-				var sector = (2 * Math.PI) / defaultAppsIconLocations.Length;
+				var sector = (2 * Math.PI) / appsIconLocations.Length;
 
-				defaultAppsIconLocations = Enumerable.Range (0, defaultAppsIconLocations.Length)
+				appsIconLocations = Enumerable.Range (0, appsIconLocations.Length)
 					.Select (i => new IconLocation () { 
 						X = (float)(_centreX + (_radius * Math.Cos (sector * i))), 
 						Y = (float)(_centreY + (_radius * Math.Sin (sector * i))) 
@@ -217,17 +217,17 @@ namespace App.Dashboard.OSX
 					.ToArray ();
 				
 				// Store the computed locations as the icon locations.
-				for (var i = 0; i < defaultAppsIconLocations.Length; i++) {
-					_dashboard.SetIconLocation (appInfo [i].Application, defaultAppsIconLocations [i]);
+				for (var i = 0; i < appsIconLocations.Length; i++) {
+					_dashboard.SetIconLocation (appInfo [i].Application, appsIconLocations [i]);
 				}
 			}
 
 			//Adding AppViews to the CenterView
-			for (var i = 0; i < defaultAppsIconLocations.Length; i++) {
+			for (var i = 0; i < appsIconLocations.Length; i++) {
 				var appInfoItem = appInfo [i];
 				// Saved locations are used as the bottom-left origin of a 100x100 view, not as its
 				// centre.
-				AppView tempView = new AppView (new RectangleF (defaultAppsIconLocations [i].X, defaultAppsIconLocations [i].Y, 100, 100), appInfoItem);
+				AppView tempView = new AppView (new RectangleF (appsIconLocations [i].X, appsIconLocations [i].Y, 100, 100), appInfoItem);
 				tempView.Controller = this;
 				_centerView.addAppview (tempView);
 			}

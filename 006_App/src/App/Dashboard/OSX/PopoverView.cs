@@ -86,9 +86,9 @@ namespace App.Dashboard.OSX
 		{
 			// The whole Bounds is filled on every draw, not just dirtyRect.
 			var context = NSGraphicsContext.CurrentContext.GraphicsPort;
-			var textColor = NSColor.FromDeviceRgba (168 / 255.0f, 97 / 255.0f, 34 / 255.0f, 0.95f);
+			var fillColor = NSColor.FromDeviceRgba (168 / 255.0f, 97 / 255.0f, 34 / 255.0f, 0.95f);
 
-			textColor.SetFill ();
+			fillColor.SetFill ();
 			context.FillRect (Bounds);
 		}
 
