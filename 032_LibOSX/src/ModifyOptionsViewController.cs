@@ -308,14 +308,14 @@ namespace Lib.OSX
 		/// </summary>
 		async void HandleButtonClicked (object sender, NSEvent e)
 		{
-			var proximitiesPickerView = new DocumentPickerViewController (TypedField.Title, 
+			var documentPicker = new DocumentPickerViewController (TypedField.Title, 
 									TypedField.WordPickerURL, 
 									TypedField.AssociatedDocumentID ?? -1, 
 									TypedField.TintColor);
-			proximitiesPickerView.ShowPopup (this.Window);
+			documentPicker.ShowPopup (this.Window);
 
-			var proximitiesId = await proximitiesPickerView.ResultAsync ();
-			TypedField.AssociatedDocumentID = proximitiesId;
+			var documentId = await documentPicker.ResultAsync ();
+			TypedField.AssociatedDocumentID = documentId;
 			if (TypedField.ActionAssociatedDocumentIDChanged != null) {
 				TypedField.ActionAssociatedDocumentIDChanged (TypedField.AssociatedDocumentID);
 			}
