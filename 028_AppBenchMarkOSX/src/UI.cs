@@ -15,8 +15,8 @@ namespace App.BenchMark.OSX
 		{
 			// The disabled flag selects the greyed-out image. Lookup is against this assembly, so
 			// both icon files must be embedded in it.
-			NSImage presenceIcon = ResourceImageLoader.Load (disabled?Resources.Images.DARHBOARD_SB_ICON_DISABLE:Resources.Images.DARHBOARD_SB_ICON, typeof(UI).Assembly);
-			return new OSXImage (presenceIcon);
+			NSImage icon = ResourceImageLoader.Load (disabled?Resources.Images.DARHBOARD_SB_ICON_DISABLE:Resources.Images.DARHBOARD_SB_ICON, typeof(UI).Assembly);
+			return new OSXImage (icon);
 		}
 		#endregion
 
