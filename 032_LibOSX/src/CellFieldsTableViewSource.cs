@@ -80,7 +80,7 @@ namespace Lib.OSX
 				return ControlUtils.CalculateSize (text).Height + 20;
 			}
 			// All other rows use a fixed height of 42 points.
-			return 42;
+			return BaseCellView.CsDefaultHeight;
 		}
 
 		public override int GetRowCount (NSTableView tableView)
