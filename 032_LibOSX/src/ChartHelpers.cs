@@ -1,10 +1,6 @@
-using WpfSizeF = System.Drawing.SizeF;
-using WpfPointF = System.Drawing.PointF;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 using OxyPlot.XamMac;
-using WpfColor = System.Drawing.Color;
-using WpfRectangleF = System.Drawing.RectangleF;
 using Lib.Common.PDF.Chart;
 using Lib.Common.PDF;
 using System.Drawing;
@@ -17,7 +13,7 @@ namespace Lib.OSX
         {
             var plotModel = ChartFactory.CreateChart(chartData, shapeType);
             // Horizontal bar charts render at 700 by 500, every other shape at 570 by 475.
-            WpfSizeF imgSize = shapeType == ChartShapeType.HorizonTalBar ? new WpfSizeF(700f, 500f) : new WpfSizeF(570f, 475f);
+            SizeF imgSize = shapeType == ChartShapeType.HorizonTalBar ? new SizeF(700f, 500f) : new SizeF(570f, 475f);
 
             // The factory can return null for data it cannot chart, and then no image is made.
             if (plotModel != null)
