@@ -1,5 +1,5 @@
 // Stand-in for the Application Framework web service (the real one can't be had): the service side of the
-// contract that 001_AFCoreLib's generated client calls, with the same actions, names and data contracts.
+// contract that AFCoreLib's generated client calls, with the same actions, names and data contracts.
 using System;
 using System.ServiceModel;
 using AFCoreLib.ApplicationFrameworkService;
