@@ -73,7 +73,6 @@ namespace App.ITP.Common.DataEntryMode {
 				// With no partners, the edit is dropped and the last stored project is returned
 				// unchanged.
 				if (project.Partners.Length == 0) {
-					_updateSemaphore.Release();
 					return _project.Copy();
 				}
 
@@ -121,11 +120,9 @@ namespace App.ITP.Common.DataEntryMode {
 				// For example, turnover 50,000 minus (cost of sales 20,000 plus overheads 10,000)
 				// gives net profit 20,000.
 				project.NetProfit.Value = project.Turnover.Value - (project.CostOfSales.Value + project.Overheads.Value);
-				_updateSemaphore.Release();
 				}
-				catch {
+				finally {
 					_updateSemaphore.Release();
-					throw;
 				}
 			}
 			// Later checks overwrite earlier ones, so only the last failing rule's message is
