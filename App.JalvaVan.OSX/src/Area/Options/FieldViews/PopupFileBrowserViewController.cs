@@ -236,22 +236,12 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViews
 
             public override void FailedProvisionalLoad(WebView sender, NSError error, WebFrame forFrame)
             {
-                var parent = Parent;
-                if ((parent == null) || (parent.Handle == IntPtr.Zero))
-                {
-                    return;
-                }
-                parent.OnWebViewFinishedLoad(sender);
+                FinishedLoad(sender, forFrame);
             }
 
             public override void FailedLoadWithError(WebView sender, NSError error, WebFrame forFrame)
             {
-                var parent = Parent;
-                if ((parent == null) || (parent.Handle == IntPtr.Zero))
-                {
-                    return;
-                }
-                parent.OnWebViewFinishedLoad(sender);
+                FinishedLoad(sender, forFrame);
             }
         }
 
