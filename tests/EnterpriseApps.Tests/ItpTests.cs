@@ -279,7 +279,7 @@ namespace EnterpriseApps.Tests
 			var loss = new InternalProject { Turn = 50000, COS = 40000, Ohds = 20000, NetProfit = -10000, Partners = new[] { new InternalPartner { ProfitPer = 100 } } };
 			Assert.True(ProgramHost.Get<int>(calculator.CalculateDefaultRoute(loss, sole, hmrc), "NetInPocket") <= 0);
 
-			var project = new InternalProject { Turn = 152000, COS = 50000, Ohds = 30000, NetProfit = 72000, Partners = new[] { new InternalPartner { ProfitPer = 100, RIncome = 36000 } } };
+			var project = Project(72000, 100);
 			var basis = calculator.CalculateDefaultRoute(project, sole, hmrc);
 			Assert.True(calculator.CalculateSalaryRoute(project, basis, hmrc, 50).ClassIERS.Value > 0);
 			var dividend = calculator.CalculateDividendRoute(project, basis, hmrc, 50);
