@@ -241,7 +241,7 @@ namespace App.JalvaVan.OSX.Area.Options.FieldViewModels
 				// new instances; item ids must stay unique within the category.
 				var newExtraGroup = updatedOptions.ExtraGroups.FirstOrDefault (extraGroup => extraGroup.Id == ExtraGroup.Id);
 
-				var newCategory = newExtraGroup.Categories.FirstOrDefault (category => category.Id == Model.Id);
+				var newCategory = newExtraGroup.Categories.First (category => category.Id == Model.Id);
 
 				ExtraGroup = newExtraGroup;
 
