@@ -38,8 +38,8 @@ namespace App.JalvaVan.OSX.Area.Options
         protected override void SetViewModel(OptFieldCellViewModel value)
         {
             base.SetViewModel(value);
-            // Assumes a non-null view model; a null value throws here.
-            ButtonImage.Enabled = value.IsEnabled;
+            if (value != null)
+                ButtonImage.Enabled = value.IsEnabled;
         }
 
         #region Outlets
