@@ -105,8 +105,8 @@ namespace App.JalvaVan.OSX
 						{
 							_VC.AddNew ();
 						};
-						cellView.Enabled = Enabled;
 					}
+					cellView.Enabled = Enabled;
 
 					return cellView;
 				}
@@ -118,7 +118,7 @@ namespace App.JalvaVan.OSX
 				QuoteMenuModeCellView cellView2;
 				if (panel.EditButtonsVisible)
 				{
-					cellView2 = (QuoteMenuModeCellView) tableView.MakeView (CELL_IDENTIFIER, this);
+					cellView2 = (QuoteMenuModeCellView) tableView.MakeView (CELL_EDIT_IDENTIFIER, this);
 
 					if (cellView2 == null)
 					{
@@ -126,7 +126,7 @@ namespace App.JalvaVan.OSX
 					}
 				} else
 				{
-					cellView2 = (QuoteMenuModeCellView) tableView.MakeView (CELL_EDIT_IDENTIFIER, this);
+					cellView2 = (QuoteMenuModeCellView) tableView.MakeView (CELL_IDENTIFIER, this);
 
 					if (cellView2 == null)
 					{
