@@ -147,10 +147,10 @@ namespace App.ITP.OSX
 			var dateField = new DateField () { DateTime = _acceptedIllustrationMenuPanel.Date ?? DateTime.Now };
 
 			var date = await ca.ShowAsync (this.View.Window, dateField);
-			this._acceptedIllustrationMenuPanel.Date = date;
-			// A cancelled picker returns null, which clears the date and unselects the panel, so
-			// the switch turns off again after the sync.
-			_acceptedIllustrationMenuPanel.Selected = date.HasValue;
+			this._acceptedIllustrationMenuPanel.Date = date ?? _acceptedIllustrationMenuPanel.Date;
+			// A cancelled picker returns null, which keeps the date the illustration had; one not
+			// yet accepted stays unselected, so the switch turns off again after the sync.
+			_acceptedIllustrationMenuPanel.Selected = _acceptedIllustrationMenuPanel.Date.HasValue;
 			// The controller returns the panel to keep; its copy replaces the local one, so the
 			// titles and Enabled flag shown next come from the controller.
 			_acceptedIllustrationMenuPanel = this._controller.AcceptedQuotePanelChanged (this._acceptedIllustrationMenuPanel);

@@ -538,10 +538,11 @@ namespace App.JalvaVan.OSX
 			dateSelector.Title = "Select A Date";
 			var df = new DateField ();
 			df.DateTime = DateTime.Now;
-			// A cancelled popup gives null, which leaves the quote not accepted.
+			// A cancelled popup gives null, which keeps the date the quote had, so a quote not
+			// yet accepted stays not accepted.
 			var selectedDate = await dateSelector.ShowAsync (View.Window, df);
-			_acceptPanel.Date = selectedDate;
-			_acceptPanel.Selected = selectedDate.HasValue;
+			_acceptPanel.Date = selectedDate ?? _acceptPanel.Date;
+			_acceptPanel.Selected = _acceptPanel.Date.HasValue;
 			// The returned panel replaces the local one, and _enabled may be changed by reference.
 			// SynScreenState then re-enables or disables the header buttons.
 			_acceptPanel = Controller.AcceptedQuotePanelChanged (_acceptPanel, ref _enabled);

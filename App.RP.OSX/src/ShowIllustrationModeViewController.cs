@@ -196,10 +196,10 @@ namespace App.RP.OSX
 				DateTime = (_acceptedIllustrationMenuPanel.Date.HasValue) ? _acceptedIllustrationMenuPanel.Date.Value : DateTime.Now
 			};
 			DateTime? dateSelection = await dateSelectionPopupController.ShowAsync (View.Window, dateField);
-			_acceptedIllustrationMenuPanel.Date = dateSelection;
-			// A dismissed popup yields null, which clears the date and marks the quote not
-			// accepted.
-			_acceptedIllustrationMenuPanel.Selected = dateSelection.HasValue;
+			_acceptedIllustrationMenuPanel.Date = dateSelection ?? _acceptedIllustrationMenuPanel.Date;
+			// A dismissed popup yields null, which keeps the date the quote had, so a quote not
+			// yet accepted stays not accepted.
+			_acceptedIllustrationMenuPanel.Selected = _acceptedIllustrationMenuPanel.Date.HasValue;
 			_acceptedIllustrationMenuPanel = Controller.AcceptedQuotePanelChanged (_acceptedIllustrationMenuPanel);
 			SyncAcceptedPanel ();
 		}

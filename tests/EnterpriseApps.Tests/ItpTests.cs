@@ -204,7 +204,7 @@ namespace EnterpriseApps.Tests
 			Type(ProgramHost.Get<NSTextField>(popup, "TextFieldBranchSortCode"), "12-34-56");
 			Type(ProgramHost.Get<NSTextField>(popup, "TextFieldBankBuidingSocietyAccountNumber"), "1234.5678");
 			Click(ProgramHost.Get<CAButton[]>(Header(popup), "_rightHeaderButtons")[0]);
-			ShownDocument(out path);
+			modal = ShownDocument(out path);
 			text = PdfText(path, out images);
 			var hmrc = ProgramHost.Get<HMRCYear>(ProgramHost.Get<object>(itp, "_itpIllustrationPage"), "HMRC");
 			var saving = ProgramHost.Get<ITaxCalculator>(itp, "TaxCalculator").GoodwillSavings(project.Partners, IllustrationOptions.PlanningOptionsOnGoodwill.SellGoodwillToNewLimitedCompany, false, false, 100000, hmrc);
@@ -212,6 +212,13 @@ namespace EnterpriseApps.Tests
 			Assert.Contains("Goodwillsaving£" + saving.ToString("#,##0.00"), text);
 			Assert.Contains("PayfromJaneSmithsortcode123456account12345678", text);
 			Assert.Equal(1, images);
+
+			Press(Header(modal), ButtonTypeEnum.Back);
+			Press(Header(proposal), ButtonTypeEnum.Back);
+			menu = Wait<IllustrationMenuModeViewController>(itp);
+			var date = DateTime.Now.ToString("dd MMMM yyyy");
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "LBIllustrationAcceptStt"), "Commit"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "LBIllustrationAcceptStt"), "Back"));
 		}
 
 		[Theory]

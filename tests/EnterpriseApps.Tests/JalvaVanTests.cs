@@ -32,6 +32,17 @@ namespace EnterpriseApps.Tests
 		}
 
 		[Fact]
+		public void CancellingTheDateOfAnAcceptedQuoteKeepsItsAcceptance()
+		{
+			var menu = NewQuote(Open());
+			var panel = ProgramHost.Get<NSView>(menu, "AcceptedPanelView");
+			var accepted = Field(menu, "AcceptedDescriptionTextField");
+			var date = DateTime.Now.ToString("dd MMMM yyyy");
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(panel, accepted, "Commit"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(panel, accepted, "Back"));
+		}
+
+		[Fact]
 		public void SpecialProjectIsAddedEditedAndPricedAndTheTotalsFollow()
 		{
 			var app = Open();

@@ -285,6 +285,13 @@ namespace EnterpriseApps.Tests
 			Assert.Matches(@"/\w+\s+Do\b", pdf.Substring(pdf.IndexOf("12345678")));
 			// The Standing Order form pays to the company's own bank details, as the service seeds them.
 			Assert.Equal(standingOrder, pdf.Contains("(40-50-60) Tj") && pdf.Contains("(87654321) Tj"));
+
+			Header(modal, "Back");
+			Header(Screen<ShowProposalModeViewController>(window), "Back");
+			var menu = Screen<ShowIllustrationModeViewController>(window);
+			var date = DateTime.Now.ToString("dd MMMM yyyy");
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "AcceptedDescriptionTextField"), "Commit"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "AcceptedDescriptionTextField"), "Back"));
 		}
 
 		[Fact]
