@@ -216,9 +216,11 @@ namespace EnterpriseApps.Tests
 			Press(Header(modal), ButtonTypeEnum.Back);
 			Press(Header(proposal), ButtonTypeEnum.Back);
 			menu = Wait<IllustrationMenuModeViewController>(itp);
+			var panel = ProgramHost.Get<NSView>(menu, "AcceptedPanelView");
+			var accepted = ProgramHost.Get<NSTextField>(menu, "LBIllustrationAcceptStt");
 			var date = DateTime.Now.ToString("dd MMMM yyyy");
-			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "LBIllustrationAcceptStt"), "Commit"));
-			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "LBIllustrationAcceptStt"), "Back"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(panel, accepted, "Commit"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(panel, accepted, "Back"));
 		}
 
 		[Theory]

@@ -227,7 +227,7 @@ namespace EnterpriseApps.Tests
 			Click(Header(WaitFor<QuoteMenuModeViewController>(app)), ButtonTypeEnum.Settings);
 			var options = WaitFor<OptionsViewController>(app);
 			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
-			Func<string, DocumentPickerFieldViewModel> picker = label => Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false)))
+			Func<string, DocumentPickerFieldViewModel> picker = label => Enumerable.Range(0, details.RowCount).SelectMany(i => ProgramHost.Descendants(details.GetView(0, i, false)))
 				.OfType<OptFieldView>().Select(v => v.ViewModel).OfType<DocumentPickerFieldViewModel>().First(m => m.Label == label);
 			picker("Special Project FPA Template").DocumentID = fpa;
 			picker("Direct Debit Template").DocumentID = directDebit;
@@ -239,7 +239,7 @@ namespace EnterpriseApps.Tests
 			var proposal = WaitFor<ProposalViewController>(app);
 			Assert.True(ProgramHost.PumpUntil(() => ProgramHost.Get<string>(proposal, "_wordPath") != null));
 			Click(Header(proposal), ButtonTypeEnum.EditSign);
-			var sign = Descendants(proposal.View.Window.ContentView).OfType<ProposalSignPopupView>().Single();
+			var sign = ProgramHost.Descendants(proposal.View.Window.ContentView).OfType<ProposalSignPopupView>().Single();
 			Field(sign, "TextFieldBankBuidingSocietyName").StringValue = "Example Bank";
 			ProgramHost.Get<NSTextView>(sign, "TextFieldBankBuidingSocietyAdress").Value = "2 Bank Street";
 			Field(sign, "TextFieldBranchSortCode").StringValue = "112233";
@@ -490,8 +490,8 @@ namespace EnterpriseApps.Tests
 		static void PickFromPopup(NSWindow window, string text)
 		{
 			Assert.True(ProgramHost.PumpUntil(() => window.ContentView.Subviews.OfType<PopupListSelectorView>().Any()));
-			var table = Descendants(window.ContentView.Subviews.OfType<PopupListSelectorView>().Last()).OfType<CATableView>().Single();
-			var row = Enumerable.Range(0, table.RowCount).Single(i => Descendants(table.GetView(0, i, false)).OfType<NSTextField>().Any(f => f.StringValue == text));
+			var table = ProgramHost.Descendants(window.ContentView.Subviews.OfType<PopupListSelectorView>().Last()).OfType<CATableView>().Single();
+			var row = Enumerable.Range(0, table.RowCount).Single(i => ProgramHost.Descendants(table.GetView(0, i, false)).OfType<NSTextField>().Any(f => f.StringValue == text));
 			ClickRow(table, row);
 			ProgramHost.PumpUntil(() => false, 0.2);
 		}
@@ -504,7 +504,7 @@ namespace EnterpriseApps.Tests
 			var pages = ProgramHost.Get<NSTableView>(options, "ListPagesTableView");
 			ClickRow(pages, Enumerable.Range(0, pages.RowCount).Single(i => ((NSTableCellView)pages.GetView(0, i, false)).TextField.StringValue == title));
 			var details = ProgramHost.Get<NSTableView>(options, "PageDetailTableView");
-			return Enumerable.Range(0, details.RowCount).SelectMany(i => Descendants(details.GetView(0, i, false))).ToArray();
+			return Enumerable.Range(0, details.RowCount).SelectMany(i => ProgramHost.Descendants(details.GetView(0, i, false))).ToArray();
 		}
 
 		/// <summary>
@@ -514,17 +514,12 @@ namespace EnterpriseApps.Tests
 		{
 			ProgramHost.Get<NSButton>(OptionsPage(options, page).OfType<ConfirmActionFieldView>().Single(), "ButtonConfirm").PerformClick(null);
 			PrintFilePopupView popup = null;
-			Assert.True(ProgramHost.PumpUntil(() => (popup = Descendants(options.View.Window.ContentView).OfType<PrintFilePopupView>().FirstOrDefault()) != null
+			Assert.True(ProgramHost.PumpUntil(() => (popup = ProgramHost.Descendants(options.View.Window.ContentView).OfType<PrintFilePopupView>().FirstOrDefault()) != null
 				&& ProgramHost.Get<NSProgressIndicator>(popup, "IndicatorLoading").Hidden));
 			Assert.True(Field(popup, "TextFieldErrorMessage").Hidden, Field(popup, "TextFieldErrorMessage").StringValue);
 			var text = ProgramHost.PdfText(ProgramHost.Get<string>(popup, "_filePath"));
 			Click(Header(popup), ButtonTypeEnum.Back);
 			return text;
-		}
-
-		static System.Collections.Generic.IEnumerable<NSView> Descendants(NSView view)
-		{
-			return new[] { view }.Concat(view.Subviews.SelectMany(Descendants));
 		}
 
 		static string[][] Totals(QuoteMenuModeViewController menu)
@@ -564,8 +559,8 @@ namespace EnterpriseApps.Tests
 
 		static string Price(CANibViewController view)
 		{
-			var panel = Descendants(view.View).OfType<PricePanelView>().FirstOrDefault();
-			return panel == null ? null : Descendants(panel).OfType<NSTextField>().Select(f => f.StringValue).FirstOrDefault(v => v.StartsWith("£"));
+			var panel = ProgramHost.Descendants(view.View).OfType<PricePanelView>().FirstOrDefault();
+			return panel == null ? null : ProgramHost.Descendants(panel).OfType<NSTextField>().Select(f => f.StringValue).FirstOrDefault(v => v.StartsWith("£"));
 		}
 
 		static string WordText(string path)

@@ -146,11 +146,6 @@ namespace EnterpriseApps.Tests
 			return (view is NSTextField ? ((NSTextField)view).StringValue + "|" : "") + string.Concat(view.Subviews.Select(AllText));
 		}
 
-		static IEnumerable<NSView> Descendants(NSView view)
-		{
-			return new[] { view }.Concat(view.Subviews.SelectMany(Descendants));
-		}
-
 		/// <summary>
 		/// Picks the page in the options' left-hand menu and presses the button of its row with the title.
 		/// </summary>
@@ -159,7 +154,7 @@ namespace EnterpriseApps.Tests
 			ProgramHost.Get<NSTableView>(options, "TableViewMenu").SelectRow(options.MenuItems.Select(m => m.Item1).ToList().IndexOf(page), false);
 			var fields = ProgramHost.Get<CellFieldsTableViewSource>(options, "TbSourceDetails").Fields;
 			var row = ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, Array.FindIndex(fields, f => f.Title == title), true);
-			Descendants(row).OfType<BNSButton>().First(b => !b.Hidden).MouseDown(new NSEvent(NSEventType.LeftMouseDown, PointF.Empty));
+			ProgramHost.Descendants(row).OfType<BNSButton>().First(b => !b.Hidden).MouseDown(new NSEvent(NSEventType.LeftMouseDown, PointF.Empty));
 			return fields.First(f => f.Title == title);
 		}
 
@@ -258,7 +253,7 @@ namespace EnterpriseApps.Tests
 				Header(Screen<ShowIllustrationModeViewController>(window), "Options");
 				var options = Screen<RPModifyOptionsMode>(window);
 				ProgramHost.Get<NSTableView>(options, "TableViewMenu").SelectRow(options.MenuItems.Select(m => m.Item1).ToList().IndexOf("Payment Type"), false);
-				Click(Descendants(ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, 0, true)).OfType<CASwitchView>().Single());
+				Click(ProgramHost.Descendants(ProgramHost.Get<NSTableView>(options, "TableViewDetail").GetView(0, 0, true)).OfType<CASwitchView>().Single());
 				Header(options, "Back");
 			}
 			Click(ProgramHost.Get<NSView>(Screen<ShowIllustrationModeViewController>(window), "ProposalPanelView"));
@@ -289,9 +284,11 @@ namespace EnterpriseApps.Tests
 			Header(modal, "Back");
 			Header(Screen<ShowProposalModeViewController>(window), "Back");
 			var menu = Screen<ShowIllustrationModeViewController>(window);
+			var panel = ProgramHost.Get<NSView>(menu, "AcceptedPanelView");
+			var accepted = ProgramHost.Get<NSTextField>(menu, "AcceptedDescriptionTextField");
 			var date = DateTime.Now.ToString("dd MMMM yyyy");
-			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "AcceptedDescriptionTextField"), "Commit"));
-			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(ProgramHost.Get<NSView>(menu, "AcceptedPanelView"), ProgramHost.Get<NSTextField>(menu, "AcceptedDescriptionTextField"), "Back"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(panel, accepted, "Commit"));
+			Assert.Equal(date, ProgramHost.AnswerAcceptedDate(panel, accepted, "Back"));
 		}
 
 		[Fact]
@@ -308,7 +305,7 @@ namespace EnterpriseApps.Tests
 			{
 				var cell = (EditDocumentTemplateCellField)PressOptionsRow(options, "Edit Templates", "Working - Bonus " + part + " Template");
 				WebView picker = null;
-				Assert.True(ProgramHost.PumpUntil(() => (picker = Descendants(window.Window.ContentView).OfType<WebView>().FirstOrDefault()) != null));
+				Assert.True(ProgramHost.PumpUntil(() => (picker = ProgramHost.Descendants(window.Window.ContentView).OfType<WebView>().FirstOrDefault()) != null));
 				picker.ClickLink(new Uri(picker.MainFrameUrl).GetLeftPart(UriPartial.Authority) + "/document/link/" + id);
 				Assert.True(ProgramHost.PumpUntil(() => cell.AssociatedDocumentID == id && picker.Window == null));
 			}
